@@ -1,0 +1,9 @@
+using System.Collections.Generic;//Public抜きの初回呼び出し用使用
+
+namespace AppServer
+{
+    public class BBMStoreList : BBMBase
+    {
+        public BBCommon.StoreItemInfo[] store_list;
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;//Public抜きの初回呼び出し用使用
+
+namespace AppServer
+{
+    public class BBMUserMoneySet : BBMBase
+    {
+        /// <summary>
+        /// The balances after the update.
+        /// </summary>
+        public int gold_num;
+        public int ruby_paid_num;
+        public int ruby_free_num;
+    }
+}

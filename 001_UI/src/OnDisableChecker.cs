@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OnDisableChecker : MonoBehaviour
+{
+	private void OnDisable()
+	{
+		Debug.Log("OnDisable(): " + this.name);
+	}
+}

@@ -1,0 +1,9 @@
+namespace AlneTec {
+    /// <summary>
+    /// Off is 0, the default value for an unassigned field of this type.
+    /// </summary>
+    public enum CompressedStream {
+        Off,
+        DeltaCompressed
+    }
+}

@@ -1,0 +1,22 @@
+namespace quanovel.STREAM.Extensions
+{
+	internal static class RoomMasterLogoutPlayerRequestExtensions
+	{
+		/// <summary>
+		/// Size is fixed at 14 bytes: 8 for the room id, 4 for the player id and 2 for a u16.
+		/// </summary>
+		public static uint Size(this RoomMasterLogoutPlayerRequest myself)
+		{
+			uint size = 0;
+			const uint SIZE_OF_ROOM_ID = 8;
+			const uint SIZE_OF_PLAYER_ID = 4;
+            
+			//Start
+			size += SIZE_OF_ROOM_ID;
+			size += SIZE_OF_PLAYER_ID;
+			size += 2;//size is u16 type
+            
+			return size;
+		}
+	}
+}
