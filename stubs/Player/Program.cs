@@ -1,0 +1,7 @@
+// Stand-in program; filled by its issue.
+internal static class Program
+{
+	private static void Main(string[] args)
+	{
+	}
+}
