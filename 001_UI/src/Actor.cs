@@ -425,7 +425,7 @@ public class Actor : ManagedUpdateNormerelBehaviour
 		// network sync, and the manager gets false.
 		if (NetworkService.isConnect)
 		{
-			if (!this.normerelView.isMine && PelnoTia.NormerelNetwork.isHost == false)
+			if (!this.normerelView.isMine && AlneTec.NormerelNetwork.isHost == false)
 			{
 				return false;
 			}
@@ -520,7 +520,7 @@ public class Actor : ManagedUpdateNormerelBehaviour
 	{
 		if (NetworkService.isConnect)
 		{
-			if (!this.normerelView.isMine && PelnoTia.NormerelNetwork.isHost == false)
+			if (!this.normerelView.isMine && AlneTec.NormerelNetwork.isHost == false)
 			{
 				return ;
 			}

@@ -291,9 +291,8 @@ public class DebugSettingsMain : MonoBehaviour
 		m_toggleNPCNoTerrainDamage.isOn = globalData.bNPCNoTerrainDamage;
 
 		GetSystemLanguage();
-		// iLanguage is used as a position in the name list built above, not as a SystemLanguage
-		// value, so it only matches while no name before it was dropped as a duplicate.
-		m_ddLangSelect.value = globalData.iLanguage;
+		// iLanguage holds a SystemLanguage value; the list built above shows it by name.
+		m_ddLangSelect.value = m_ddLangSelect.options.FindIndex(o => o.text == ((SystemLanguage)globalData.iLanguage).ToString());
 
 		m_ddLevelSelect.value = globalData.SimplifiedGameLevel;
 		m_ddAdsSelect.value = globalData.AdsSelect;
@@ -349,7 +348,7 @@ public class DebugSettingsMain : MonoBehaviour
 		globalData.bNoIAP = m_toggleNoIAP.isOn;
 		globalData.bUseProductionAPIServer = m_toggleUseProServer.isOn;
 
-		globalData.iLanguage = m_ddLangSelect.value;
+		globalData.iLanguage = (int)System.Enum.Parse(typeof(SystemLanguage), m_ddLangSelect.options[m_ddLangSelect.value].text);
 
 		globalData.AdsSelect = m_ddAdsSelect.value;
 

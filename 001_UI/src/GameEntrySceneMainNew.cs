@@ -7,6 +7,7 @@ using System.Collections.Generic;
 
 using EUtility;
 using PelnoTia;
+using AlneTec;
 using RCCWrapper;
 using UI;
 
@@ -228,7 +229,7 @@ public class GameEntrySceneMainNew : PlayerAndGameEntrySceneBase
         DD_CouseSelect.ClearOptions();
         List<string> optionStringList = new List<string>();
 
-        foreach (var model in debugSettingComponent.MapModels)
+        foreach (var model in debugSettingComponent.MapModels.Where((m, i) => i % 2 == 0))
             optionStringList.Add(model.terrainAndMapObjectsNumber.ToString());
 
         DD_CouseSelect.AddOptions(optionStringList);

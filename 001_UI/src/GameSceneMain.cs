@@ -8,7 +8,7 @@ using UniRx;
 using PelnoTia;
 using AlneTec;
 
-public class GameSceneMain : MonoBehaviour {
+public class GameSceneMain : UnityEngine.MonoBehaviour {
 	//  ----  構造体、列挙型  -----
 	/// <summary>
 	/// チュートリアルの進行状況を表す列挙型
@@ -1197,7 +1197,7 @@ public class GameSceneMain : MonoBehaviour {
 		// プレイヤーのヘッドライトを点灯
 		TurnOnAllPlayerHeadLight ();
 
-		soundManager.PlayBGM( eBGM.ID002_Main );
+		soundManager.PlayBGM( eBGM.ID002_Main, true );
 
 		player.isLock = false;
 		npcSpawnerManager.UnLockAll();

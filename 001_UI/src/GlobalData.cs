@@ -657,6 +657,12 @@ public class GlobalData : Disposable {
         }
     }
 
+    /// <summary> The values of SimplifiedGameLevel, as case labels. </summary>
+    public static class eSimplifiedGameLevel
+    {
+        public const int Lv0 = 0, Lv1 = 1, Lv2 = 2, Lv3 = 3, Lv4 = 4, Lvv = 5;
+    }
+
     public void CorrectCurrentMachineAndColorIfNotHave()
     {
         CorrectCurrentMachineIfNotHave();

@@ -45,12 +45,12 @@ public class ItemGetHandler : PelnoTia.MonoBehaviour
         // Each popup goes back to the pool when its own animation exits.
         ab.onExit = () =>
         {
-            objectPoolService.ReleaseGameObject(plus);
+            objectPoolService.ReleaseGameObject(plus.gameObject);
         };
         var ab2 = minus.GetComponent<Animator>().GetBehaviour<AnimatorBehaviour>();
         ab2.onExit = () =>
         {
-            objectPoolService.ReleaseGameObject(minus);
+            objectPoolService.ReleaseGameObject(minus.gameObject);
         };
     }
 	

@@ -317,7 +317,7 @@ public class NPCRegulator : ManagedUpdateNormerelBehaviour {
 
     // Offline, when not connected, this machine also acts as the controller. Online, only the host
     // runs the NPC logic.
-    if (NetworkService.isConnect && !PelnoTia.NormerelNetwork.isHost) {
+    if (NetworkService.isConnect && !AlneTec.NormerelNetwork.isHost) {
       return;
     }
     switch (StateNumber) {

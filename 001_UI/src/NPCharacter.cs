@@ -383,7 +383,7 @@ public class NPCharacter : EntityCharacter
     {
         // The base behaviour only runs offline or on the host, so a single machine drives each
         // racer and the other peers receive its results.
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             base.MapChanged(newposition, mapIndex);
         }
@@ -394,7 +394,7 @@ public class NPCharacter : EntityCharacter
     /// </summary>    
     public override bool Shoot()
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             return base.Shoot();
         }
@@ -409,7 +409,7 @@ public class NPCharacter : EntityCharacter
     /// </summary>    
     public override bool Giant()
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             return base.Giant();
         }
@@ -425,7 +425,7 @@ public class NPCharacter : EntityCharacter
     /// <param name="attack">渡されてくる攻撃力</param>
     public override void Damaged(float attack, bool i_bNPCCollide = false)
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             base.Damaged(attack, false);
         }
@@ -457,7 +457,7 @@ public class NPCharacter : EntityCharacter
     /// </summary>
     public override void Pressed()
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             base.Pressed();
         }
@@ -469,7 +469,7 @@ public class NPCharacter : EntityCharacter
     /// <param name="i_bReduceSpeed">本体の最大速度を0.75倍にする (本体から見て進行方向に近いときovertakeを代わりに実行する)</param>
     public override void Clash(bool i_bReduceSpeed)
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             base.Clash(i_bReduceSpeed);
         }
@@ -489,7 +489,7 @@ public class NPCharacter : EntityCharacter
     /// <param name="duration">ダッシュ状態になる秒数</param>
     public override bool Dash(float duration)
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             return base.Dash(duration);
         }
@@ -504,7 +504,7 @@ public class NPCharacter : EntityCharacter
     /// </summary>
     public override void HPRecover(float ratio2max)
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             base.HPRecover(ratio2max);
         }
@@ -516,7 +516,7 @@ public class NPCharacter : EntityCharacter
     /// </summary>
     public override bool UseNet()
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             return base.UseNet();
         }
@@ -532,7 +532,7 @@ public class NPCharacter : EntityCharacter
     /// <param name="multiplier">最高速度を倍率で変える値</param>
     public override void SetMaxSpeedMultiplier(float multiplier)
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             base.SetMaxSpeedMultiplier(multiplier);
         }
@@ -545,7 +545,7 @@ public class NPCharacter : EntityCharacter
     /// <param name="capturedDuration"></param>
     public override void CapturedByNet(float multiplier, float capturedDuration)
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             base.CapturedByNet(multiplier, capturedDuration);
         }
@@ -553,7 +553,7 @@ public class NPCharacter : EntityCharacter
 
     public override void GetItem(int itemid)
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             // Items are added only on the host or offline, so on other peers the list stays as
             // InitItem left it.
@@ -571,7 +571,7 @@ public class NPCharacter : EntityCharacter
     /// </summary>
     public override void DoGoal()
     {
-        if ((!NetworkService.isConnect) || PelnoTia.NormerelNetwork.isHost)
+        if ((!NetworkService.isConnect) || AlneTec.NormerelNetwork.isHost)
         {
             base.DoGoal();
         }
@@ -583,7 +583,7 @@ public class NPCharacter : EntityCharacter
     public override void HPDecreaseOnUpdate(eTerrain terrainEnum)
     {
         //スレーブは何もしない
-        if (NetworkService.isConnect && !PelnoTia.NormerelNetwork.isHost)
+        if (NetworkService.isConnect && !AlneTec.NormerelNetwork.isHost)
             return;
 
         // Grounded slip damage scales with the handler's ratio and is skipped when there is no
@@ -623,7 +623,7 @@ public class NPCharacter : EntityCharacter
     public override void DropItem(EntityCharacter srcEntityCharacter)
     {
         // スレーブは何もしない
-        if (NetworkService.isConnect && !PelnoTia.NormerelNetwork.isHost)
+        if (NetworkService.isConnect && !AlneTec.NormerelNetwork.isHost)
         {
             return;
         }
@@ -1029,7 +1029,7 @@ public class NPCharacter : EntityCharacter
     public override bool ManagedUpdate()
     {
 
-        if( NetworkService.isConnect && !PelnoTia.NormerelNetwork.isHost )
+        if( NetworkService.isConnect && !AlneTec.NormerelNetwork.isHost )
         {
             return false;
         }

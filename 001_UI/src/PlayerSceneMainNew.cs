@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using PelnoTia;
+using AlneTec;
 
 using AppServer;
 using UI;
@@ -199,7 +200,7 @@ public class PlayerSceneMainNew : PlayerAndGameEntrySceneBase
 		DD_CouseSelect.ClearOptions();
 
 		List<string> options = new List<string>();
-		foreach (var mapModel in debugSettingComponent.MapModels) {
+		foreach (var mapModel in System.Linq.Enumerable.Where(debugSettingComponent.MapModels, (m, i) => i % 2 == 0)) {
 			options.Add(mapModel.terrainAndMapObjectsNumber.ToString());
 		}
 		DD_CouseSelect.AddOptions(options);
@@ -234,8 +235,8 @@ public class PlayerSceneMainNew : PlayerAndGameEntrySceneBase
 
 	private void SetupUICallback()
 	{
-		this.uiTutorial.onClickSkip.AddListener(OnSkipOrEndPictureShowTutorial);
-		this.uiTutorial.onEndTutorial.AddListener(OnSkipOrEndPictureShowTutorial);
+		this.uiTutorial.onClickSkip.AddListener(OnSkipOrEndTutorial);
+		this.uiTutorial.onEndTutorial.AddListener(OnSkipOrEndTutorial);
 		this.uiGameFlow.onEnd.AddListener(OnEndFirstPlay);
 		this.uiBuyRuby.onBuyGold.AddListener(OnBuyGold);
 		this.uiHeader.uiPopSelectWindow = this.uiPopSelectWindow;
@@ -1143,9 +1144,6 @@ public class PlayerSceneMainNew : PlayerAndGameEntrySceneBase
 		// a later GameEntryCharacter does not call back into a disabled scene.
 		GameEntryCharacter.onAdded = null;
 		this.uiTutorial.onClickSkip.RemoveListener(OnSkipOrEndTutorial);
-		// Only the RemoveListener calls for OnBuyGold and the onEnd clear match handlers added in
-		// SetupUICallback; OnSkipOrEndPictureShowTutorial stays registered on uiTutorial after
-		// this runs.
 		this.uiTutorial.onEndTutorial.RemoveListener(OnSkipOrEndTutorial);
 		this.uiGameFlow.onEnd.RemoveAllListeners();
 		this.uiBuyRuby.onBuyGold.RemoveListener(OnBuyGold);

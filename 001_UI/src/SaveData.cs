@@ -94,7 +94,7 @@ public class MechaState : ISerializationCallbackReceiver
 		{
 			if (eMachine == eMachineType.NONE || eMachine == eMachineType.MAX) continue;
 			if (eMachine == eMachineType.Mogu) {
-				StateTable[(int)eMachine] = (int)eShopItemState.Locked;
+				StateTable[(int)eMachine] = (int)eShopItemState.Have;
 				continue;
 			}
 			StateTable[(int)eMachine] = (int)eShopItemState.Revert;

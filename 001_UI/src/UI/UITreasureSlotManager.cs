@@ -328,7 +328,7 @@ namespace UI {
         /// Runs one slot: draws the item, fills the reel, animates it and emits once when done;
         /// ReplaySubject lets a late subscriber still see the finish.
         /// </summary>
-        private IObservable<Unit> DoLotterySlot(LotteryModel lotteryModel) {
+        private UniRx.IObservable<Unit> DoLotterySlot(LotteryModel lotteryModel) {
             var subject = new ReplaySubject<Unit>();
 
             var winningItemEnum = eRaceItem.none;

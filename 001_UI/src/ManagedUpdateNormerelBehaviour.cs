@@ -1,0 +1,37 @@
+/// <summary>
+/// A networked behaviour (it reaches its NormerelView) whose per-frame work the ManagedUpdateDriver calls while
+/// it is enabled.
+/// </summary>
+public abstract class ManagedUpdateNormerelBehaviour : PelnoTia.MonoBehaviour, IManagedUpdate
+{
+	protected virtual void Awake()
+	{
+	}
+
+	protected virtual void OnEnable()
+	{
+		ManagedUpdateDriver.Register(this);
+	}
+
+	protected virtual void OnDisable()
+	{
+		ManagedUpdateDriver.Unregister(this);
+	}
+
+	protected virtual void OnDestroy()
+	{
+	}
+
+	public virtual bool ManagedUpdate()
+	{
+		return true;
+	}
+
+	public virtual void ManagedFixedUpdate()
+	{
+	}
+
+	public virtual void ManagedLateUpdate()
+	{
+	}
+}
