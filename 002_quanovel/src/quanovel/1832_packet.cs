@@ -14,6 +14,7 @@ namespace quanovel
                 var size = buffer.ReadUInt32();
                 
                 data = new SpanBuffer(buffer.Slice(buffer.GetReadPos(), (int)size), (int)size, 0);
+                buffer.ReadNext((int)size);
             }
         }
 

@@ -32,7 +32,7 @@ namespace quanovel.STREAM
 
             //  UTF8文字列の取得と読み進め
             byte[] raw = buffer.GetData().Raw();
-            long read_pos = (long)buffer.GetReadPos();
+            long read_pos = (long)buffer.GetData().ByteOffset + buffer.GetReadPos();
             // Bounds check before reading. An out-of-range length yields an empty string and
             // leaves the read position after the length field.
             if (raw == null || read_pos < 0 || read_pos > raw.Length || (long)text_size > raw.Length - read_pos)

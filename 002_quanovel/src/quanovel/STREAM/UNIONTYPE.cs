@@ -127,5 +127,18 @@ namespace quanovel.STREAM
 
         /// <summary>Object型（以下に定義されていない型を拡張定義可能）</summary>
         UNIONTYPE_OBJECT = 255,
+
+        kBool = UNIONTYPE_BOOL,
+        kInt8 = UNIONTYPE_INT8,
+        kChar = UNIONTYPE_CHAR,
+        kInt16 = UNIONTYPE_INT16,
+        kInt32 = UNIONTYPE_INT32,
+        kInt64 = UNIONTYPE_INT64,
+        kUInt8 = UNIONTYPE_UINT8,
+        kUInt16 = UNIONTYPE_UINT16,
+        kUInt32 = UNIONTYPE_UINT32,
+        kUInt64 = UNIONTYPE_UINT64,
+        kFloat = UNIONTYPE_FLOAT,
+        kDouble = UNIONTYPE_DOUBLE,
     }
 }
