@@ -3,7 +3,8 @@ namespace A
     using PelnoTia;
     using mrs;
     using quanovel;
-    using Mrs;
+    using static Mrs;
+    using Definitions = PelnoTia.Definitions;
     using quanovel.STREAM;
     using quanovel.STREAM.Extensions;
     using System;
@@ -904,7 +905,7 @@ namespace A
                 {
                     // Unreliable requests skip the caches: they are sent immediately and returned
                     // to the manager in the same call.
-                    QuanovelClientSessionToRoomServer.Send_Room_RPC(encrypt, useJson, ref evParameter);
+                    QuanovelClientSessionToRoomServer.Send_Room_RPC(false, encrypt, ref evParameter);
                     RoomRPCRequestManager.Delete(ref evParameter);
                 }
             }
@@ -961,7 +962,7 @@ namespace A
                 }
                 else
                 {
-                    QuanovelClientSessionToRoomServer.Send_Room_RPC(encrypt, useJson, ref evParameter);
+                    QuanovelClientSessionToRoomServer.Send_Room_RPC(false, encrypt, ref evParameter);
                     RoomRPCRequestManager.Delete(ref evParameter);
                 }
             }
@@ -1018,7 +1019,7 @@ namespace A
                 }
                 else
                 {
-                    QuanovelClientSessionToRoomServer.Send_Room_RPC(encrypt, useJson, ref evParameter);
+                    QuanovelClientSessionToRoomServer.Send_Room_RPC(false, encrypt, ref evParameter);
                     RoomRPCRequestManager.Delete(ref evParameter);
                 }
             }
@@ -1050,13 +1051,14 @@ namespace A
             {
                 if ((totalSize + reqCache[i].Size()) > global::A.i.A().RpcSendLimitBytesPerFrame)
                 {
+                    int sentCount = this.sendQueue.Count;
                     RoomRPCBufferRequest bufferRequest = new RoomRPCBufferRequest(this.sendQueue);
-                    QuanovelClientSessionToRoomServer.Send_Room_RPCBuffer(encrypt, useJson, ref bufferRequest);
+                    QuanovelClientSessionToRoomServer.Send_Room_RPCBuffer(true, encrypt, ref bufferRequest);
                     bufferRequest.Dispose();
                     // The first sendQueue.Count entries of reqCache are the ones just queued,
                     // because requests are queued from index 0 in order. Freeing them from the
                     // back keeps the remaining indices valid while RemoveAt shifts the list.
-                    for (int j = this.sendQueue.Count - 1; j >= 0; j--)
+                    for (int j = sentCount - 1; j >= 0; j--)
                     {
                         RoomRPCRequest req = reqCache[j];
                         RoomRPCRequestManager.Delete(ref req);
@@ -1069,10 +1071,11 @@ namespace A
                 // 255 per batch matches the 0xff capacity given to sendQueue in e().
                 if (this.sendQueue.Count >= 0xff)
                 {
+                    int sentCount = this.sendQueue.Count;
                     RoomRPCBufferRequest bufferRequest = new RoomRPCBufferRequest(this.sendQueue);
-                    QuanovelClientSessionToRoomServer.Send_Room_RPCBuffer(encrypt, useJson, ref bufferRequest);
+                    QuanovelClientSessionToRoomServer.Send_Room_RPCBuffer(true, encrypt, ref bufferRequest);
                     bufferRequest.Dispose();
-                    for (int k = this.sendQueue.Count - 1; k >= 0; k--)
+                    for (int k = sentCount - 1; k >= 0; k--)
                     {
                         RoomRPCRequest req = reqCache[k];
                         RoomRPCRequestManager.Delete(ref req);
@@ -1084,7 +1087,7 @@ namespace A
             if (this.sendQueue.Count > 0)
             {
                 RoomRPCBufferRequest bufferRequest = new RoomRPCBufferRequest(this.sendQueue);
-                QuanovelClientSessionToRoomServer.Send_Room_RPCBuffer(encrypt, useJson, ref bufferRequest);
+                QuanovelClientSessionToRoomServer.Send_Room_RPCBuffer(true, encrypt, ref bufferRequest);
                 bufferRequest.Dispose();
             }
             // Reached only when every cached request fit. All of them are returned to
@@ -1617,7 +1620,7 @@ namespace A
             }
             else
             {
-                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.k() + A((short) response.result) + Private.PrivateClass.L() + response.msg.text, new object[0]);
+                quanovel.QuanovelLogger.MRSEXT_LOG_ERR("{0}", new object[] { Private.PrivateClass.k() + A((short) response.result) + Private.PrivateClass.L() + response.msg.text });
                 // -3010 is reported as MaxConnectionReached; any other failure is reported as
                 // DisconnectByServer. Neither path changes peerState.
                 if (response.result == -3010)
@@ -1844,11 +1847,11 @@ namespace A
                 // failure.
                 if ((short) response.result == -3017)
                 {
-                    quanovel.QuanovelLogger.MRSEXT_LOG_WARNING(Private.PrivateClass.n() + A((short) response.result) + Private.PrivateClass.L() + response.msg.text, new object[0]);
+                    quanovel.QuanovelLogger.MRSEXT_LOG_WARNING("{0}", new object[] { Private.PrivateClass.n() + A((short) response.result) + Private.PrivateClass.L() + response.msg.text });
                 }
                 else
                 {
-                    quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.n() + A((short) response.result) + Private.PrivateClass.L() + response.msg.text, new object[0]);
+                    quanovel.QuanovelLogger.MRSEXT_LOG_ERR("{0}", new object[] { Private.PrivateClass.n() + A((short) response.result) + Private.PrivateClass.L() + response.msg.text });
                 }
                 this.A((byte) 0xe1, (short) response.result);
             }

@@ -7,10 +7,12 @@ namespace A
     using System.Collections;
     using System.Collections.Generic;
     using System.Text;
+    using UnityEngine;
 
     /// <summary>
     /// The value codec: an object travels as a Union {u8 UNIONTYPE, u32 length, body}. Bodies are
-    /// little-endian; bool, sbyte, byte and char take one byte; a string is its UTF-8 bytes; an
+    /// little-endian; bool, sbyte, byte and char take one byte; a string is its UTF-8 bytes; vectors
+    /// and quaternions are their floats; a NormerelPlayer is its ID, read back as the room's player; an
     /// object[] or a typed array is an i32 count and one Union per element; a Hashtable and any
     /// other dictionary go through HashtablePack and DictionaryPack. A type with no code travels
     /// as UNIONTYPE_NULL.
@@ -107,6 +109,26 @@ namespace A
                 case TypeCode.Double: body.WriteUInt64(BitConverter.DoubleToUInt64Bits((double)value)); return (byte)UNIONTYPE.UNIONTYPE_DOUBLE;
                 case TypeCode.String: body.Write(Encoding.UTF8.GetBytes((string)value)); return (byte)UNIONTYPE.UNIONTYPE_STRING;
             }
+            if (value is Vector2 v2)
+            {
+                WriteFloats(body, v2.x, v2.y);
+                return (byte)UNIONTYPE.UNIONTYPE_VECTOR2;
+            }
+            if (value is Vector3 v3)
+            {
+                WriteFloats(body, v3.x, v3.y, v3.z);
+                return (byte)UNIONTYPE.UNIONTYPE_VECTOR3;
+            }
+            if (value is Quaternion q)
+            {
+                WriteFloats(body, q.x, q.y, q.z, q.w);
+                return (byte)UNIONTYPE.UNIONTYPE_QUATERNION;
+            }
+            if (value is PelnoTia.NormerelPlayer player)
+            {
+                body.WriteInt32(player.ID);
+                return (byte)UNIONTYPE.UNIONTYPE_NORMEREL_PLAYER;
+            }
             if (value is Hashtable table)
             {
                 using (mrs.Buffer packed = HashtablePack.Pack(table))
@@ -140,6 +162,14 @@ namespace A
             return (byte)UNIONTYPE.UNIONTYPE_NULL;
         }
 
+        static void WriteFloats(mrs.Buffer body, params float[] values)
+        {
+            foreach (float value in values)
+            {
+                body.WriteUInt32(BitConverter.SingleToUInt32Bits(value));
+            }
+        }
+
         /// <summary>Reads one value of the given type from its body.</summary>
         internal static object Decode(byte type, ref SpanBuffer body)
         {
@@ -162,6 +192,10 @@ namespace A
                     MrsSpan text = body.GetData();
                     return Encoding.UTF8.GetString(text.Raw(), text.ByteOffset, text.Length);
                 }
+                case UNIONTYPE.UNIONTYPE_VECTOR2: return new Vector2(body.ReadFloat(), body.ReadFloat());
+                case UNIONTYPE.UNIONTYPE_VECTOR3: return new Vector3(body.ReadFloat(), body.ReadFloat(), body.ReadFloat());
+                case UNIONTYPE.UNIONTYPE_QUATERNION: return new Quaternion(body.ReadFloat(), body.ReadFloat(), body.ReadFloat(), body.ReadFloat());
+                case UNIONTYPE.UNIONTYPE_NORMEREL_PLAYER: return F.K == null ? null : F.K.E(body.ReadInt32());
                 case UNIONTYPE.UNIONTYPE_HASH_TABLE: return HashtablePack.Unpack(ref body);
                 case UNIONTYPE.UNIONTYPE_HASH: return DictionaryPack.Unpack(ref body);
             }

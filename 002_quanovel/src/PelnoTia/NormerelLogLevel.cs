@@ -12,6 +12,12 @@ namespace PelnoTia
         Informational,
 
         /// <summary>全部の情報を吐く&apos;全部の情報を吐く</summary>
-        Full
+        Full,
+
+        /// <summary>No notices.</summary>
+        None,
+
+        /// <summary>Fewer notices.</summary>
+        Quiet
     }
 }

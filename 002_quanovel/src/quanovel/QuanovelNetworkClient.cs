@@ -1,0 +1,27 @@
+using PelnoTia;
+using quanovel.STREAM;
+
+namespace quanovel
+{
+    /// <summary>
+    /// A.L under the names that the resolver and room link classes call.
+    /// </summary>
+    internal abstract class QuanovelNetworkClient : A.L
+    {
+        public void OnResolveAddressResponse(ref ResolverResolveAddressResponse response) { A(ref response); }
+        public void OnPeerConnectionHardLimitOver() { F(); }
+        public virtual void SetJoinRejectDetails(DisconnectCause cause) { A(cause); }
+        public void OnRoomServerKeyExchanged() { G(); }
+        public void OnSelfDisconnect() { g(); }
+        public void OnResetLobbyView() { g(); }
+        public virtual void OnResponsePlayerLogin(ref RoomLoginPlayerResponse response) { A(ref response); }
+        public void OnResponseJoinedPlayer(ref RoomJoinedPlayerResponse response) { A(ref response); }
+        public void OnResponseLeftPlayer(ref RoomLeftPlayerResponse response) { A(ref response); }
+        public void OnResponseUpdateHostId(ref RoomUpdateHostIdResponse response) { A(ref response); }
+        public void OnResponseRPC(ref RoomRPCResponse response) { A(ref response); }
+        public void OnResponseRPCBuffer(ref RoomRPCBufferResponse response) { A(ref response); }
+        public void OnRoomServerInstantiateSceneObjectRequest(ref RoomServerSVC_InstantiateSceneObjectRequest request) { A(ref request); }
+        public void OnRoomServerDestroySceneObjectRequest(ref RoomServerSVC_DestroySceneObjectRequest request) { A(ref request); }
+        public void OnRoomServerRPCRequest(ref RoomServerSVC_RPCRequest request) { A(ref request); }
+    }
+}
