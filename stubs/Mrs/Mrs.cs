@@ -198,15 +198,8 @@ public static class Mrs
             byte[] payload;
             while (conn.link.Read(out options, out payloadType, out seqnum, out payload))
             {
-                if (payloadType == MrsRecordLink.KEY_EXCHANGE)
-                {
-                    if (conn.link.AcceptKeyExchange(payload))
-                    {
-                        Enqueue(conn, new Event { kind = EventKind.KeyExchange });
-                    }
-                    continue;
-                }
-                Enqueue(conn, new Event { kind = EventKind.Record, seqnum = seqnum, options = options, payloadType = payloadType, payload = payload });
+                bool keyed = payloadType == MrsRecordLink.KEY_EXCHANGE;
+                Enqueue(conn, new Event { kind = keyed ? EventKind.KeyExchange : EventKind.Record, seqnum = seqnum, options = options, payloadType = payloadType, payload = keyed ? null : payload });
             }
             Enqueue(conn, new Event { kind = EventKind.Disconnect });
         }
@@ -282,35 +275,24 @@ public static class Mrs
         }
     }
 
-    public static void mrs_set_connect_callback(IntPtr connection, MrsConnectCallback callback)
+    static void With(IntPtr connection, Action<Connection> action)
     {
         Connection conn = Find(connection);
-        if (conn != null) conn.onConnect = callback;
+        if (conn != null)
+        {
+            action(conn);
+        }
     }
 
-    public static void mrs_set_disconnect_callback(IntPtr connection, MrsDisconnectCallback callback)
-    {
-        Connection conn = Find(connection);
-        if (conn != null) conn.onDisconnect = callback;
-    }
-
-    public static void mrs_set_error_callback(IntPtr connection, MrsErrorCallback callback)
-    {
-        Connection conn = Find(connection);
-        if (conn != null) conn.onError = callback;
-    }
-
-    public static void mrs_set_read_record_callback(IntPtr connection, MrsReadRecordCallback callback)
-    {
-        Connection conn = Find(connection);
-        if (conn != null) conn.onRead = callback;
-    }
+    public static void mrs_set_connect_callback(IntPtr connection, MrsConnectCallback callback) { With(connection, c => c.onConnect = callback); }
+    public static void mrs_set_disconnect_callback(IntPtr connection, MrsDisconnectCallback callback) { With(connection, c => c.onDisconnect = callback); }
+    public static void mrs_set_error_callback(IntPtr connection, MrsErrorCallback callback) { With(connection, c => c.onError = callback); }
+    public static void mrs_set_read_record_callback(IntPtr connection, MrsReadRecordCallback callback) { With(connection, c => c.onRead = callback); }
 
     /// <summary>At most this many payload bytes are delivered per mrs_update (at least one record).</summary>
     public static void mrs_connection_set_readbuf_max_size(IntPtr connection, uint size)
     {
-        Connection conn = Find(connection);
-        if (conn != null) conn.readbufMaxSize = size;
+        With(connection, c => c.readbufMaxSize = size);
     }
 
     /// <summary>The cipher comes from the key exchange; this is only a token.</summary>

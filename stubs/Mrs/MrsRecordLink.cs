@@ -41,7 +41,7 @@ public sealed class MrsRecordLink : IDisposable
     /// Takes the peer's public key from a KEY_EXCHANGE record, answering with this side's key
     /// first if it has not sent it. Returns true when this side started the exchange.
     /// </summary>
-    public bool AcceptKeyExchange(byte[] peerKey)
+    bool AcceptKeyExchange(byte[] peerKey)
     {
         bool started = m_keySent;
         if (!m_keySent)
@@ -95,10 +95,24 @@ public sealed class MrsRecordLink : IDisposable
     }
 
     /// <summary>
-    /// Blocks for the next record and returns it decrypted; false at the end of the stream.
-    /// Throws InvalidDataException on a malformed record.
+    /// Blocks for the next record and returns it decrypted; false at the end of the stream. A key
+    /// exchange record is answered and taken here; it is returned (as KEY_EXCHANGE) only to the
+    /// side that started the exchange, once the link is keyed. Throws InvalidDataException on a
+    /// malformed record.
     /// </summary>
     public bool Read(out ushort options, out ushort payloadType, out uint seqnum, out byte[] payload)
+    {
+        while (ReadRecord(out options, out payloadType, out seqnum, out payload))
+        {
+            if (payloadType != KEY_EXCHANGE || AcceptKeyExchange(payload))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    bool ReadRecord(out ushort options, out ushort payloadType, out uint seqnum, out byte[] payload)
     {
         options = payloadType = 0;
         seqnum = 0;

@@ -139,6 +139,18 @@ namespace QuanovelServer
                     Send(peer, response.payloadType, response.Pack);
                     break;
                 }
+                case 2041:
+                {
+                    MasterUpdatePlayerNameRequest update = new MasterUpdatePlayerNameRequest();
+                    if (!update.Unpack(ref request)) return;
+                    peer.name = update.playerName.text;
+                    MasterUpdatePlayerNameResponse response = new MasterUpdatePlayerNameResponse(peer.member == null ? 0 : peer.member.id, ref update.playerName);
+                    foreach (Peer target in peer.member == null ? new[] { peer } : peer.member.room.members.Select(m => m.proxy))
+                    {
+                        Send(target, response.payloadType, response.Pack);
+                    }
+                    break;
+                }
                 default:
                     if (peer.member != null)
                     {
@@ -148,7 +160,7 @@ namespace QuanovelServer
             }
         }
 
-        /// <summary>Room and player updates: applied, then answered to every member, the sender included.</summary>
+        /// <summary>Room and player parameter updates: applied, then answered to every member, the sender included.</summary>
         void OnRoomUpdate(Member member, ushort payloadType, mrs.Buffer request)
         {
             Room room = member.room;
@@ -202,14 +214,6 @@ namespace QuanovelServer
                     KeyValue[] changed = update.playerParameters;
                     ushort changedLen = update.playerParametersLen;
                     answer = new MasterRoomUpdatePlayerParametersResponse(member.id, ref changed, ref changedLen).Pack;
-                    break;
-                }
-                case 2041:
-                {
-                    MasterUpdatePlayerNameRequest update = new MasterUpdatePlayerNameRequest();
-                    if (!update.Unpack(ref request)) return;
-                    member.proxy.name = update.playerName.text;
-                    answer = new MasterUpdatePlayerNameResponse(member.id, ref update.playerName).Pack;
                     break;
                 }
                 default:

@@ -155,11 +155,6 @@ namespace QuanovelServer
                 byte[] payload;
                 while (peer.link.Read(out options, out payloadType, out seqnum, out payload))
                 {
-                    if (payloadType == MrsRecordLink.KEY_EXCHANGE)
-                    {
-                        peer.link.AcceptKeyExchange(payload);
-                        continue;
-                    }
                     lock (m_gate)
                     {
                         mrs.Buffer request = new mrs.Buffer(payload);
@@ -176,7 +171,7 @@ namespace QuanovelServer
             {
                 if (!m_disposed && !(e is System.IO.IOException))
                 {
-                    Console.WriteLine("[quanovel server] " + peer.role + ": " + e);
+                    Console.WriteLine("[quanovel server] " + peer.role + ": " + (e is System.IO.InvalidDataException ? e.Message : e.ToString()));
                 }
             }
             lock (m_gate)

@@ -1055,7 +1055,7 @@ namespace A
                     RoomRPCBufferRequest bufferRequest = new RoomRPCBufferRequest(this.sendQueue);
                     QuanovelClientSessionToRoomServer.Send_Room_RPCBuffer(true, encrypt, ref bufferRequest);
                     bufferRequest.Dispose();
-                    // The first sendQueue.Count entries of reqCache are the ones just queued,
+                    // The first sentCount entries of reqCache are the ones just queued,
                     // because requests are queued from index 0 in order. Freeing them from the
                     // back keeps the remaining indices valid while RemoveAt shifts the list.
                     for (int j = sentCount - 1; j >= 0; j--)

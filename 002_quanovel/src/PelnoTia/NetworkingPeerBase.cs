@@ -183,45 +183,33 @@ namespace PelnoTia
 
         internal bool CreateRoom(string roomName, byte maxPlayers, bool isVisible, bool isOpen, Hashtable customRoomParameters, string[] customLobbyParameters)
         {
-            if (_inRoom)
-            {
-                return false;
-            }
-            m_requestFailureCode = 0xe3;
-            A(roomName, maxPlayers, isVisible, isOpen, NormerelNetwork.lobby, customRoomParameters, customLobbyParameters);
-            return true;
+            return RoomRequest(0xe3, () => A(roomName, maxPlayers, isVisible, isOpen, NormerelNetwork.lobby, customRoomParameters, customLobbyParameters));
         }
 
         internal bool JoinRoom(string roomName)
         {
-            if (_inRoom)
-            {
-                return false;
-            }
-            m_requestFailureCode = 0xe2;
-            A(roomName);
-            return true;
+            return RoomRequest(0xe2, () => A(roomName));
         }
 
         internal bool JoinOrCreateRoom(string roomName, byte maxPlayers, bool isVisible, bool isOpen, Hashtable customRoomParameters, string[] customLobbyParameters)
         {
-            if (_inRoom)
-            {
-                return false;
-            }
-            m_requestFailureCode = 0xe2;
-            a(roomName, maxPlayers, isVisible, isOpen, NormerelNetwork.lobby, customRoomParameters, customLobbyParameters);
-            return true;
+            return RoomRequest(0xe2, () => a(roomName, maxPlayers, isVisible, isOpen, NormerelNetwork.lobby, customRoomParameters, customLobbyParameters));
         }
 
         internal bool JoinRandomRoom(Hashtable expectedCustomRoomParameters, byte expectedMaxPlayers)
+        {
+            return RoomRequest(0xe1, () => A(expectedMaxPlayers, MatchmakingMode.FillRoom, NormerelNetwork.lobby, null, expectedCustomRoomParameters));
+        }
+
+        /// <summary>Sends a room request outside a room; failureCode names its failure should the relay fail.</summary>
+        private bool RoomRequest(byte failureCode, System.Action send)
         {
             if (_inRoom)
             {
                 return false;
             }
-            m_requestFailureCode = 0xe1;
-            A(expectedMaxPlayers, MatchmakingMode.FillRoom, NormerelNetwork.lobby, null, expectedCustomRoomParameters);
+            m_requestFailureCode = failureCode;
+            send();
             return true;
         }
 

@@ -5,31 +5,11 @@ namespace quanovel.STREAM {
 	/// their Size() extensions and the classes beside them; fixed arrays hold the limits of
 	/// MAX_LIMIT, and only the first ...Len entries are sent.
 	/// </summary>
-	public class MasterRoomForceJoinResponse {
-		public int		result;
-		public AddressInfo		roomAddressInfo;
-		public UInt64		roomUid;
-		public MasterRoomForceJoinResponse() {
-			this.result = 0;
-			this.roomAddressInfo = new AddressInfo();
-			this.roomUid = 0;
-		}
-		public ushort payloadType {
+	public class MasterRoomForceJoinResponse : MasterRoomAddressResponse {
+		public override ushort payloadType {
 			get {
 				return 2016;
 			}
-		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			if (!buffer.WriteInt32(this.result)) return false;
-			if (!this.roomAddressInfo.Pack(ref buffer)) return false;
-			if (!buffer.WriteUInt64(this.roomUid)) return false;
-			return true;
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			this.result = buffer.ReadInt32();
-			if (!this.roomAddressInfo.Unpack(ref buffer)) return false;
-			this.roomUid = buffer.ReadUInt64();
-			return true;
 		}
 	}
 	public class MasterRoomJoinRequest {
@@ -72,31 +52,11 @@ namespace quanovel.STREAM {
 			return true;
 		}
 	}
-	public class MasterRoomJoinResponse {
-		public int		result;
-		public AddressInfo		roomAddressInfo;
-		public UInt64		roomUid;
-		public MasterRoomJoinResponse() {
-			this.result = 0;
-			this.roomAddressInfo = new AddressInfo();
-			this.roomUid = 0;
-		}
-		public ushort payloadType {
+	public class MasterRoomJoinResponse : MasterRoomAddressResponse {
+		public override ushort payloadType {
 			get {
 				return 2018;
 			}
-		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			if (!buffer.WriteInt32(this.result)) return false;
-			if (!this.roomAddressInfo.Pack(ref buffer)) return false;
-			if (!buffer.WriteUInt64(this.roomUid)) return false;
-			return true;
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			this.result = buffer.ReadInt32();
-			if (!this.roomAddressInfo.Unpack(ref buffer)) return false;
-			this.roomUid = buffer.ReadUInt64();
-			return true;
 		}
 	}
 	/// <summary>
@@ -239,182 +199,80 @@ namespace quanovel.STREAM {
 			return true;
 		}
 	}
-	public class MasterRoomUpdateMaxPlayersRequest {
-		public byte		maxPlayers;
-		public ushort payloadType {
+	public class MasterRoomUpdateMaxPlayersRequest : MasterRoomByteMessage {
+		public byte		maxPlayers { get { return this.value; } set { this.value = value; } }
+		public override ushort payloadType {
 			get {
 				return 2023;
 			}
 		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			return buffer.WriteUInt8(this.maxPlayers);
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			this.maxPlayers = buffer.ReadUInt8();
-			return true;
-		}
 	}
-	public class MasterRoomUpdateMaxPlayersResponse {
-		public byte		maxPlayers;
-		public ushort payloadType {
+	public class MasterRoomUpdateMaxPlayersResponse : MasterRoomByteMessage {
+		public byte		maxPlayers { get { return this.value; } set { this.value = value; } }
+		public override ushort payloadType {
 			get {
 				return 2024;
 			}
 		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			return buffer.WriteUInt8(this.maxPlayers);
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			this.maxPlayers = buffer.ReadUInt8();
-			return true;
-		}
 	}
-	public class MasterRoomUpdateIsVisibleRequest {
-		public byte		isVisible;
-		public ushort payloadType {
+	public class MasterRoomUpdateIsVisibleRequest : MasterRoomByteMessage {
+		public byte		isVisible { get { return this.value; } set { this.value = value; } }
+		public override ushort payloadType {
 			get {
 				return 2025;
 			}
 		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			return buffer.WriteUInt8(this.isVisible);
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			this.isVisible = buffer.ReadUInt8();
-			return true;
-		}
 	}
-	public class MasterRoomUpdateIsVisibleResponse {
-		public byte		isVisible;
-		public ushort payloadType {
+	public class MasterRoomUpdateIsVisibleResponse : MasterRoomByteMessage {
+		public byte		isVisible { get { return this.value; } set { this.value = value; } }
+		public override ushort payloadType {
 			get {
 				return 2026;
 			}
 		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			return buffer.WriteUInt8(this.isVisible);
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			this.isVisible = buffer.ReadUInt8();
-			return true;
-		}
 	}
-	public class MasterRoomUpdateIsOpenRequest {
-		public byte		isOpen;
-		public ushort payloadType {
+	public class MasterRoomUpdateIsOpenRequest : MasterRoomByteMessage {
+		public byte		isOpen { get { return this.value; } set { this.value = value; } }
+		public override ushort payloadType {
 			get {
 				return 2027;
 			}
 		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			return buffer.WriteUInt8(this.isOpen);
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			this.isOpen = buffer.ReadUInt8();
-			return true;
-		}
 	}
-	public class MasterRoomUpdateIsOpenResponse {
-		public byte		isOpen;
-		public ushort payloadType {
+	public class MasterRoomUpdateIsOpenResponse : MasterRoomByteMessage {
+		public byte		isOpen { get { return this.value; } set { this.value = value; } }
+		public override ushort payloadType {
 			get {
 				return 2028;
 			}
 		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			return buffer.WriteUInt8(this.isOpen);
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			this.isOpen = buffer.ReadUInt8();
-			return true;
-		}
 	}
-	public class MasterRoomUpdateRoomParametersRequest {
-		public KeyValue[]		roomParameters;
-		public ushort		roomParametersLen;
-		public MasterRoomUpdateRoomParametersRequest() {
-			this.roomParameters = new KeyValue[15];
-			for (ushort i = 0; i < 15; i++) {
-				this.roomParameters[i] = new KeyValue();
-			}
-			this.roomParametersLen = 0;
-		}
-		public ushort payloadType {
+	public class MasterRoomUpdateRoomParametersRequest : MasterRoomParametersMessage {
+		public override ushort payloadType {
 			get {
 				return 2029;
 			}
 		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			return KeyValueList.Pack(ref buffer, this.roomParameters, this.roomParametersLen, 15);
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			return KeyValueList.Unpack(ref buffer, this.roomParameters, out this.roomParametersLen, 15);
-		}
 	}
-	public class MasterRoomUpdateRoomParametersResponse {
-		public KeyValue[]		roomParameters;
-		public ushort		roomParametersLen;
-		public MasterRoomUpdateRoomParametersResponse() {
-			this.roomParameters = new KeyValue[15];
-			for (ushort i = 0; i < 15; i++) {
-				this.roomParameters[i] = new KeyValue();
-			}
-			this.roomParametersLen = 0;
-		}
-		public ushort payloadType {
+	public class MasterRoomUpdateRoomParametersResponse : MasterRoomParametersMessage {
+		public override ushort payloadType {
 			get {
 				return 2030;
 			}
 		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			return KeyValueList.Pack(ref buffer, this.roomParameters, this.roomParametersLen, 15);
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			return KeyValueList.Unpack(ref buffer, this.roomParameters, out this.roomParametersLen, 15);
-		}
 	}
-	public class MasterRoomUpdateLobbyParametersRequest {
-		public Text[]		lobbyParameters;
-		public ushort		lobbyParametersLen;
-		public MasterRoomUpdateLobbyParametersRequest() {
-			this.lobbyParameters = new Text[15];
-			for (ushort i = 0; i < 15; i++) {
-				this.lobbyParameters[i] = new Text();
-			}
-			this.lobbyParametersLen = 0;
-		}
-		public ushort payloadType {
+	public class MasterRoomUpdateLobbyParametersRequest : MasterLobbyParametersMessage {
+		public override ushort payloadType {
 			get {
 				return 2031;
 			}
 		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			return KeyValueList.Pack(ref buffer, this.lobbyParameters, this.lobbyParametersLen);
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			return KeyValueList.Unpack(ref buffer, this.lobbyParameters, out this.lobbyParametersLen);
-		}
 	}
-	public class MasterRoomUpdateLobbyParametersResponse {
-		public Text[]		lobbyParameters;
-		public ushort		lobbyParametersLen;
-		public MasterRoomUpdateLobbyParametersResponse() {
-			this.lobbyParameters = new Text[15];
-			for (ushort i = 0; i < 15; i++) {
-				this.lobbyParameters[i] = new Text();
-			}
-			this.lobbyParametersLen = 0;
-		}
-		public ushort payloadType {
+	public class MasterRoomUpdateLobbyParametersResponse : MasterLobbyParametersMessage {
+		public override ushort payloadType {
 			get {
 				return 2032;
 			}
-		}
-		public bool Pack(ref mrs.Buffer buffer) {
-			return KeyValueList.Pack(ref buffer, this.lobbyParameters, this.lobbyParametersLen);
-		}
-		public bool Unpack(ref mrs.Buffer buffer) {
-			return KeyValueList.Unpack(ref buffer, this.lobbyParameters, out this.lobbyParametersLen);
 		}
 	}
 	/// <summary>
@@ -444,38 +302,103 @@ namespace quanovel.STREAM {
 		}
 	}
 	/// <summary>
-	/// A UInt16 count and that many entries, shared by the parameter updates above.
+	/// The answer to a room request: the result, then the room relay's address and the room's uid.
 	/// </summary>
-	static class KeyValueList {
-		public static bool Pack(ref mrs.Buffer buffer, KeyValue[] entries, ushort len, ushort max) {
-			if (len > max) return false;
-			if (!buffer.WriteUInt16(len)) return false;
-			for (ushort i = 0; i < len; i++) {
-				if (!entries[i].Pack(ref buffer)) return false;
+	public abstract class MasterRoomAddressResponse {
+		public int		result;
+		public AddressInfo		roomAddressInfo;
+		public UInt64		roomUid;
+		protected MasterRoomAddressResponse() {
+			this.result = 0;
+			this.roomAddressInfo = new AddressInfo();
+			this.roomUid = 0;
+		}
+		public abstract ushort payloadType { get; }
+		public bool Pack(ref mrs.Buffer buffer) {
+			if (!buffer.WriteInt32(this.result)) return false;
+			if (!this.roomAddressInfo.Pack(ref buffer)) return false;
+			if (!buffer.WriteUInt64(this.roomUid)) return false;
+			return true;
+		}
+		public bool Unpack(ref mrs.Buffer buffer) {
+			this.result = buffer.ReadInt32();
+			if (!this.roomAddressInfo.Unpack(ref buffer)) return false;
+			this.roomUid = buffer.ReadUInt64();
+			return true;
+		}
+	}
+	/// <summary>
+	/// A room update of one byte (max players, visible, open).
+	/// </summary>
+	public abstract class MasterRoomByteMessage {
+		protected byte		value;
+		public abstract ushort payloadType { get; }
+		public bool Pack(ref mrs.Buffer buffer) {
+			return buffer.WriteUInt8(this.value);
+		}
+		public bool Unpack(ref mrs.Buffer buffer) {
+			this.value = buffer.ReadUInt8();
+			return true;
+		}
+	}
+	/// <summary>
+	/// Room parameters: a UInt16 count and at most 15 entries.
+	/// </summary>
+	public abstract class MasterRoomParametersMessage {
+		public KeyValue[]		roomParameters;
+		public ushort		roomParametersLen;
+		protected MasterRoomParametersMessage() {
+			this.roomParameters = new KeyValue[15];
+			for (ushort i = 0; i < 15; i++) {
+				this.roomParameters[i] = new KeyValue();
+			}
+			this.roomParametersLen = 0;
+		}
+		public abstract ushort payloadType { get; }
+		public bool Pack(ref mrs.Buffer buffer) {
+			if (this.roomParametersLen > 15) return false;
+			if (!buffer.WriteUInt16(this.roomParametersLen)) return false;
+			for (ushort i = 0; i < this.roomParametersLen; i++) {
+				if (!this.roomParameters[i].Pack(ref buffer)) return false;
 			}
 			return true;
 		}
-		public static bool Unpack(ref mrs.Buffer buffer, KeyValue[] entries, out ushort len, ushort max) {
-			len = buffer.ReadUInt16();
-			if (len > max) return false;
-			for (ushort i = 0; i < len; i++) {
-				if (!entries[i].Unpack(ref buffer)) return false;
+		public bool Unpack(ref mrs.Buffer buffer) {
+			this.roomParametersLen = buffer.ReadUInt16();
+			if (this.roomParametersLen > 15) return false;
+			for (ushort i = 0; i < this.roomParametersLen; i++) {
+				if (!this.roomParameters[i].Unpack(ref buffer)) return false;
 			}
 			return true;
 		}
-		public static bool Pack(ref mrs.Buffer buffer, Text[] entries, ushort len) {
-			if (len > 15) return false;
-			if (!buffer.WriteUInt16(len)) return false;
-			for (ushort i = 0; i < len; i++) {
-				if (!entries[i].Pack(ref buffer)) return false;
+	}
+	/// <summary>
+	/// Lobby parameters: a UInt16 count and at most 15 texts.
+	/// </summary>
+	public abstract class MasterLobbyParametersMessage {
+		public Text[]		lobbyParameters;
+		public ushort		lobbyParametersLen;
+		protected MasterLobbyParametersMessage() {
+			this.lobbyParameters = new Text[15];
+			for (ushort i = 0; i < 15; i++) {
+				this.lobbyParameters[i] = new Text();
+			}
+			this.lobbyParametersLen = 0;
+		}
+		public abstract ushort payloadType { get; }
+		public bool Pack(ref mrs.Buffer buffer) {
+			if (this.lobbyParametersLen > 15) return false;
+			if (!buffer.WriteUInt16(this.lobbyParametersLen)) return false;
+			for (ushort i = 0; i < this.lobbyParametersLen; i++) {
+				if (!this.lobbyParameters[i].Pack(ref buffer)) return false;
 			}
 			return true;
 		}
-		public static bool Unpack(ref mrs.Buffer buffer, Text[] entries, out ushort len) {
-			len = buffer.ReadUInt16();
-			if (len > 15) return false;
-			for (ushort i = 0; i < len; i++) {
-				if (!entries[i].Unpack(ref buffer)) return false;
+		public bool Unpack(ref mrs.Buffer buffer) {
+			this.lobbyParametersLen = buffer.ReadUInt16();
+			if (this.lobbyParametersLen > 15) return false;
+			for (ushort i = 0; i < this.lobbyParametersLen; i++) {
+				if (!this.lobbyParameters[i].Unpack(ref buffer)) return false;
 			}
 			return true;
 		}
