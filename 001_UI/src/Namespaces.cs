@@ -5,5 +5,4 @@ namespace Entity { }
 namespace MobileStaffRoll { }
 namespace MysteryTourStage { }
 namespace Sprites { }
-namespace MiniJSON { }
 namespace WrittenVariableData { }
