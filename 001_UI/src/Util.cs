@@ -7,6 +7,6 @@ public static class Util
 	public static IObservable<float> RxElapsedUpdate()
 	{
 		float start = Time.time;
-		return Observable.EveryUpdate().Select(_ => Time.time - start);
+		return Observable.EveryUpdate().SelectMany(_ => Observable.Return(Time.time - start));
 	}
 }
