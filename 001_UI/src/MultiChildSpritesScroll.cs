@@ -21,7 +21,12 @@ public class MultiChildSpritesScroll : MonoBehaviour
 			if (child.localPosition.x < -blockWidth)
 			{
 				child.SetLocalXPos(child.localPosition.x + blockWidth * count);
+				OnWrapped(child);
 			}
 		}
+	}
+
+	protected virtual void OnWrapped(Transform child)
+	{
 	}
 }

@@ -1,35 +1,20 @@
 using UnityEngine;
 
 /// <summary>
-/// A background row (the children, each with a SpriteRenderer) that scrolls left while enabled; a child that
-/// leaves on the left goes round to the right end with a sprite drawn at random from the set.
+/// A scrolling background row (see MultiChildSpritesScroll) whose blocks each take a sprite drawn at random from
+/// the set when they go round.
 /// </summary>
-public class RandomSpriteScroll : MonoBehaviour
+public class RandomSpriteScroll : MultiChildSpritesScroll
 {
 	[SerializeField]
 	Sprite[] sprites;
 
-	[SerializeField]
-	float speed = 1f;
-
-	[SerializeField]
-	float blockWidth = 1f;
-
-	void Update()
+	protected override void OnWrapped(Transform child)
 	{
-		int count = transform.childCount;
-		foreach (Transform child in transform)
+		SpriteRenderer spriteRenderer = child.GetComponent<SpriteRenderer>();
+		if (spriteRenderer != null && sprites != null && sprites.Length > 0)
 		{
-			child.SetLocalXPos(child.localPosition.x - speed * Time.deltaTime);
-			if (child.localPosition.x < -blockWidth)
-			{
-				child.SetLocalXPos(child.localPosition.x + blockWidth * count);
-				SpriteRenderer spriteRenderer = child.GetComponent<SpriteRenderer>();
-				if (spriteRenderer != null && sprites != null && sprites.Length > 0)
-				{
-					spriteRenderer.sprite = sprites[Random.Range(0, sprites.Length)];
-				}
-			}
+			spriteRenderer.sprite = sprites[Random.Range(0, sprites.Length)];
 		}
 	}
 }

@@ -13,14 +13,16 @@ public abstract class SceneSingletonMonoBehaviour<T> : MonoBehaviour where T : M
 		{
 			if (instance == null)
 			{
-				instance = FindObjectOfType<T>();
-			}
-			if (instance == null)
-			{
-				instance = new GameObject(typeof(T).Name).AddComponent<T>();
+				instance = FindOrCreate();
 			}
 			return instance;
 		}
+	}
+
+	internal static T FindOrCreate()
+	{
+		T found = FindObjectOfType<T>();
+		return found != null ? found : new GameObject(typeof(T).Name).AddComponent<T>();
 	}
 
 	protected virtual void OnDestroy()

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One networked object of the type, reached through Instance: the scene's own, or one made on first use.
 /// </summary>
@@ -13,21 +11,9 @@ public abstract class SceneSingletonNormerelBehaviour<T> : PelnoTia.MonoBehaviou
 		{
 			if (instance == null)
 			{
-				instance = FindObjectOfType<T>();
-			}
-			if (instance == null)
-			{
-				instance = new GameObject(typeof(T).Name).AddComponent<T>();
+				instance = SceneSingletonMonoBehaviour<T>.FindOrCreate();
 			}
 			return instance;
-		}
-	}
-
-	protected virtual void OnDestroy()
-	{
-		if (ReferenceEquals(instance, this))
-		{
-			instance = null;
 		}
 	}
 }
