@@ -19,7 +19,6 @@ namespace UnityEngine
 		Action<AsyncOperation> m_Completed;
 
 		public bool isDone { get; private set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 
 		public event Action<AsyncOperation> completed
 		{

@@ -65,8 +65,6 @@ namespace UnityEngine.Networking
 
 		internal UnityWebRequestAsyncOperation(UnityWebRequest request) { m_Request = request; }
 
-		public UnityWebRequest webRequest { get { return m_Request; } }
-
 		internal override bool Poll() { return m_Request.TakeResult(); }
 	}
 

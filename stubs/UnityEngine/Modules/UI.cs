@@ -38,7 +38,7 @@ namespace UnityEngine.UI
 
 	public partial class Toggle : Selectable
 	{
-		public bool isOn { get; set; }
+		public bool isOn { get; set; } = true;
 	}
 
 	public partial class Slider : Selectable
