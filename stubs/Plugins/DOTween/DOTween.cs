@@ -19,6 +19,15 @@ namespace DG.Tweening
 			});
 		}
 
+		public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
+		{
+			return new Tweener(duration, null, () =>
+			{
+				Color from = getter();
+				return p => setter(new Color(from.r + (endValue.r - from.r) * p, from.g + (endValue.g - from.g) * p, from.b + (endValue.b - from.b) * p, from.a + (endValue.a - from.a) * p));
+			});
+		}
+
 		// Kills the tweens (not those inside a sequence) whose target or id is the one given; with complete they
 		// first go to their end. The number killed.
 		public static int Kill(object targetOrId, bool complete = false)
@@ -102,6 +111,15 @@ namespace DG.Tweening
 				tweener.m_Ease = ease;
 				tweener.m_Curve = null;
 			}
+			return t;
+		}
+
+		// The curve maps the time (0 to 1) to the progress.
+		public static T SetEase<T>(this T t, AnimationCurve animCurve) where T : Tween
+		{
+			Tweener tweener = t as Tweener;
+			if (tweener != null)
+				tweener.m_Curve = animCurve.Evaluate;
 			return t;
 		}
 

@@ -20,6 +20,9 @@ public class UIButtonColor : MonoBehaviour
 public class UIButton : UIButtonColor
 {
 	public List<EventDelegate> onClick = new List<EventDelegate>();
+	// Shown while pressed and while disabled (nothing is drawn here).
+	public Sprite pressedSprite2D;
+	public Sprite disabledSprite2D;
 
 	void OnClick()
 	{

@@ -4,7 +4,14 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
+	public Color color = Color.white;
 	public int width = 100;
+
+	public float alpha
+	{
+		get { return color.a; }
+		set { color.a = value; }
+	}
 }
 
 public class UIBasicSprite : UIWidget
@@ -22,6 +29,7 @@ public class UIBasicSprite : UIWidget
 
 public class UI2DSprite : UIBasicSprite
 {
+	public Sprite sprite2D;
 }
 
 public class UILabel : UIWidget
@@ -37,10 +45,32 @@ public class UIPanel : MonoBehaviour
 
 public class UIRoot : MonoBehaviour
 {
-	// The stand-in's fixed design height of the UI, in virtual pixels.
-	const int DesignHeight = 720;
+	const int MaximumHeight = 1536;
 
 	public int minimumHeight = 320;
 
-	public int activeHeight { get { return DesignHeight; } }
+	// The height of the UI in virtual pixels: the screen's, kept between the minimum and the maximum.
+	public int activeHeight { get { return Mathf.Clamp(Screen.height, minimumHeight, MaximumHeight); } }
+}
+
+// The camera that draws the UI and would take its input.
+public class UICamera : MonoBehaviour
+{
+	// Gets the events that hit no widget (none come: there is no pointer input).
+	public static GameObject fallThrough;
+
+	static UICamera()
+	{
+		PlayerLoopHost.OnReset += () => fallThrough = null;
+	}
+
+	// The Camera of the first active UICamera of the scene, or null.
+	public static Camera mainCamera
+	{
+		get
+		{
+			UICamera uiCamera = FindObjectOfType<UICamera>();
+			return uiCamera != null ? uiCamera.GetComponent<Camera>() : null;
+		}
+	}
 }
