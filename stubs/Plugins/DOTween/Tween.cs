@@ -1,9 +1,10 @@
 // Stand-in for DOTween (third-party Unity library, namespace DG.Tweening): tweens as value changes over scaled
 // frame time, advanced on the Unity stand-in's frame loop (PlayerLoopHost.OnUpdate) from the frame after their
-// creation. A tween plays at once (Play is harmless), eases (OutQuad unless set), loops (Restart, Yoyo,
-// Incremental; -1 forever), takes its start value when it first advances, and calls OnUpdate each step, then
-// OnComplete after its last loop; a completed tween is killed (OnKill) unless SetAutoKill(false) kept it. A tween
-// whose target object was destroyed is killed. PlayerLoopHost.Reset drops every tween without callbacks.
+// creation. A tween plays at once (Play is harmless), eases (OutQuad unless set; an AnimationCurve maps the time
+// to the progress), loops (Restart, Yoyo, Incremental; -1 forever), takes its start value when it first
+// advances, and calls OnUpdate each step, then OnComplete after its last loop; a completed tween is killed
+// (OnKill) unless SetAutoKill(false) kept it. A tween whose target object was destroyed is killed.
+// PlayerLoopHost.Reset drops every tween without callbacks.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

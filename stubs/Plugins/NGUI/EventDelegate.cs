@@ -90,17 +90,32 @@ public class EventDelegate
 	// Appends the callback unless the list already holds it.
 	public static void Add(List<EventDelegate> list, Callback callback)
 	{
-		foreach (EventDelegate entry in list)
-		{
-			if (entry.m_Callback != null && entry.m_Callback.Equals(callback))
-				return;
-		}
-		list.Add(new EventDelegate(callback));
+		EventDelegate entry = new EventDelegate(callback);
+		if (!list.Contains(entry))
+			list.Add(entry);
 	}
 
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
-		return list.RemoveAll(entry => entry.m_Callback != null && entry.m_Callback.Equals(callback)) > 0;
+		EventDelegate entry = new EventDelegate(callback);
+		return list.RemoveAll(entry.Equals) > 0;
+	}
+
+	// Entries are equal when they hold equal delegates, or the same method of the same script (whatever the
+	// parameters' values): List.Remove and Contains find an entry by a new one made alike.
+	public override bool Equals(object obj)
+	{
+		EventDelegate other = obj as EventDelegate;
+		if (other == null)
+			return false;
+		if (m_Callback != null || other.m_Callback != null)
+			return Equals(m_Callback, other.m_Callback);
+		return m_Target == other.m_Target && m_Method == other.m_Method;
+	}
+
+	public override int GetHashCode()
+	{
+		return m_Callback != null ? m_Callback.GetHashCode() : m_Method == null ? 0 : m_Method.GetHashCode();
 	}
 
 	// The list holds only the callback.
