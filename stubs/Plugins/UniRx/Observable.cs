@@ -138,7 +138,7 @@ namespace UniRx
 			{
 				observer.OnNext(value);
 				observer.OnCompleted();
-				return new CompositeDisposable();
+				return new Subscription(null);
 			});
 		}
 
