@@ -16,7 +16,7 @@ namespace UnityEngine
 	{
 		internal sealed class Messages
 		{
-			internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy;
+			internal MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy;
 		}
 
 		struct PendingDestroy
@@ -26,7 +26,7 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
-		// Components with Update or LateUpdate that have woken, in waking order.
+		// Components with FixedUpdate, Update or LateUpdate that have woken, in waking order.
 		static readonly List<Component> s_Updating = new List<Component>();
 		static readonly List<Component> s_StartQueue = new List<Component>();
 		static readonly List<PendingDestroy> s_PendingDestroy = new List<PendingDestroy>();
@@ -56,6 +56,7 @@ namespace UnityEngine
 					Awake = Find(type, "Awake"),
 					OnEnable = Find(type, "OnEnable"),
 					Start = Find(type, "Start"),
+					FixedUpdate = Find(type, "FixedUpdate"),
 					Update = Find(type, "Update"),
 					LateUpdate = Find(type, "LateUpdate"),
 					OnDisable = Find(type, "OnDisable"),
@@ -125,7 +126,7 @@ namespace UnityEngine
 				return;
 			c.m_Awoken = true;
 			c.m_Messages = MessagesOf(c.GetType());
-			if (c.m_Messages.Update != null || c.m_Messages.LateUpdate != null)
+			if (c.m_Messages.FixedUpdate != null || c.m_Messages.Update != null || c.m_Messages.LateUpdate != null)
 				s_Updating.Add(c);
 			Call(c, c.m_Messages.Awake);
 			if (c.IsEnabled && !c.m_Destroyed && IsLive(c.m_GameObject))
@@ -318,11 +319,21 @@ namespace UnityEngine
 			}
 		}
 
+		internal static void RunFixedUpdates()
+		{
+			RunUpdates(c => c.m_Messages.FixedUpdate);
+		}
+
 		internal static void RunUpdates(bool late)
+		{
+			RunUpdates(c => late ? c.m_Messages.LateUpdate : c.m_Messages.Update);
+		}
+
+		static void RunUpdates(Func<Component, MethodInfo> message)
 		{
 			foreach (Component c in s_Updating.ToArray())
 			{
-				MethodInfo m = late ? c.m_Messages.LateUpdate : c.m_Messages.Update;
+				MethodInfo m = message(c);
 				if (m != null && c.m_Started && c.m_EnableCalled && !c.m_Destroyed)
 					Call(c, m);
 			}

@@ -2,7 +2,7 @@
 // start (stubs/Player) and the tests call in place of the Unity player.
 //
 // A frame (StepFrame): time advances; work posted to the main-thread SynchronizationContext runs; Start for
-// components enabled since; fixed steps (OnFixedUpdate); Update; OnUpdate; coroutines whose wait is over;
+// components enabled since; fixed steps (FixedUpdate, OnFixedUpdate); Update; OnUpdate; coroutines whose wait is over;
 // Start again for what Update enabled; LateUpdate; coroutines waiting for the end of the frame; the destroys
 // that are due. An exception thrown by any of these is logged (Debug.LogException) and the frame goes on.
 using System;
@@ -46,6 +46,7 @@ namespace UnityEngine
 			while (Time.fixedDeltaTime > 0f && Time.s_FixedTime + Time.fixedDeltaTime <= Time.s_Time)
 			{
 				Time.s_FixedTime += Time.fixedDeltaTime;
+				Lifecycle.RunFixedUpdates();
 				Raise(OnFixedUpdate);
 			}
 			Lifecycle.RunUpdates(false);
