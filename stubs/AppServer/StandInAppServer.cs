@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 
 namespace AppServerStandIn
 {
-	public class StandInAppServer
+	public partial class StandInAppServer
 	{
 		// result codes (AppServer.BBCommon.eErrCode, and 903/910 as the game's callers read them)
 		private const int OK = 200;
