@@ -3,12 +3,14 @@
 // variable UNITY_RESOURCES_PATH, else the first such folder found above the running assembly or the current
 // directory); a path names a file without its extension, in any letter case. A file is loaded as a TextAsset;
 // any other asset (prefabs, art) is not here and comes back as a blank placeholder of the asked type, built
-// as an asset (for a component type, a blank asset GameObject carrying that component). A missing data file
+// as an asset (for a component type, a blank asset GameObject carrying that component), its serialized arrays,
+// lists and strings empty rather than null, as Unity deserializes them. A missing data file
 // (TextAsset) or an untyped load of a missing path gives null, as in Unity. Loads are cached until
 // PlayerLoopHost.Reset.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 
 namespace UnityEngine
@@ -123,13 +125,34 @@ namespace UnityEngine
 					GameObject go = new GameObject(name);
 					if (type == typeof(GameObject))
 						return go;
-					return type == typeof(Transform) ? go.transform : go.AddComponent(type);
+					return type == typeof(Transform) ? go.transform : Deserialized(go.AddComponent(type));
 				}
 			}
 			if (type.IsAbstract)
 				return null;
-			Object asset = (Object)Lifecycle.Create(type);
+			Object asset = Deserialized((Object)Lifecycle.Create(type));
 			asset.name = name;
+			return asset;
+		}
+
+		static Object Deserialized(Object asset)
+		{
+			for (Type t = asset.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			{
+				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type type = field.FieldType;
+					if (field.IsInitOnly || field.GetValue(asset) != null || field.IsDefined(typeof(NonSerializedAttribute), false)
+						|| !(field.IsPublic || field.IsDefined(typeof(SerializeField), false)))
+						continue;
+					if (type == typeof(string))
+						field.SetValue(asset, "");
+					else if (type.IsArray)
+						field.SetValue(asset, Array.CreateInstance(type.GetElementType(), 0));
+					else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+						field.SetValue(asset, Activator.CreateInstance(type));
+				}
+			}
 			return asset;
 		}
 
