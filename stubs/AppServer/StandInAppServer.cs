@@ -1,7 +1,8 @@
 // Stand-in of the game's HTTP app server (the API that AppServer.BBNBase calls under BBCommon.URLBase), on loopback.
 // A plain replacement, not the real server: users, balances, save data, ad-free dates, transfer codes and the
 // receipts a test accepted are kept in memory, and every answer is computed from the request. Every answer is
-// HTTP 200 with a JSON object whose "result" carries the outcome (200, or a 9xx code), as the client reads it.
+// HTTP 200 with a JSON object whose "result" carries the outcome (200, or a 9xx code), as the client reads it;
+// each request and its result are written to the console.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -170,6 +171,7 @@ namespace AppServerStandIn
 				}
 			}
 
+			Console.WriteLine("App server stand-in: " + route + " -> " + answer["result"]);
 			byte[] bytes = Encoding.UTF8.GetBytes(answer.ToJsonString());
 			response.ContentType = "application/json; charset=utf-8";
 			response.ContentLength64 = bytes.Length;
