@@ -61,7 +61,7 @@ namespace AppServer
 
         static public string URLBase
         {
-    		get{return "https://api.example";}
+    		get{return Config.urlBase;}
     	}
 
         static public string access_token

@@ -147,7 +147,10 @@ namespace AppServer
     				www.SetRequestHeader("Content-Type", "application/json");
 
     				//リクエスト時のヘッダ情報
-    				www.SetRequestHeader("X-SPAPI-User-ID", BBCommon.user_id);
+    				if (!string.IsNullOrEmpty(BBCommon.user_id))
+    				{
+    					www.SetRequestHeader("X-SPAPI-User-ID", BBCommon.user_id);
+    				}
 
     				if (!string.IsNullOrEmpty(BBCommon.access_token))
     				{
@@ -162,11 +165,17 @@ namespace AppServer
 #elif UNITY_IPHONE
     				platform = "IOS";
 #endif      //プラットフォームiOS,Android追加
-    				www.SetRequestHeader("X-SPAPI-Platform", platform);
+    				if (!string.IsNullOrEmpty(platform))
+    				{
+    					www.SetRequestHeader("X-SPAPI-Platform", platform);
+    				}
     				//--------------------------------------------------------------
     				// アプリバージョン情報
     				//--------------------------------------------------------------
-    				www.SetRequestHeader("X-SPAPI-APP-Version", BBCommon.app_version);
+    				if (!string.IsNullOrEmpty(BBCommon.app_version))
+    				{
+    					www.SetRequestHeader("X-SPAPI-APP-Version", BBCommon.app_version);
+    				}
 
     				// 通信開始
     				bool a_bDone = false;

@@ -62,8 +62,8 @@ public class UIHeaderMenuController : UIController<UIHeaderMenuView>
 		GlobalData _GlobalData = GlobalData.Instance;
 
 		AppServerManager.instance.UserAdUnlock(
-			Id: 1,
-			Callback: (AppServer.BBMUserAdUnlock model)=>{
+			p_UseRubyNum: 1,
+			p_CompCallback: (AppServer.BBMUserAdUnlock model)=>{
 				_GlobalData.sAdFreeExpireDateUTC = model.adunlock_date;
 				_GlobalData.iRuby_Free = model.ruby_free_num;
 				_GlobalData.iRuby_Paid = model.ruby_paid_num;
@@ -71,7 +71,7 @@ public class UIHeaderMenuController : UIController<UIHeaderMenuView>
 				UpdateAdDateAndRubyNum();
 			}
 			,
-			Error: (long resCode, string errMessage)=>{
+			p_ErrCallback: (long resCode, string errMessage)=>{
 			});
 	}
 		
