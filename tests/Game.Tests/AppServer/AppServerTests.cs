@@ -128,23 +128,41 @@ namespace Game.Tests.AppServer
             return store.products.WithID(RubyPack4).receipt;
         }
 
+        /// <summary>
+        /// The title's register-or-login step. The title scene's own start (art, sound, menus) is the player's;
+        /// here only the scene object with its header exists.
+        /// </summary>
+        static void Title()
+        {
+            var title = new GameObject("PlayerSceneMainNew");
+            title.SetActive(false);
+            PlayerSceneMainNew scene = title.AddComponent<PlayerSceneMainNew>();
+            var header = new GameObject("uiHeader");
+            header.SetActive(false);
+            typeof(PlayerSceneMainNew).GetField("uiHeader", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(scene, header.AddComponent<UIHeaderMenuController>());
+            typeof(PlayerSceneMainNew).GetField("globalData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(scene, GlobalData.Instance);
+            Press(scene, "UserRegistOrLogin");
+            RunUntil(() => AppServerManager.instance.isLoggedIn);
+        }
+
         [Fact]
-        public void FirstRunRegistersAndTheNextStartLogsTheSamePlayerIn()
+        public void FirstRunRegistersAndTheNextLoginOverwritesTheLocalBalances()
         {
             Assert.False(BBCommon.IsUserRegistered());
-            Assert.Equal(0, RegistOrLogin());
-            Assert.True(AppServerManager.instance.isLoggedIn);
+            Title();
             Assert.True(BBCommon.IsUserRegistered());
             string userId = BBCommon.user_id;
             EarnGold(700);
 
-            // back to the title: logged out, the stored identity logs in and gets the server's balances
+            // back to the title: the stored identity logs in, and the server's balances replace the local ones
+            GlobalData.Instance.iGold = 5;
+            GlobalData.Instance.iRuby_Free = 3;
             AppServerManager.instance.isLoggedIn = false;
-            BBCommon.gold_num = 0;
-            Assert.Equal(0, RegistOrLogin());
-            Assert.True(AppServerManager.instance.isLoggedIn);
+            Title();
             Assert.Equal(userId, BBCommon.user_id);
-            Assert.Equal(700, BBCommon.gold_num);
+            NewStart();
+            Assert.Equal(700, GlobalData.Instance.iGold);
+            Assert.Equal(0, GlobalData.Instance.iRuby);
 
             // a token the server doesn't know is refused
             AppServerManager.instance.isLoggedIn = false;
