@@ -1,8 +1,8 @@
 // Stand-in for Unity's physics (Unity engine core): Rigidbody2D, the colliders (Collider2D, CircleCollider2D,
-// Collider, MeshCollider), Collision2D, Physics, Physics2D, RaycastHit, RaycastHit2D. There is no physics
-// engine: a body moves by its velocity each fixed step (no gravity, no contacts), collisions are never
-// reported by the engine, and a query hits nothing unless code has set its hook (the stand-in's own
-// addition, cleared at PlayerLoopHost.Reset).
+// EdgeCollider2D, PolygonCollider2D, Collider, MeshCollider), Collision2D, Physics, Physics2D, RaycastHit,
+// RaycastHit2D. There is no physics engine: a body moves by its velocity each fixed step (no gravity, no
+// contacts), collisions are never reported by the engine, and a query hits nothing unless code has set its
+// hook (the stand-in's own addition, cleared at PlayerLoopHost.Reset).
 using System;
 using System.Collections.Generic;
 
@@ -48,6 +48,32 @@ namespace UnityEngine
 	public sealed partial class CircleCollider2D : Collider2D
 	{
 		public float radius { get; set; } = 0.5f;
+	}
+
+	// A collider along a line of points.
+	public sealed partial class EdgeCollider2D : Collider2D
+	{
+		public Vector2[] points { get; set; } = new Vector2[0];
+	}
+
+	// A collider made of closed paths (the first the outline, the others holes).
+	public sealed partial class PolygonCollider2D : Collider2D
+	{
+		readonly List<Vector2[]> m_Paths = new List<Vector2[]>();
+
+		public int pathCount
+		{
+			get { return m_Paths.Count; }
+			set
+			{
+				while (m_Paths.Count < value)
+					m_Paths.Add(new Vector2[0]);
+				if (m_Paths.Count > value)
+					m_Paths.RemoveRange(value, m_Paths.Count - value);
+			}
+		}
+
+		public void SetPath(int index, Vector2[] points) { m_Paths[index] = (Vector2[])points.Clone(); }
 	}
 
 	public partial class Collider : Component

@@ -1,6 +1,7 @@
 // Stand-in for Unity's rendering objects (Unity engine core): Renderer with MeshRenderer, SkinnedMeshRenderer
 // and SpriteRenderer, Material, MaterialPropertyBlock, Mesh, MeshFilter, Sprite, Texture and Texture2D, and
-// the probe settings of UnityEngine.Rendering. Nothing is drawn: they hold what the game sets.
+// the probe settings of UnityEngine.Rendering. Nothing is drawn: they hold what the game sets (a mesh its
+// vertices and triangles).
 using System.Collections.Generic;
 using UnityEngine.Rendering;
 
@@ -85,6 +86,8 @@ namespace UnityEngine
 
 	public sealed partial class Mesh : Object
 	{
+		public Vector3[] vertices { get; set; } = new Vector3[0];
+		public int[] triangles { get; set; } = new int[0];
 	}
 
 	public sealed partial class MeshFilter : Component
