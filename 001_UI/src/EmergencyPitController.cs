@@ -49,15 +49,16 @@ public class EmergencyPitController : ManagedUpdateMonoBehaviour
 
 		// A touch and the timeout both run this action; it stops the timer, puts the object back
 		// in the pool and removes the collision handler so a reused object keeps no old handler.
+		IDisposable pitTimeout = null;
 		var hideAction = new Action(() =>
 		{
-			timeoutDisposable.Dispose();
+			pitTimeout.Dispose();
 			objectPoolService.ReleaseGameObject(pitObject);
 			pit.Collider2dEvent.onCommonEnter = null;
 		});
 
 		// time out
-		timeoutDisposable = Observable.Timer(TimeSpan.FromSeconds(cachePitBounceModel.timeOut)).Subscribe(_ => { hideAction(); });
+		timeoutDisposable = pitTimeout = Observable.Timer(TimeSpan.FromSeconds(cachePitBounceModel.timeOut)).Subscribe(_ => { hideAction(); });
 
 		// Only the local player opens the pit screen; network players and NPCs just remove the
 		// pit, and any other tag does nothing.
@@ -94,9 +95,6 @@ public class EmergencyPitController : ManagedUpdateMonoBehaviour
 		// distance, so the distances are expected in rising order.
 		if (gamedata.player.transform.position.x > cachePitBounceModel.appearingDistances[nowAppearingDistanceIndex])
 		{
-			// The timer for any earlier pit is stopped first, so a new pit replaces it and that
-			// old timer can no longer release anything.
-			timeoutDisposable.SafeDispose();
 			PlacePit(gamedata.player.transform.position);
 
 			nowAppearingDistanceIndex++;

@@ -996,7 +996,8 @@ public abstract class EntityCharacter : ManagedUpdateNormerelBehaviour
 			this.normerelView.viewID = gameData.offlineNormerelViewID++;
 		}
 
-		prevStaminaDistance = mgmProperty.Value = (int)transform.position.x;
+		prevStaminaDistance = staminaDistance;
+		mgmProperty.Value = (int)transform.position.x;
 
 		//	基本的に状態遷移はUpdateを通じて行うけど遅延してない事例が多かったので
 		//	HPでの状態遷移はSubscribeを利用 Valueだと車両操作時と同時になり、操作プレイヤーに依存する可能性があるので

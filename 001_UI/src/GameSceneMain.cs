@@ -968,9 +968,9 @@ public class GameSceneMain : UnityEngine.MonoBehaviour {
 					uiTreasureSlotManager.LotteryForNPC( mapobj.mapObjectEnum , (eRaceItem p_RaceItem)=>{
 				       eItem igItem = (eItem)p_RaceItem;
 	 		            
-				       // When the NPC already holds an item, there is a 1-in-256 chance that it
-				       // uses the won item at once. Otherwise it stores the item.
-				       if(npc.HasItemNum() >= 1 && UnityEngine.Random.Range(0,256) == 128 ){
+				       // When the NPC already holds an item, it uses the won item at once half of
+				       // the time. Otherwise it stores the item.
+				       if(npc.HasItemNum() >= 1 && UnityEngine.Random.Range(0,256) < NPCharacter.USE_ITEM_INSTANT_PROB ){
 						 npc.UseItem( igItem );
 						
 				       }else{

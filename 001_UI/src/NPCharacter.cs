@@ -677,6 +677,7 @@ public class NPCharacter : EntityCharacter
     }
     //－自分の順位を設定する
     public void SetRanking( int player , int total , int ranking ) {
+        PlayerCounter = player;
         TotalCounter = total;
         RankingCounter = ranking;
         // Leaders react more slowly, with rank 1 at 0.3 seconds down to rank 4 at 0.15 seconds.
@@ -1192,7 +1193,7 @@ public class NPCharacter : EntityCharacter
                             this.TimeCounter = UNDEFINED_FLOAT;
                             StateNumber = (int)States.AvoidUp;
                         }else {
-                            if( AvoidanceMachine( StratumFlag & byte.MaxValue , PlayersRangeX , PlayersRangeY ) == true ) break;
+                            if( AvoidanceMachine( PlayersRangeFlag & byte.MaxValue , PlayersRangeX , PlayersRangeY ) == true ) break;
                             if( AvoidanceMachine( NPCsRangeFlag & byte.MaxValue , NPCsRangeX , NPCsRangeY ) == true ) break;
                             if( AvoidanceMachine( StratumFlag & byte.MaxValue , PlayersRangeX , PlayersRangeY ) == true ) break;
 
@@ -1233,7 +1234,7 @@ public class NPCharacter : EntityCharacter
                     }
                     break;
                 case 3: //足下に有り
-                    if( Mathf.Abs( transform.position.y - PlayersRangeY ) < HEIGHT_RANGE ) {
+                    if( Mathf.Abs( transform.position.y - ObjectsRangeY ) < HEIGHT_RANGE ) {
                         if( Random8( 256 ) > 127 ) {
                             if( transform.position.y > HEIGHT_UPPER ) {
                                 if( AvoidanceMachine( PlayersRangeFlag & byte.MaxValue , PlayersRangeX , PlayersRangeY ) == true ) break;

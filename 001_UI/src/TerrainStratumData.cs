@@ -96,7 +96,7 @@ public class TerrainStratumData : MonoBehaviour
 
 				if(pixelCodes[index] != p_AvoidTypes[0])//"avoid"と一致しない場所をチェック
 				{
-					nextStatum = FindApproachStratum(x, point_y, point_range_x, point_range_y, p_AvoidTypes, p_ApproachTypes);
+					nextStatum = FindApproachStratum(x, point_y, point_range_x, point_range_y, p_ApproachTypes, p_AvoidTypes);
 					if(nextStatum != 0)
 					{
 						break;

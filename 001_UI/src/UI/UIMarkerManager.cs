@@ -242,7 +242,6 @@ namespace UI
                     cacheModel.uiHUDMarker.gameObject.SetActive(true);
                     cacheModel.uiHUDMiniHPBar.gameObject.SetActive(false);
                 }                
-                cacheModel.uiHUDMarker.text = "100";   //default
             } // for (int i
 
             // miniHP Ranking
