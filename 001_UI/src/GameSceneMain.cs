@@ -8,7 +8,7 @@ using UniRx;
 using PelnoTia;
 using AlneTec;
 
-public class GameSceneMain : UnityEngine.MonoBehaviour {
+public partial class GameSceneMain : UnityEngine.MonoBehaviour {
 	//  ----  構造体、列挙型  -----
 	/// <summary>
 	/// チュートリアルの進行状況を表す列挙型

@@ -20,3 +20,10 @@ public class GearChisouPenltyModel
 {
 	public float none, suna, tsuchi, nendo, magma;
 }
+
+/// <summary> A gear data file (Gear0/3/5, GearSpeedPenalty, GearChisouPenalty): its rows, by gear. </summary>
+[Serializable]
+public class GearTable<T>
+{
+	public T[] models;
+}
