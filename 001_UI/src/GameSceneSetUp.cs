@@ -20,10 +20,10 @@ public class GameSceneSetUp : MonoBehaviour
 		new MapModel(eGroundType.castle, 1010, 1200, false), new MapModel(eGroundType.castle, 101, 1200, false),
 		new MapModel(eGroundType.castle, 1010, 1400, false), new MapModel(eGroundType.castle, 101, 1400, false),
 		new MapModel(eGroundType.castle, 1010, 1600, false), new MapModel(eGroundType.castle, 101, 1600, false),
-		new MapModel(eGroundType.castle, 2010, 2000, false), new MapModel(eGroundType.castle, 101, 2000, false),
-		new MapModel(eGroundType.castle, 2010, 2200, false), new MapModel(eGroundType.castle, 101, 2200, false),
-		new MapModel(eGroundType.castle, 2010, 2400, false), new MapModel(eGroundType.castle, 101, 2400, false),
-		new MapModel(eGroundType.castle, 2010, 2600, true), new MapModel(eGroundType.castle, 101, 2600, true),
+		new MapModel(eGroundType.castle, 1010, 2000, false), new MapModel(eGroundType.castle, 101, 2000, false),
+		new MapModel(eGroundType.castle, 1010, 2200, false), new MapModel(eGroundType.castle, 101, 2200, false),
+		new MapModel(eGroundType.castle, 1010, 2400, false), new MapModel(eGroundType.castle, 101, 2400, false),
+		new MapModel(eGroundType.castle, 1010, 2600, true), new MapModel(eGroundType.castle, 101, 2600, true),
 	};
 	/// <summary> Gold by finishing place, for a solo race and an online one. </summary>
 	[SerializeField]
