@@ -52,5 +52,36 @@ namespace Game.Tests.Race
 				Assert.Equal(3, race.Data.rankingModels.Count);
 			}
 		}
+
+		/// <summary> The control points of the course's top terrain layer after a 20 s drive; its chunks in view carry its tag and layer, those far behind are back in the pool. </summary>
+		static Vector3[] DriveAndReadTerrain()
+		{
+			Terrain2D top;
+			RaceScene race = new RaceScene();
+			race.Start(0);
+			race.Go();
+			PlayerLoopHost.RunFrames(20 * 60, 1 / 60f);
+			top = RaceScene.Get<TerrainManagerSwitcher>(race.Main, "terrainManagerSwitcher").currentManager.top;
+			Vector3[] points = top.ControlPoints.ToArray();
+			int chunks = top.transform.childCount - 1;
+			Assert.InRange(chunks, 1, (points.Length - 1) / 3 - 1);
+			Transform mesh = top.transform.GetChild(top.transform.childCount - 1).Find("Mesh");
+			Assert.Equal("Tsuchi", mesh.tag);
+			Assert.Equal(10, mesh.gameObject.layer);
+			Assert.NotEmpty(mesh.GetComponent<MeshCollider>().sharedMesh.triangles);
+			race.Dispose();
+			return points;
+		}
+
+		[Fact]
+		public void TheCourseTerrainStreamsAheadOfTheCameraAndComesOutTheSameOnEveryRun()
+		{
+			Vector3[] first = DriveAndReadTerrain();
+			Vector3[] second = DriveAndReadTerrain();
+			Assert.True(first.Length > 10 && first.Length % 3 == 1);
+			for (int i = 1; i < first.Length; i++)
+				Assert.True(first[i].x > first[i - 1].x);
+			Assert.Equal(first.Take(Mathf.Min(first.Length, second.Length)), second.Take(Mathf.Min(first.Length, second.Length)));
+		}
 	}
 }
