@@ -4,4 +4,6 @@ using UnityEngine;
 [RequireComponent(typeof(GameSceneSetUp))]
 public partial class GameSceneMain
 {
+	/// <summary> The scene's hole drawing, which the set-up gives its hold times. </summary>
+	internal DrawHoleManager DrawHoleManager { get { return drawHoleManager; } }
 }

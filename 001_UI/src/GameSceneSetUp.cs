@@ -59,8 +59,9 @@ public class GameSceneSetUp : MonoBehaviour
 		gameData.itemSpriteLoader = new SpriteLoader(MySetting.AtlasItemPath);
 		gameData.dropItemSpriteLoader = new SpriteLoader(MySetting.AtlasDropItemPath);
 
-		GetComponent<GameSceneMain>().DebugSetUpField(npcNos, isDisableSpawn, mapModels, goalPrizeCoinSolo, goalPrizeCoinMulti, goalFirstPrizeCoin);
-		FindObjectOfType<DrawHoleManager>().DebugSetUpFields(holeDurations);
+		GameSceneMain main = GetComponent<GameSceneMain>();
+		main.DebugSetUpField(npcNos, isDisableSpawn, mapModels, goalPrizeCoinSolo, goalPrizeCoinMulti, goalFirstPrizeCoin);
+		main.DrawHoleManager.DebugSetUpFields(holeDurations);
 	}
 
 	void OnDestroy()
