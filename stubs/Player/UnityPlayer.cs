@@ -28,10 +28,12 @@ namespace PlayerStandIn
 		{
 			(0, "scn_boot", typeof(PlayerSceneMainNew)),
 			(1, "scn_main", typeof(PlayerSceneMainNew)),
+			(2, "GameScene", typeof(GameSceneMain)),
 			(3, "GameEntryScene", typeof(GameEntrySceneMainNew)),
 			(4, "scn_test", typeof(scn_debug)),
 			(5, "DebugSettings", typeof(DebugSettingsMain)),
 			(6, "OptionScene", typeof(OptionSceneMain)),
+			(7, "TutorialScene", typeof(GameSceneMain_Tutorial)),
 		};
 
 		readonly StandInAppServer m_AppServer = new StandInAppServer();
@@ -45,6 +47,7 @@ namespace PlayerStandIn
 			m_AppServerState = Path.ChangeExtension(PlayerPrefs.FilePath, ".appserver.json");
 			m_AppServer.LoadState(m_AppServerState);
 			m_AppServer.Start();
+			AppServer.Config.urlBase = m_AppServer.BaseUrl;
 			m_Servers = InProcessServer.Start("127.0.0.1", 0);
 			PelnoTia.QuanovelNetworkSettings.CurrentServerSettings.ServerAddress = "127.0.0.1";
 			PelnoTia.QuanovelNetworkSettings.CurrentServerSettings.ServerPort = (ushort)m_Servers.ResolverPort;

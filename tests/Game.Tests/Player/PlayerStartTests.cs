@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using AppServer;
+using PlayerStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Player
+{
+    /// <summary>The start as the README runs it: the player stand-in with its servers, for a bounded number of frames, twice.</summary>
+    public sealed class PlayerStartTests : IDisposable
+    {
+        const int Frames = 180;
+
+        readonly string m_folder = Path.Combine(Path.GetTempPath(), "player-start-" + Guid.NewGuid().ToString("N"));
+        readonly string m_previousPrefsPath = PlayerPrefs.FilePath;
+        readonly string m_previousUrl = Config.urlBase;
+
+        public PlayerStartTests()
+        {
+            PlayerPrefs.FilePath = Path.Combine(m_folder, "PlayerPrefs.json");
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopHost.Reset();
+            Config.urlBase = m_previousUrl;
+            PlayerPrefs.FilePath = m_previousPrefsPath;
+            Directory.Delete(m_folder, true);
+        }
+
+        /// <summary>One run of the player; the game's stores start afresh, as in a new process.</summary>
+        static void Run()
+        {
+            GlobalData.Instance.Dispose();
+            SaveDataManager.Instance.Dispose();
+            using (UnityPlayer player = UnityPlayer.Start())
+            {
+                Assert.Equal(Frames, player.Run(Frames, CancellationToken.None));
+                PlayerSceneMainNew hub = UnityEngine.Object.FindObjectOfType<PlayerSceneMainNew>();
+                object state = typeof(PlayerSceneMainNew).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hub);
+                Assert.Equal("Wait", state.ToString());
+                Assert.True(AppServerManager.instance.isLoggedIn);
+            }
+        }
+
+        [Fact]
+        public void TheTitleSequenceRegistersAndReachesMyRoom_TheNextRunLogsTheSavedPlayerIn()
+        {
+            Run();
+            string userId = PlayerPrefs.GetString("BBNBase_kUserID");
+            Assert.False(string.IsNullOrEmpty(userId));
+            Assert.True(BBCommon.IsUserRegistered());
+
+            // the next run knows the player only from the saved files: its app server starts from the saved state
+            Run();
+            Assert.Equal(userId, PlayerPrefs.GetString("BBNBase_kUserID"));
+            Assert.Contains("\"users\":[{\"userId\":\"" + userId + "\"", File.ReadAllText(Path.Combine(m_folder, "PlayerPrefs.appserver.json")));
+        }
+    }
+}
