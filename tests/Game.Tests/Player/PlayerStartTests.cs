@@ -12,7 +12,7 @@ namespace Game.Tests.Player
     /// <summary>The start as the README runs it: the player stand-in with its servers, for a bounded number of frames, twice.</summary>
     public sealed class PlayerStartTests : IDisposable
     {
-        const int Frames = 180;
+        const int Frames = 240;
 
         readonly string m_folder = Path.Combine(Path.GetTempPath(), "player-start-" + Guid.NewGuid().ToString("N"));
         readonly string m_previousPrefsPath = PlayerPrefs.FilePath;
