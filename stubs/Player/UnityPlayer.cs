@@ -19,7 +19,7 @@ namespace PlayerStandIn
 {
 	public sealed class UnityPlayer : IDisposable
 	{
-		public const int FirstScene = 1;
+		const int FirstScene = 1;
 
 		// The build's scenes: index, name (the debug harness loads scenes by name) and the main component.
 		// Scene 0, the title, has no component of its own: the hub's Start runs the title sequence, so a load of
@@ -54,10 +54,7 @@ namespace PlayerStandIn
 			Debug.Log("Player: app server stand-in at " + m_AppServer.BaseUrl + ", multiplayer servers at 127.0.0.1:" + m_Servers.ResolverPort
 				+ ", PlayerPrefs in " + PlayerPrefs.FilePath);
 			foreach (var scene in Scenes)
-			{
-				var entry = scene;
-				SceneManager.RegisterScene(entry.index, entry.name, () => Build(entry.index, entry.main));
-			}
+				SceneManager.RegisterScene(scene.index, scene.name, () => Build(scene.index, scene.main));
 			Application.quitting += OnQuit;
 			SceneManager.LoadScene(FirstScene);
 		}
