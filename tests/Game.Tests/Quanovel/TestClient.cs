@@ -19,6 +19,9 @@ namespace Game.Tests.Quanovel
     public static class TestClient
     {
         static readonly List<string> s_messages = new List<string>();
+        // What Stop puts back for the next tests (the online race): the library's pool and settings from before any client
+        static readonly IQuanovelPrefabPool s_previousPool = NormerelNetwork.PrefabPool;
+        static readonly ServerSettings s_previousSettings = QuanovelNetworkSettings.CurrentServerSettings;
 
         public static void Start(int resolverPort)
         {
@@ -33,6 +36,8 @@ namespace Game.Tests.Quanovel
         {
             NormerelNetwork.Disconnect();
             PlayerLoopHost.Reset();
+            NormerelNetwork.PrefabPool = s_previousPool;
+            QuanovelNetworkSettings.CurrentServerSettings = s_previousSettings;
         }
 
         public static void Step()
