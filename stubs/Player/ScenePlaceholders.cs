@@ -26,17 +26,38 @@ namespace PlayerStandIn
 
 		// Blanks become children of the scene's root, which stays inactive while they are made, so that they
 		// wake (Awake, OnEnable) with the scene, their fields already set.
-		internal ScenePlaceholders(Transform root)
+		// The game components of the scene's layout (its roots) stand for their types, and their fields not set
+		// there are filled as the others.
+		internal ScenePlaceholders(Transform root, List<GameObject> sceneObjects)
 		{
 			m_Root = root;
+			List<Component> built = sceneObjects.SelectMany(go => go.GetComponentsInChildren<Component>(true)).Where(c => c.GetType().Assembly == s_Game).ToList();
+			foreach (Component component in built)
+			{
+				if (!m_Shared.ContainsKey(component.GetType()))
+					m_Shared[component.GetType()] = component;
+			}
+			foreach (Component component in built)
+				Fill(component, 0);
 		}
 
+		// The scene's main component (on the root, unless the scene's layout holds it), with its layout.
 		internal Component AddMain(Type type)
 		{
-			Component main = m_Root.gameObject.AddComponent(type);
+			Component main;
+			if (m_Shared.TryGetValue(type, out main))
+				return main;
+			main = m_Root.gameObject.AddComponent(type);
+			LayoutBuilder.BuildOnto(LayoutPath(type), m_Root.gameObject);
 			m_Shared[type] = main;
 			Fill(main, 0);
 			return main;
+		}
+
+		// A screen's or manager's layout is keyed by the component that the scene creates it for.
+		static string LayoutPath(Type type)
+		{
+			return "Layouts/" + type.Name;
 		}
 
 		// The fields declared by the game's own classes (the engine's and plugins' components need none).
@@ -141,6 +162,7 @@ namespace PlayerStandIn
 			Component created = Child(name).AddComponent(type);
 			if (type.Assembly == s_Game)
 			{
+				LayoutBuilder.BuildOnto(LayoutPath(type), created.gameObject);
 				m_Shared[type] = created;
 				if (depth < MaxDepth)
 					Fill(created, depth + 1);

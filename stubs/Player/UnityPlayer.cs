@@ -6,6 +6,7 @@
 // logged and the frame goes on (PlayerLoopHost). At the end the servers stop and PlayerPrefs are saved; the app
 // server's users are kept in a file beside the PlayerPrefs file, so that the next run logs the saved player in.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -54,7 +55,7 @@ namespace PlayerStandIn
 			Debug.Log("Player: app server stand-in at " + m_AppServer.BaseUrl + ", multiplayer servers at 127.0.0.1:" + m_Servers.ResolverPort
 				+ ", PlayerPrefs in " + PlayerPrefs.FilePath);
 			foreach (var scene in Scenes)
-				SceneManager.RegisterScene(scene.index, scene.name, () => Build(scene.index, scene.main));
+				SceneManager.RegisterScene(scene.index, scene.name, () => Build(scene.index, scene.name, scene.main));
 			Application.quitting += OnQuit;
 			SceneManager.LoadScene(FirstScene);
 		}
@@ -64,13 +65,18 @@ namespace PlayerStandIn
 			return new UnityPlayer();
 		}
 
-		static void Build(int index, Type main)
+		// The scene's layout (Scenes/<name>, where there is one), then its main component and what the scene
+		// would have set; the objects wake with the placeholders' root first, then the layout's roots in order.
+		static void Build(int index, string name, Type main)
 		{
 			Debug.Log("Player: scene " + index + " (" + main.Name + ")");
+			List<GameObject> scene = LayoutBuilder.BuildScene("Scenes/" + name);
 			GameObject root = new GameObject(main.Name);
 			root.SetActive(false);
-			new ScenePlaceholders(root.transform).AddMain(main);
+			new ScenePlaceholders(root.transform, scene).AddMain(main);
 			root.SetActive(true);
+			foreach (GameObject go in scene)
+				go.SetActive(true);
 		}
 
 		void OnQuit()

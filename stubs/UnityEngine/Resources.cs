@@ -109,11 +109,40 @@ namespace UnityEngine
 		static Object Find(string key, Type type, string path)
 		{
 			string file;
-			if (Files().TryGetValue(key, out file) && type.IsAssignableFrom(typeof(TextAsset)))
+			if (LayoutFile(path) != null && (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)))
+				return Prefab(type, path);
+			if (Files().TryGetValue(key, out file) && !IsLayout(file) && type.IsAssignableFrom(typeof(TextAsset)))
 				return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 			if (type.IsAssignableFrom(typeof(TextAsset)))
 				return null;
 			return Placeholder(type, path.Substring(path.LastIndexOf('/') + 1));
+		}
+
+		// The layout file (extension .prefab) at a Resources path, or null.
+		internal static string LayoutFile(string path)
+		{
+			string file;
+			return Files().TryGetValue(path.Replace('\\', '/').Trim('/').ToLowerInvariant(), out file) && IsLayout(file) ? file : null;
+		}
+
+		static bool IsLayout(string file)
+		{
+			return file.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase);
+		}
+
+		// A prefab built from its layout, as an asset; for a component type, that component of its root.
+		static Object Prefab(Type type, string path)
+		{
+			using (PlayerLoopHost.CreatingAssets())
+			{
+				GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+				LayoutBuilder.BuildOnto(path, go);
+				if (type == typeof(GameObject) || type == typeof(Object))
+					return go;
+				if (type == typeof(Transform))
+					return go.transform;
+				return go.GetComponent(type) ?? Deserialized(go.AddComponent(type));
+			}
 		}
 
 		static Object Placeholder(Type type, string name)
@@ -135,7 +164,7 @@ namespace UnityEngine
 			return asset;
 		}
 
-		static Object Deserialized(Object asset)
+		internal static Object Deserialized(Object asset)
 		{
 			for (Type t = asset.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 			{
