@@ -11,8 +11,10 @@
 // A component named again on the same object (the root's own, say) gets the values, not a second copy. A value is
 // JSON for the field's type: numbers, strings, enums by name, [x, y(, z(, w))] for vectors and colours, lists, objects
 // for [Serializable] classes; "@Path" is a reference to the object at that path in the layout ("@" the root; in a
-// scene, the path begins with a root's name), or the component of the field's type on it; "res:Path" loads an asset
-// through Resources. A scene layout is an object of root nodes by name.
+// scene, the path begins with a root's name), or the component of the field's type on it ("@Path:TypeName" names the
+// component); "res:Path" loads an asset through Resources. A class with no parameterless constructor (NGUI's
+// EventDelegate: { "target": "@:PlayerSceneMainNew", "methodName": "OnTouch_Option" }) is made by the constructor
+// whose parameters the keys name. A scene layout is an object of root nodes by name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -231,6 +233,12 @@ namespace UnityEngine
 					assign(list);
 					return;
 				}
+				if (value.ValueKind == JsonValueKind.Object && !typeof(Object).IsAssignableFrom(type) && !type.IsValueType
+					&& type.GetConstructor(AnyInstance, null, Type.EmptyTypes, null) == null)
+				{
+					Construct(type, value, assign);
+					return;
+				}
 				if (value.ValueKind == JsonValueKind.Object && !typeof(Object).IsAssignableFrom(type))
 				{
 					object created = Activator.CreateInstance(type, true);
@@ -246,8 +254,33 @@ namespace UnityEngine
 				assign(Convert(value, type));
 			}
 
+			// A class made by the constructor whose parameters the keys name (an inspector entry such as a
+			// callback: target and method); it is made once the references among its arguments are resolved.
+			void Construct(Type type, JsonElement value, Action<object> assign)
+			{
+				HashSet<string> keys = new HashSet<string>(value.EnumerateObject().Select(p => p.Name));
+				ConstructorInfo constructor = type.GetConstructors().FirstOrDefault(c => c.GetParameters().Length == keys.Count && c.GetParameters().All(p => keys.Contains(p.Name)));
+				if (constructor == null)
+					throw new ArgumentException("Layout: no constructor of " + type.Name + " takes " + string.Join(", ", keys));
+				ParameterInfo[] parameters = constructor.GetParameters();
+				object[] args = new object[parameters.Length];
+				for (int i = 0; i < parameters.Length; i++)
+				{
+					int index = i;
+					Value(parameters[i].ParameterType, value.GetProperty(parameters[i].Name), v => args[index] = v);
+				}
+				m_References.Add(() => assign(constructor.Invoke(args)));
+			}
+
+			// "@Path" or "@Path:TypeName": the object, or its component of the type asked or named.
 			object Reference(string path, Type type)
 			{
+				int colon = path.IndexOf(':');
+				if (colon >= 0)
+				{
+					type = FindType(path.Substring(colon + 1));
+					path = path.Substring(0, colon);
+				}
 				GameObject go;
 				if (!m_Paths.TryGetValue(path, out go))
 					throw new ArgumentException("Layout: no object at @" + path);
