@@ -57,7 +57,7 @@ namespace PlayerStandIn
 		// A screen's or manager's layout is keyed by the component that the scene creates it for.
 		static string LayoutPath(Type type)
 		{
-			return "Layouts/" + type.Name;
+			return LayoutBuilder.LayoutsFolder + type.Name;
 		}
 
 		// The fields declared by the game's own classes (the engine's and plugins' components need none).

@@ -8,7 +8,8 @@
 //   "components": [ "TypeName", { "type": "TypeName", "field": value, ... } ],
 //   "children":   { "Name": node, "Path/To/Name": node, ... }   (in order; "Name#2" is a second child "Name")
 //   "tag", "layer", "active": false, "position": [x, y, z] (local)
-// A component named again on the same object (the root's own, say) gets the values, not a second copy. A value is
+// A component named again on the same object (the root's own, say) gets the values, not a second copy; a component
+// added whose type has a layout in Layouts/ (a screen's controller) brings that layout onto its object. A value is
 // JSON for the field's type: numbers, strings, enums by name, [x, y(, z(, w))] for vectors and colours, lists, objects
 // for [Serializable] classes; "@Path" is a reference to the object at that path in the layout ("@" the root; in a
 // scene, the path begins with a root's name), or the component of the field's type on it ("@Path:TypeName" names the
@@ -28,6 +29,8 @@ namespace UnityEngine
 {
 	public static class LayoutBuilder
 	{
+		// The layouts of a screen or manager, by the name of the component that the scene gives it.
+		public const string LayoutsFolder = "Layouts/";
 		const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
@@ -43,12 +46,9 @@ namespace UnityEngine
 			string file = Resources.LayoutFile(path);
 			if (file == null)
 				return false;
-			using (JsonDocument document = Parse(file))
-			{
-				Build build = new Build();
-				build.Node(target, "", document.RootElement);
-				build.Resolve();
-			}
+			Build build = new Build();
+			build.Layout(target, "", file);
+			build.Resolve();
 			return true;
 		}
 
@@ -67,7 +67,7 @@ namespace UnityEngine
 					GameObject go = new GameObject(NameOf(root.Name));
 					go.SetActive(false);
 					roots.Add(go);
-					build.Node(go, go.name, root.Value);
+					build.Node(go, root.Name, root.Value);
 				}
 				build.Resolve();
 			}
@@ -110,6 +110,17 @@ namespace UnityEngine
 		{
 			readonly Dictionary<string, GameObject> m_Paths = new Dictionary<string, GameObject>();
 			readonly List<Action> m_References = new List<Action>();
+			// The path of the object whose layout is being built: its "@" references are relative to it.
+			string m_Root = "";
+
+			internal void Layout(GameObject go, string path, string file)
+			{
+				string outer = m_Root;
+				m_Root = path;
+				using (JsonDocument document = Parse(file))
+					Node(go, path, document.RootElement);
+				m_Root = outer;
+			}
 
 			internal void Node(GameObject go, string path, JsonElement node)
 			{
@@ -166,7 +177,12 @@ namespace UnityEngine
 					Type type = FindType(typeName);
 					Component component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType() == type);
 					if (component == null)
+					{
 						component = (Component)Resources.Deserialized(go.AddComponent(type));
+						string layout = Resources.LayoutFile(LayoutsFolder + type.Name);
+						if (layout != null)
+							Layout(go, Path(go), layout);
+					}
 					if (spec.ValueKind != JsonValueKind.Object)
 						continue;
 					foreach (JsonProperty field in spec.EnumerateObject())
@@ -213,7 +229,7 @@ namespace UnityEngine
 					}
 					if (text.StartsWith("@", StringComparison.Ordinal))
 					{
-						string path = text.Substring(1);
+						string path = m_Root.Length == 0 ? text.Substring(1) : text.Length == 1 || text[1] == ':' ? m_Root + text.Substring(1) : m_Root + "/" + text.Substring(1);
 						m_References.Add(() => assign(Reference(path, type)));
 						return;
 					}
@@ -290,6 +306,16 @@ namespace UnityEngine
 				if (component == null)
 					throw new ArgumentException("Layout: no " + type.Name + " on @" + path);
 				return component;
+			}
+
+			string Path(GameObject go)
+			{
+				foreach (KeyValuePair<string, GameObject> built in m_Paths)
+				{
+					if (built.Value == go)
+						return built.Key;
+				}
+				return "";
 			}
 
 			internal void Resolve()
