@@ -48,10 +48,29 @@ namespace PlayerStandIn
 			if (m_Shared.TryGetValue(type, out main))
 				return main;
 			main = m_Root.gameObject.AddComponent(type);
-			LayoutBuilder.BuildOnto(LayoutPath(type), m_Root.gameObject);
 			m_Shared[type] = main;
+			LayoutBuilder.BuildOnto(LayoutPath(type), m_Root.gameObject);
+			Adopt(m_Root.gameObject, main, 0);
 			Fill(main, 0);
 			return main;
+		}
+
+		// The game components that a layout built below its object (a screen in a scene's menu) stand for their
+		// types as the scene's others do (the first of a type), and their fields not set there are filled as the
+		// others.
+		void Adopt(GameObject built, Component owner, int depth)
+		{
+			List<Component> adopted = built.GetComponentsInChildren<Component>(true).Where(c => c != owner && c.GetType().Assembly == s_Game).ToList();
+			foreach (Component component in adopted)
+			{
+				if (!m_Shared.ContainsKey(component.GetType()))
+					m_Shared[component.GetType()] = component;
+			}
+			if (depth < MaxDepth)
+			{
+				foreach (Component component in adopted)
+					Fill(component, depth + 1);
+			}
 		}
 
 		// A screen's or manager's layout is keyed by the component that the scene creates it for.
@@ -162,8 +181,9 @@ namespace PlayerStandIn
 			Component created = Child(name).AddComponent(type);
 			if (type.Assembly == s_Game)
 			{
-				LayoutBuilder.BuildOnto(LayoutPath(type), created.gameObject);
 				m_Shared[type] = created;
+				LayoutBuilder.BuildOnto(LayoutPath(type), created.gameObject);
+				Adopt(created.gameObject, created, depth + 1);
 				if (depth < MaxDepth)
 					Fill(created, depth + 1);
 			}
