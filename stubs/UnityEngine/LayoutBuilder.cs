@@ -15,7 +15,10 @@
 // scene, the path begins with a root's name), or the component of the field's type on it ("@Path:TypeName" names the
 // component); "res:Path" loads an asset through Resources. A class with no parameterless constructor (NGUI's
 // EventDelegate: { "target": "@:PlayerSceneMainNew", "methodName": "OnTouch_Option" }) is made by the constructor
-// whose parameters the keys name. A scene layout is an object of root nodes by name.
+// whose parameters the keys name. A list for a UnityEvent (a uGUI Button's onClick, a Toggle's or Dropdown's
+// onValueChanged) holds the calls bound in the scene: { "target": "@:scn_debug", "methodName": "onExecButtonPushed" },
+// with "stringArgument", "intArgument", "floatArgument", "boolArgument" or "objectArgument" for a method's parameter.
+// A scene layout is an object of root nodes by name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,6 +27,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -233,6 +237,14 @@ namespace UnityEngine
 						m_References.Add(() => assign(Reference(path, type)));
 						return;
 					}
+				}
+				if (value.ValueKind == JsonValueKind.Array && typeof(UnityEventBase).IsAssignableFrom(type) && !type.IsAbstract)
+				{
+					UnityEventBase created = (UnityEventBase)Activator.CreateInstance(type, true);
+					foreach (JsonElement item in value.EnumerateArray())
+						Value(typeof(PersistentCall), item, v => created.m_PersistentCalls.Add((PersistentCall)v));
+					assign(created);
+					return;
 				}
 				if (value.ValueKind == JsonValueKind.Array && (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))))
 				{

@@ -1,8 +1,12 @@
 // Stand-in for UnityEngine.Events (Unity module): UnityAction delegates and UnityEvent, UnityEvent<T0>. An
 // event calls its listeners in the order they were added, over a snapshot taken when Invoke starts, so a
-// listener may add or remove listeners (even all of them) while it runs.
+// listener may add or remove listeners (even all of them) while it runs. The listeners bound in a scene
+// (persistent calls: a target and a method name, with a static argument) run first, and RemoveAllListeners
+// leaves them, as in Unity.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine.Events
@@ -20,6 +24,16 @@ namespace UnityEngine.Events
 
 		internal List<Delegate> m_Calls { get { return s_Calls.GetOrCreateValue(this); } }
 
+		// The listeners bound in the scene (a layout's list of { "target", "methodName" } entries).
+		[SerializeField]
+		internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+		internal void InvokePersistent()
+		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+				call.Invoke();
+		}
+
 		internal void Add(Delegate call) { m_Calls.Add(call); }
 
 		// Every registration of that target and method.
@@ -36,6 +50,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (UnityAction call in m_Calls.ToArray())
 				call();
 		}
@@ -49,8 +64,60 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
+			InvokePersistent();
 			foreach (UnityAction<T0> call in m_Calls.ToArray())
 				call(arg0);
+		}
+	}
+
+	// A listener bound in the scene: the target's public method of that name, with no parameter or one whose
+	// value is the static argument of its type (int, float, string, bool or an object), as the inspector sets it.
+	[Serializable]
+	public partial class PersistentCall
+	{
+		public Object target;
+		public string methodName = "";
+		public int intArgument;
+		public float floatArgument;
+		public string stringArgument = "";
+		public bool boolArgument;
+		public Object objectArgument;
+
+		internal void Invoke()
+		{
+			if (target == null)
+				return;
+			MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length <= 1);
+			if (method == null)
+			{
+				Debug.LogError("Could not find method '" + methodName + "' on " + target.GetType());
+				return;
+			}
+			ParameterInfo[] parameters = method.GetParameters();
+			object[] args = new object[parameters.Length];
+			if (parameters.Length == 1)
+				args[0] = Argument(parameters[0].ParameterType);
+			try
+			{
+				method.Invoke(target, args);
+			}
+			catch (TargetInvocationException e) when (e.InnerException != null)
+			{
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			}
+		}
+
+		object Argument(Type type)
+		{
+			if (type == typeof(int))
+				return intArgument;
+			if (type == typeof(float))
+				return floatArgument;
+			if (type == typeof(string))
+				return stringArgument;
+			if (type == typeof(bool))
+				return boolArgument;
+			return objectArgument != null && type.IsInstanceOfType(objectArgument) ? objectArgument : null;
 		}
 	}
 }

@@ -1,9 +1,13 @@
 // Stand-in for UnityEngine.UI (Unity module): Text, Image, Button with its ColorBlock, Toggle, Slider,
-// InputField and Dropdown with its options. Nothing is drawn and their UI events are wired in scenes (not
-// here): they hold the values the game sets. A Dropdown keeps its caption on the selected option's text
+// InputField and Dropdown with its options. Nothing is drawn: they hold the values the game sets. Their
+// events are bound in scenes (a layout's persistent calls) or by code: a click (OnPointerClick, as the event
+// system sends it) runs a Button's onClick and flips a Toggle; a Toggle's, Slider's or Dropdown's
+// onValueChanged runs when its value changes. A Dropdown keeps its caption on the selected option's text
 // when its value or options change, as Unity's does.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -34,16 +38,72 @@ namespace UnityEngine.UI
 
 	public partial class Button : Selectable
 	{
+		[Serializable]
+		public partial class ButtonClickedEvent : UnityEvent
+		{
+		}
+
+		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (isActiveAndEnabled)
+				onClick.Invoke();
+		}
 	}
 
 	public partial class Toggle : Selectable
 	{
-		public bool isOn { get; set; } = true;
+		[Serializable]
+		public partial class ToggleEvent : UnityEvent<bool>
+		{
+		}
+
+		bool m_IsOn = true;
+
+		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+		public bool isOn
+		{
+			get { return m_IsOn; }
+			set
+			{
+				if (m_IsOn == value)
+					return;
+				m_IsOn = value;
+				onValueChanged.Invoke(value);
+			}
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (isActiveAndEnabled)
+				isOn = !isOn;
+		}
 	}
 
 	public partial class Slider : Selectable
 	{
-		public virtual float value { get; set; }
+		[Serializable]
+		public partial class SliderEvent : UnityEvent<float>
+		{
+		}
+
+		float m_Value;
+
+		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+		public virtual float value
+		{
+			get { return m_Value; }
+			set
+			{
+				if (m_Value == value)
+					return;
+				m_Value = value;
+				onValueChanged.Invoke(value);
+			}
+		}
 	}
 
 	public partial class InputField : Selectable
@@ -61,11 +121,18 @@ namespace UnityEngine.UI
 			public string text { get; set; }
 		}
 
+		[Serializable]
+		public partial class DropdownEvent : UnityEvent<int>
+		{
+		}
+
 		readonly List<OptionData> m_Options = new List<OptionData>();
 		Text m_CaptionText;
 		int m_Value;
 
 		public List<OptionData> options { get { return m_Options; } }
+
+		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
 		// The label showing the selection: a child "Label" made on first use, as the scene's template has.
 		public Text captionText
@@ -83,7 +150,7 @@ namespace UnityEngine.UI
 			set { m_CaptionText = value; }
 		}
 
-		// Ignored while there are no options or when unchanged; else clamped to the options and shown.
+		// Ignored while there are no options or when unchanged; else clamped to the options, shown and told.
 		public int value
 		{
 			get { return m_Value; }
@@ -93,6 +160,7 @@ namespace UnityEngine.UI
 					return;
 				m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
 				RefreshShownValue();
+				onValueChanged.Invoke(m_Value);
 			}
 		}
 
