@@ -50,7 +50,17 @@ namespace PlayerStandIn
 			main = m_Root.gameObject.AddComponent(type);
 			LayoutBuilder.BuildOnto(LayoutPath(type), m_Root.gameObject);
 			m_Shared[type] = main;
+			// The game components that its layout holds (the scene's screens) stand for their types, as a scene
+			// layout's do, and their fields not set there are filled as the others.
+			List<Component> built = m_Root.GetComponentsInChildren<Component>(true).Where(c => c != main && c.GetType().Assembly == s_Game).ToList();
+			foreach (Component component in built)
+			{
+				if (!m_Shared.ContainsKey(component.GetType()))
+					m_Shared[component.GetType()] = component;
+			}
 			Fill(main, 0);
+			foreach (Component component in built)
+				Fill(component, 0);
 			return main;
 		}
 

@@ -91,19 +91,47 @@ namespace UnityEngine
 			Type type;
 			if (s_Types.TryGetValue(name, out type))
 				return type;
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			type = Search(name);
+			if (type == null)
 			{
-				Type[] types;
-				try { types = assembly.GetTypes(); }
-				catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-				type = types.FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.FullName == name || t.Name == name));
-				if (type != null)
-					break;
+				// A referenced assembly that nothing has used yet (the plugins') is not loaded: load them and look again.
+				LoadReferences();
+				type = Search(name);
 			}
 			if (type == null)
 				throw new ArgumentException("Layout: no component type " + name);
 			s_Types[name] = type;
 			return type;
+		}
+
+		static Type Search(string name)
+		{
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type[] types;
+				try { types = assembly.GetTypes(); }
+				catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+				Type type = types.FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.FullName == name || t.Name == name));
+				if (type != null)
+					return type;
+			}
+			return null;
+		}
+
+		static void LoadReferences()
+		{
+			Queue<Assembly> pending = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			HashSet<string> seen = new HashSet<string>(pending.Select(a => a.GetName().Name));
+			while (pending.Count > 0)
+			{
+				foreach (AssemblyName reference in pending.Dequeue().GetReferencedAssemblies())
+				{
+					if (!seen.Add(reference.Name))
+						continue;
+					try { pending.Enqueue(Assembly.Load(reference)); }
+					catch (Exception) { }
+				}
+			}
 		}
 
 		sealed class Build
