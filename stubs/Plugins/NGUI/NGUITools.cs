@@ -3,10 +3,13 @@ using UnityEngine;
 
 public static class NGUITools
 {
-	// A copy of the prefab under the parent, at its origin with scale 1, on the parent's layer.
+	// A copy of the prefab under the parent, named as the prefab (no "(Clone)"), at its origin with scale 1, on the
+	// parent's layer.
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
 		GameObject child = prefab != null ? Object.Instantiate(prefab) : new GameObject();
+		if (prefab != null)
+			child.name = prefab.name;
 		if (parent != null)
 		{
 			child.transform.SetParent(parent.transform, false);

@@ -94,6 +94,8 @@ namespace Game.Tests.Player
             Assert.True(hub.transform.Find("uiMachineSelect").gameObject.activeSelf);
             Assert.False(hub.transform.Find("rootMenu").gameObject.activeSelf);
             string inUse = ((int)eMachineType.Mogu).ToString("0000");
+            // the one machine owned, and one filler slot beside it however often the list is drawn
+            Assert.Equal(2, hub.transform.Find("uiMachineSelect/TabMachineFrame/ScrollView/Grid").childCount);
             Assert.NotNull(hub.transform.Find("uiMachineSelect/TabMachineFrame/ScrollView/Grid/" + inUse));
             Assert.Equal(Label(hub, "uiMachineSelect/TabMachineFrame/ScrollView/Grid/" + inUse + "/Label"), Label(hub, "uiMachineSelect/MoreDetail/LabelName"));
             Assert.NotEqual("", Label(hub, "uiMachineSelect/MoreDetail/LabelName"));
