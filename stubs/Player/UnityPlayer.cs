@@ -37,6 +37,10 @@ namespace PlayerStandIn
 			(7, "TutorialScene", typeof(GameSceneMain_Tutorial)),
 		};
 
+		// A test's own settings on a scene's objects, made once the scene is built and before it wakes (as a
+		// scene's inspector values): the scene's index and its main component.
+		internal static Action<int, Component> BeforeWake;
+
 		readonly StandInAppServer m_AppServer = new StandInAppServer();
 		readonly InProcessServer m_Servers;
 		readonly string m_AppServerState;
@@ -54,8 +58,7 @@ namespace PlayerStandIn
 			PelnoTia.QuanovelNetworkSettings.CurrentServerSettings.ServerPort = (ushort)m_Servers.ResolverPort;
 			Debug.Log("Player: app server stand-in at " + m_AppServer.BaseUrl + ", multiplayer servers at 127.0.0.1:" + m_Servers.ResolverPort
 				+ ", PlayerPrefs in " + PlayerPrefs.FilePath);
-			foreach (var scene in Scenes)
-				SceneManager.RegisterScene(scene.index, scene.name, () => Build(scene.index, scene.name, scene.main));
+			RegisterScenes();
 			Application.quitting += OnQuit;
 			SceneManager.LoadScene(FirstScene);
 		}
@@ -63,6 +66,14 @@ namespace PlayerStandIn
 		public static UnityPlayer Start()
 		{
 			return new UnityPlayer();
+		}
+
+		// The build's scenes in the scene manager, each built from its layout and placeholders (a test loads them
+		// with SceneManager.LoadScene, without the servers).
+		internal static void RegisterScenes()
+		{
+			foreach (var scene in Scenes)
+				SceneManager.RegisterScene(scene.index, scene.name, () => Build(scene.index, scene.name, scene.main));
 		}
 
 		// The scene's layout (Scenes/<name>, where there is one), then its main component and what the scene
@@ -73,7 +84,9 @@ namespace PlayerStandIn
 			List<GameObject> scene = LayoutBuilder.BuildScene("Scenes/" + name);
 			GameObject root = new GameObject(main.Name);
 			root.SetActive(false);
-			new ScenePlaceholders(root.transform, scene).AddMain(main);
+			Component mainComponent = new ScenePlaceholders(root.transform, scene).AddMain(main);
+			if (BeforeWake != null)
+				BeforeWake(index, mainComponent);
 			root.SetActive(true);
 			foreach (GameObject go in scene)
 				go.SetActive(true);
