@@ -137,7 +137,8 @@ namespace UnityEngine
 		public Transform Find(string n)
 		{
 			Transform t = this;
-			foreach (string part in n.Split('/'))
+			// Empty names (a trailing slash) are skipped.
+			foreach (string part in n.Split('/', System.StringSplitOptions.RemoveEmptyEntries))
 			{
 				Transform next = null;
 				foreach (Transform child in t.m_Children)

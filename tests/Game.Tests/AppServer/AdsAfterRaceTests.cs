@@ -2,7 +2,6 @@ using System;
 using AppServer;
 using AppServerStandIn;
 using Game.Tests.Race;
-using UI;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
@@ -56,8 +55,6 @@ namespace Game.Tests.AppServer
                 race.Start();
                 race.Go();
                 GameObject offer = RaceScene.Get<GameObject>(race.Main, "PopSelectWindow");
-                offer.SetActive(false);
-                UIPopSelectWindowController popup = offer.AddComponent<UIPopSelectWindowController>();
                 race.Data.coinProperty.Value = Coins;
                 race.Npcs[0].transform.SetXPos(race.Data.goalPositionX + 1f);
                 PlayerLoopHost.RunFrames(10, 1 / 60f);
@@ -67,14 +64,7 @@ namespace Game.Tests.AppServer
                 Assert.True(offer.activeSelf);
                 Assert.Equal(0, data.iGold);
 
-                if (watch)
-                {
-                    popup.onButtonYes();
-                }
-                else
-                {
-                    popup.onButtonNo();
-                }
+                GameObject.Find("PopSelectWindow/PanelSelect2/" + (watch ? "ButtonYes" : "ButtonNo")).SendMessage("OnClick");
                 Assert.True(PlayerLoopHost.RunUntil(() => race.LoadedScene == 1, 600));
                 BBCommon.gold_num = -1;
                 manager.UserMoneyGet();

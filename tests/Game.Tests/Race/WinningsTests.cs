@@ -31,8 +31,8 @@ namespace Game.Tests.Race
 
 				PressOk();
 				Assert.Equal(1000 + 7 + 200, GlobalData.Instance.iGold);
-				PlayerLoopHost.RunFrames(2, 1 / 60f);
-				Assert.Equal(1, race.LoadedScene);
+				// The winnings screen counts the gold up, then the game goes back.
+				Assert.True(PlayerLoopHost.RunUntil(() => race.LoadedScene == 1, 600, 1 / 60f));
 				// The race's data went with its scene: the next race starts from none.
 				Assert.Equal(0, GameSceneData.Instance.coinProperty.Value);
 				Assert.False(GameSceneData.Instance.isReadyToStart);
@@ -61,8 +61,7 @@ namespace Game.Tests.Race
 
 				PressOk();
 				Assert.Equal(1000 + 500, GlobalData.Instance.iGold);
-				PlayerLoopHost.RunFrames(2, 1 / 60f);
-				Assert.Equal(3, race.LoadedScene);
+				Assert.True(PlayerLoopHost.RunUntil(() => race.LoadedScene == 3, 600, 1 / 60f));
 				NetworkService.Instance.Disconnect();
 			}
 		}
