@@ -1,10 +1,13 @@
 // Stand-in of the Unity player: the start of the game outside Unity. It starts the stand-in servers the game
-// needs on loopback (the app server, the multiplayer servers) and points the settings at them, registers the
-// build's scenes (each one a builder that makes the scene's main component and fills what the scene file would
-// have set, see ScenePlaceholders), loads the first scene and runs frames in real time (60 a second) until the
-// given count, Ctrl+C or Application.Quit. Debug output goes to the console; an exception in a callback is
-// logged and the frame goes on (PlayerLoopHost). At the end the servers stop and PlayerPrefs are saved; the app
-// server's users are kept in a file beside the PlayerPrefs file, so that the next run logs the saved player in.
+// needs on loopback (the app server, the multiplayer servers) and points the settings at them, unless a setting
+// names a server already running (APPSERVER_URL for the app server, QUANOVEL_SERVER=host:port for the
+// multiplayer servers: several players then meet on the same servers); registers the build's scenes (each one a
+// builder that makes the scene's main component and fills what the scene file would have set, see
+// ScenePlaceholders), loads the first scene (1, or the one asked for, as the editor plays the open scene) and
+// runs frames in real time (60 a second) until the given count, Ctrl+C or Application.Quit, applying the touch
+// screen's commands between frames (TouchScreen). Debug output goes to the console; an exception in a callback
+// is logged and the frame goes on (PlayerLoopHost). At the end its servers stop and PlayerPrefs are saved; the
+// app server's users are kept in a file beside the PlayerPrefs file, so that the next run logs the saved player in.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -37,32 +40,74 @@ namespace PlayerStandIn
 			(7, "TutorialScene", typeof(GameSceneMain_Tutorial)),
 		};
 
-		readonly StandInAppServer m_AppServer = new StandInAppServer();
+		// The settings naming servers already running.
+		public const string AppServerSetting = "APPSERVER_URL";
+		public const string MultiplayerServerSetting = "QUANOVEL_SERVER";
+
+		readonly StandInAppServer m_AppServer;
 		readonly InProcessServer m_Servers;
 		readonly string m_AppServerState;
 		bool m_Quit;
 
-		UnityPlayer()
+		UnityPlayer(int firstScene)
 		{
 			PlayerLoopHost.Reset();
-			m_AppServerState = Path.ChangeExtension(PlayerPrefs.FilePath, ".appserver.json");
-			m_AppServer.LoadState(m_AppServerState);
-			m_AppServer.Start();
-			AppServer.Config.urlBase = m_AppServer.BaseUrl;
-			m_Servers = InProcessServer.Start("127.0.0.1", 0);
-			PelnoTia.QuanovelNetworkSettings.CurrentServerSettings.ServerAddress = "127.0.0.1";
-			PelnoTia.QuanovelNetworkSettings.CurrentServerSettings.ServerPort = (ushort)m_Servers.ResolverPort;
-			Debug.Log("Player: app server stand-in at " + m_AppServer.BaseUrl + ", multiplayer servers at 127.0.0.1:" + m_Servers.ResolverPort
+			string appServer = Environment.GetEnvironmentVariable(AppServerSetting);
+			if (string.IsNullOrEmpty(appServer))
+			{
+				m_AppServer = new StandInAppServer();
+				m_AppServerState = Path.ChangeExtension(PlayerPrefs.FilePath, ".appserver.json");
+				m_AppServer.LoadState(m_AppServerState);
+				m_AppServer.Start();
+				AppServer.Config.urlBase = m_AppServer.BaseUrl;
+			}
+			else
+				AppServer.Config.urlBase = appServer;
+			string multiplayer = Environment.GetEnvironmentVariable(MultiplayerServerSetting);
+			PelnoTia.ServerSettings settings = PelnoTia.QuanovelNetworkSettings.CurrentServerSettings;
+			if (string.IsNullOrEmpty(multiplayer))
+			{
+				m_Servers = InProcessServer.Start("127.0.0.1", 0);
+				settings.ServerAddress = "127.0.0.1";
+				settings.ServerPort = (ushort)m_Servers.ResolverPort;
+			}
+			else
+			{
+				int colon = multiplayer.LastIndexOf(':');
+				ushort port;
+				if (colon <= 0 || !ushort.TryParse(multiplayer.Substring(colon + 1), out port))
+					throw new ArgumentException(MultiplayerServerSetting + " is host:port, not " + multiplayer);
+				settings.ServerAddress = multiplayer.Substring(0, colon);
+				settings.ServerPort = port;
+			}
+			Debug.Log("Player: app server " + (m_AppServer != null ? "stand-in " : "") + "at " + AppServer.Config.urlBase
+				+ ", multiplayer servers " + (m_Servers != null ? "stand-in " : "") + "at " + settings.ServerAddress + ":" + settings.ServerPort
 				+ ", PlayerPrefs in " + PlayerPrefs.FilePath);
 			foreach (var scene in Scenes)
 				SceneManager.RegisterScene(scene.index, scene.name, () => Build(scene.index, scene.name, scene.main));
 			Application.quitting += OnQuit;
-			SceneManager.LoadScene(FirstScene);
+			SceneManager.LoadScene(firstScene);
 		}
 
-		public static UnityPlayer Start()
+		// Starts with scene 1, or the scene of that build index.
+		public static UnityPlayer Start(int firstScene = FirstScene)
 		{
-			return new UnityPlayer();
+			return new UnityPlayer(firstScene);
+		}
+
+		// The build index of a scene given by index or by name; false when the build has no such scene.
+		public static bool FindScene(string indexOrName, out int index)
+		{
+			foreach (var scene in Scenes)
+			{
+				if (scene.name == indexOrName || scene.index.ToString(System.Globalization.CultureInfo.InvariantCulture) == indexOrName)
+				{
+					index = scene.index;
+					return true;
+				}
+			}
+			index = -1;
+			return false;
 		}
 
 		// The scene's layout (Scenes/<name>, where there is one), then its main component and what the scene
@@ -84,13 +129,16 @@ namespace PlayerStandIn
 			m_Quit = true;
 		}
 
-		// Runs frames (all of them when frames is 0 or less) until cancelled or the game quits; the count run.
-		public int Run(int frames, CancellationToken cancel)
+		// Runs frames (all of them when frames is 0 or less) until cancelled or the game quits, applying the touch
+		// screen's commands (if any) before each frame; the count run.
+		public int Run(int frames, CancellationToken cancel, TouchScreen touchScreen = null)
 		{
 			Stopwatch clock = Stopwatch.StartNew();
 			int done = 0;
 			while ((frames <= 0 || done < frames) && !cancel.IsCancellationRequested && !m_Quit)
 			{
+				if (touchScreen != null)
+					touchScreen.Apply();
 				PlayerLoopHost.StepFrame(PlayerLoopHost.DefaultDeltaTime);
 				done++;
 				int wait = (int)(done * 1000 * PlayerLoopHost.DefaultDeltaTime - clock.ElapsedMilliseconds);
@@ -103,10 +151,13 @@ namespace PlayerStandIn
 		public void Dispose()
 		{
 			Application.quitting -= OnQuit;
-			m_Servers.Dispose();
-			m_AppServer.Stop();
+			if (m_Servers != null)
+				m_Servers.Dispose();
+			if (m_AppServer != null)
+				m_AppServer.Stop();
 			PlayerPrefs.Save();
-			m_AppServer.SaveState(m_AppServerState);
+			if (m_AppServer != null)
+				m_AppServer.SaveState(m_AppServerState);
 		}
 	}
 }

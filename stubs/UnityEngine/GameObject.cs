@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GameObject (Unity engine core): an object of the scene with its components
-// (the Transform first), active state cascading OnEnable/OnDisable, tag, layer, Find and SendMessage.
+// (the Transform first), active state cascading OnEnable/OnDisable, tag, layer, Find and SendMessage (with its SendMessageOptions).
 using System;
 using System.Collections.Generic;
 
@@ -155,7 +155,9 @@ namespace UnityEngine
 		// Calls the method of that name on every script of this object (with the value, if it takes one).
 		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
-		public void SendMessage(string methodName, object value)
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
 			foreach (Component c in m_Components.ToArray())
@@ -163,7 +165,7 @@ namespace UnityEngine
 				if (c is MonoBehaviour && !c.m_Destroyed)
 					received |= Lifecycle.SendMessage(c, methodName, value);
 			}
-			if (!received)
+			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!", this);
 		}
 
@@ -202,5 +204,12 @@ namespace UnityEngine
 			}
 			return null;
 		}
+	}
+
+	// Whether a SendMessage that no script takes is an error.
+	public enum SendMessageOptions
+	{
+		RequireReceiver = 0,
+		DontRequireReceiver = 1,
 	}
 }

@@ -1,6 +1,9 @@
 // Stand-in for NGUI's controls (NGUI-style widgets, third-party Unity library, global namespace): buttons, toggles,
 // inputs, popup lists and bars as value holders. Nothing is drawn and there is no pointer input: a click is the
-// OnClick message (SendMessage("OnClick")), which UIButton answers by running onClick unless it is disabled.
+// OnClick message (UICamera.Notify, sent by the player's touch screen), which UIButton answers by running onClick
+// unless it is disabled, and UIToggle by flipping its value. An input shows its value on its label (the default
+// text while empty) and runs onChange when the value changes and onSubmit when the typing is submitted; a popup
+// list runs onChange when its value changes.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -50,20 +53,83 @@ public class UIToggle : MonoBehaviour
 			EventDelegate.Execute(onChange);
 		}
 	}
+
+	void OnClick()
+	{
+		if (enabled)
+			value = !value;
+	}
 }
 
 public class UIInput : MonoBehaviour
 {
-	public string value = string.Empty;
+	// The input being submitted, while onSubmit runs.
+	public static UIInput current;
+
+	// Shows the value.
+	public UILabel label;
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	[SerializeField]
+	string mValue = string.Empty;
 	// Shown while the value is empty.
 	public string defaultText = string.Empty;
 	// The PlayerPrefs key the value would be kept under.
 	public string savedAs = string.Empty;
+
+	public string value
+	{
+		get { return mValue; }
+		set
+		{
+			value = value ?? string.Empty;
+			if (mValue == value)
+				return;
+			mValue = value;
+			if (label != null)
+				label.text = string.IsNullOrEmpty(mValue) ? defaultText : mValue;
+			EventDelegate.Execute(onChange);
+		}
+	}
+
+	// The typing is done (Enter): onSubmit runs with current set to this input.
+	public void Submit()
+	{
+		if (!gameObject.activeInHierarchy || current != null)
+			return;
+		current = this;
+		try
+		{
+			EventDelegate.Execute(onSubmit);
+		}
+		finally
+		{
+			current = null;
+		}
+	}
 }
 
 public class UIPopupList : MonoBehaviour
 {
-	public string value;
+	// The entries to pick from.
+	public List<string> items = new List<string>();
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	[SerializeField]
+	string mSelectedItem;
+
+	public string value
+	{
+		get { return mSelectedItem; }
+		set
+		{
+			if (mSelectedItem == value)
+				return;
+			mSelectedItem = value;
+			EventDelegate.Execute(onChange);
+		}
+	}
 }
 
 // A bar whose value runs from 0 to 1.

@@ -53,11 +53,18 @@ public class UIRoot : MonoBehaviour
 	public int activeHeight { get { return Mathf.Clamp(Screen.height, minimumHeight, MaximumHeight); } }
 }
 
-// The camera that draws the UI and would take its input.
+// The camera that draws the UI and takes its input: the player's touch screen sends its taps through Notify.
 public class UICamera : MonoBehaviour
 {
-	// Gets the events that hit no widget (none come: there is no pointer input).
+	// Gets the events that hit no widget (none come: taps name their object).
 	public static GameObject fallThrough;
+
+	// Sends the event (OnClick, ...) to the object's scripts, as a touch on it does; no receiver is fine.
+	public static void Notify(GameObject go, string funcName, object obj)
+	{
+		if (go != null && go.activeInHierarchy)
+			go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+	}
 
 	static UICamera()
 	{

@@ -1,0 +1,363 @@
+// Part of the Unity player stand-in: the device's touch screen and keyboard. The user's taps and typing come as
+// commands, one a line (from standard input at the start), read on a thread of their own into a queue so that
+// frames never wait for them, and applied in order between frames on the main thread (Apply, before each frame):
+//   screen            prints the active objects that carry a button, toggle, input, dropdown or label, each by its
+//                     path from its root ("Name#2" is the second child of that name; a path with spaces is quoted)
+//   click PATH        taps the object: NGUI's OnClick message (UIButton's onClick, UIToggle's flip, a script's
+//                     OnClick) and Unity UI's pointer click (Button's onClick, Toggle's flip, an EventTrigger),
+//                     which goes to the first object up from it that takes clicks
+//   type PATH TEXT    sets the input's value (NGUI UIInput, Unity UI InputField) and submits it, as Enter does
+//   select PATH N     picks entry N (from 0) of a Unity UI Dropdown or an NGUI popup list
+//   wait N            runs N frames before the next command
+// Empty lines and lines starting with # are skipped. A command on a missing or inactive object, or one the object
+// can't take, prints one line and the next command goes on.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace PlayerStandIn
+{
+	public sealed class TouchScreen
+	{
+		readonly ConcurrentQueue<string> m_Lines = new ConcurrentQueue<string>();
+		readonly TextWriter m_Output;
+		volatile bool m_InputEnded;
+		int m_Wait;
+
+		// Reads the input's lines on a background thread until its end.
+		public TouchScreen(TextReader input, TextWriter output)
+		{
+			m_Output = output;
+			Thread reader = new Thread(() => Read(input)) { IsBackground = true, Name = "TouchScreen input" };
+			reader.Start();
+		}
+
+		// The commands of standard input, written to standard output.
+		public static TouchScreen FromConsole()
+		{
+			return new TouchScreen(Console.In, Console.Out);
+		}
+
+		void Read(TextReader input)
+		{
+			try
+			{
+				string line;
+				while ((line = input.ReadLine()) != null)
+					m_Lines.Enqueue(line);
+			}
+			catch (IOException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+			m_InputEnded = true;
+		}
+
+		// The input has ended and every command of it has been applied, waits included.
+		public bool Done { get { return m_InputEnded && m_Lines.IsEmpty && m_Wait == 0; } }
+
+		// Applies the commands that are due before the next frame: those read so far, up to a wait.
+		public void Apply()
+		{
+			if (m_Wait > 0 && --m_Wait > 0)
+				return;
+			string line;
+			while (m_Wait == 0 && m_Lines.TryDequeue(out line))
+				Run(line.TrimEnd('\r'));
+		}
+
+		void Run(string line)
+		{
+			string text = line.Trim();
+			if (text.Length == 0 || text.StartsWith("#", StringComparison.Ordinal))
+				return;
+			int space = text.IndexOf(' ');
+			string command = space < 0 ? text : text.Substring(0, space);
+			string rest = space < 0 ? "" : text.Substring(space + 1).TrimStart();
+			try
+			{
+				switch (command)
+				{
+					case "screen":
+						Screen();
+						return;
+					case "wait":
+						int frames;
+						if (int.TryParse(rest, NumberStyles.None, CultureInfo.InvariantCulture, out frames))
+							m_Wait = frames;
+						else
+							Say("wait needs a number of frames: " + line);
+						return;
+					case "click":
+					case "type":
+					case "select":
+						string argument;
+						string path = SplitPath(rest, out argument);
+						GameObject go = Resolve(path, command);
+						if (go == null)
+							return;
+						if (command == "click")
+							Click(go, path);
+						else if (command == "type")
+							TypeInto(go, path, argument);
+						else
+							Select(go, path, argument);
+						return;
+					default:
+						Say("unknown command: " + line);
+						return;
+				}
+			}
+			catch (Exception e)
+			{
+				// As in Unity, an exception thrown by a callback is logged and the game goes on.
+				Debug.LogException(e);
+			}
+		}
+
+		void Say(string message)
+		{
+			m_Output.WriteLine("Player: " + message);
+			m_Output.Flush();
+		}
+
+		// The path (quoted when it holds spaces) and what follows it after one space.
+		static string SplitPath(string rest, out string argument)
+		{
+			string path;
+			if (rest.StartsWith("\"", StringComparison.Ordinal) && rest.IndexOf('"', 1) > 0)
+			{
+				int close = rest.IndexOf('"', 1);
+				path = rest.Substring(1, close - 1);
+				rest = rest.Substring(close + 1);
+			}
+			else
+			{
+				int space = rest.IndexOf(' ');
+				path = space < 0 ? rest : rest.Substring(0, space);
+				rest = space < 0 ? "" : rest.Substring(space);
+			}
+			argument = rest.StartsWith(" ", StringComparison.Ordinal) ? rest.Substring(1) : rest;
+			return path;
+		}
+
+		// The object at the path, or null after saying that there is none or that it is not active.
+		GameObject Resolve(string path, string command)
+		{
+			string[] names = path.Split('/');
+			Transform at = Pick(Roots(), names[0]);
+			for (int i = 1; at != null && i < names.Length; i++)
+				at = Pick(at.Cast<Transform>(), names[i]);
+			if (at == null)
+			{
+				Say(command + " " + path + ": no such object");
+				return null;
+			}
+			if (!at.gameObject.activeInHierarchy)
+			{
+				Say(command + " " + path + ": the object is not active");
+				return null;
+			}
+			return at.gameObject;
+		}
+
+		// The one of that name ("Name#2": the second of that name).
+		static Transform Pick(IEnumerable<Transform> candidates, string name)
+		{
+			List<Transform> list = candidates.ToList();
+			Transform exact = list.FirstOrDefault(t => t.name == name);
+			if (exact != null)
+				return exact;
+			int hash = name.LastIndexOf('#');
+			int nth;
+			if (hash < 0 || !int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth) || nth < 1)
+				return null;
+			string plain = name.Substring(0, hash);
+			return list.Where(t => t.name == plain).Skip(nth - 1).FirstOrDefault();
+		}
+
+		// The root objects of the scene that are active, in the order they were made.
+		static List<Transform> Roots()
+		{
+			List<Transform> roots = new List<Transform>();
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+			{
+				if (t.parent == null && !roots.Contains(t))
+					roots.Add(t);
+			}
+			return roots;
+		}
+
+		// A touch on the object: NGUI's click message, then Unity UI's pointer click.
+		void Click(GameObject go, string path)
+		{
+			bool taken = go.GetComponents<MonoBehaviour>().Any(c => HasOnClick(c.GetType()));
+			UICamera.Notify(go, "OnClick", null);
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				List<IPointerClickHandler> handlers = t.GetComponents<Component>().OfType<IPointerClickHandler>()
+					.Where(h => !(h is Behaviour) || ((Behaviour)h).isActiveAndEnabled).ToList();
+				if (handlers.Count == 0)
+					continue;
+				PointerEventData eventData = new PointerEventData(null);
+				foreach (IPointerClickHandler handler in handlers)
+					handler.OnPointerClick(eventData);
+				taken = true;
+				break;
+			}
+			if (!taken)
+				Say("click " + path + ": nothing there takes a tap");
+		}
+
+		static bool HasOnClick(Type type)
+		{
+			for (; type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+			{
+				if (type.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null)
+					return true;
+			}
+			return false;
+		}
+
+		// Typing into the input, then Enter.
+		void TypeInto(GameObject go, string path, string text)
+		{
+			UIInput input = go.GetComponent<UIInput>();
+			InputField field = go.GetComponent<InputField>();
+			if (input == null && field == null)
+			{
+				Say("type " + path + ": no input there");
+				return;
+			}
+			if (input != null ? !input.enabled : !field.enabled)
+			{
+				Say("type " + path + ": the input is disabled");
+				return;
+			}
+			if (input != null)
+			{
+				input.value = text;
+				input.Submit();
+				return;
+			}
+			field.text = text;
+			field.onEndEdit.Invoke(field.text);
+		}
+
+		// Opening the list and picking entry n.
+		void Select(GameObject go, string path, string argument)
+		{
+			Dropdown dropdown = go.GetComponent<Dropdown>();
+			UIPopupList popup = go.GetComponent<UIPopupList>();
+			if (dropdown == null && popup == null)
+			{
+				Say("select " + path + ": no dropdown there");
+				return;
+			}
+			int count = dropdown != null ? dropdown.options.Count : popup.items.Count;
+			int n;
+			if (!int.TryParse(argument.Trim(), NumberStyles.None, CultureInfo.InvariantCulture, out n) || n >= count)
+			{
+				Say("select " + path + ": no entry " + argument.Trim() + " (" + count + " entries)");
+				return;
+			}
+			if (dropdown != null ? !dropdown.enabled : !popup.enabled)
+			{
+				Say("select " + path + ": the dropdown is disabled");
+				return;
+			}
+			if (dropdown != null)
+				dropdown.value = n;
+			else
+				popup.value = popup.items[n];
+		}
+
+		// What is on the screen: the active objects with widgets, depth first from each root.
+		void Screen()
+		{
+			StringBuilder text = new StringBuilder();
+			text.Append("Player: screen at frame ").Append(Time.frameCount).Append('\n');
+			List<Transform> roots = Roots();
+			foreach (Transform root in roots)
+				List(root, Segment(roots, root), text);
+			text.Append("Player: end of screen");
+			m_Output.WriteLine(text.ToString());
+			m_Output.Flush();
+		}
+
+		void List(Transform t, string path, StringBuilder text)
+		{
+			if (!t.gameObject.activeInHierarchy)
+				return;
+			List<string> parts = new List<string>();
+			foreach (Component c in t.GetComponents<Component>())
+			{
+				string part = Describe(c);
+				if (part != null)
+					parts.Add(part);
+			}
+			if (parts.Count > 0)
+				text.Append("  ").Append(path.IndexOf(' ') >= 0 ? "\"" + path + "\"" : path).Append(": ").Append(string.Join(", ", parts)).Append('\n');
+			List<Transform> children = t.Cast<Transform>().ToList();
+			foreach (Transform child in children)
+				List(child, path + "/" + Segment(children, child), text);
+		}
+
+		// The name, with "#n" when an earlier sibling has the same name.
+		static string Segment(List<Transform> siblings, Transform t)
+		{
+			int nth = siblings.TakeWhile(s => s != t).Count(s => s.name == t.name) + 1;
+			return nth == 1 ? t.name : t.name + "#" + nth;
+		}
+
+		static string Describe(Component c)
+		{
+			Behaviour behaviour = c as Behaviour;
+			string off = behaviour != null && !behaviour.enabled ? " (disabled)" : "";
+			if (c is UIButton)
+				return "button" + (((UIButton)c).isEnabled ? "" : " (disabled)");
+			if (c is UIToggle)
+				return "toggle " + (((UIToggle)c).value ? "on" : "off") + off;
+			if (c is UIInput)
+				return "input " + Quote(((UIInput)c).value) + off;
+			if (c is UIPopupList)
+				return "popup " + Quote(((UIPopupList)c).value) + " of " + Entries(((UIPopupList)c).items) + off;
+			if (c is UILabel)
+				return off.Length > 0 ? null : "label " + Quote(((UILabel)c).text);
+			if (c is Button)
+				return "button" + off;
+			if (c is Toggle)
+				return "toggle " + (((Toggle)c).isOn ? "on" : "off") + off;
+			if (c is InputField)
+				return "input " + Quote(((InputField)c).text) + off;
+			if (c is Dropdown)
+				return "dropdown " + ((Dropdown)c).value + " of " + Entries(((Dropdown)c).options.Select(o => o.text)) + off;
+			if (c is Text)
+				return off.Length > 0 ? null : "label " + Quote(((Text)c).text);
+			return null;
+		}
+
+		static string Entries(IEnumerable<string> items)
+		{
+			return "[" + string.Join(", ", items.Select(Quote)) + "]";
+		}
+
+		static string Quote(string s)
+		{
+			if (s == null)
+				return "null";
+			return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\t", "\\t") + "\"";
+		}
+	}
+}
