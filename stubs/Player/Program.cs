@@ -24,9 +24,11 @@ internal static class Program
 			e.Cancel = true;
 			cancel.Cancel();
 		};
+		// reading starts first, so that the commands of a file are there before the first frame
+		TouchScreen touchScreen = TouchScreen.FromConsole();
 		using (UnityPlayer player = UnityPlayer.Start(scene))
 		{
-			player.Run(frames, cancel.Token, TouchScreen.FromConsole());
+			player.Run(frames, cancel.Token, touchScreen);
 		}
 		return 0;
 	}

@@ -203,6 +203,9 @@ namespace PlayerStandIn
 		void Click(GameObject go, string path)
 		{
 			bool taken = go.GetComponents<MonoBehaviour>().Any(c => HasOnClick(c.GetType()));
+			UIButton button = go.GetComponent<UIButton>();
+			if (button != null && !button.isEnabled)
+				Say("click " + path + ": the button is disabled");
 			UICamera.Notify(go, "OnClick", null);
 			for (Transform t = go.transform; t != null; t = t.parent)
 			{
