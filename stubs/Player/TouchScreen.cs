@@ -1,6 +1,6 @@
 // Part of the Unity player stand-in: the device's touch screen and keyboard. The user's taps and typing come as
 // commands, one a line (from standard input at the start), read on a thread of their own into a queue so that
-// frames never wait for them, and applied in order between frames on the main thread (Apply, before each frame):
+// frames never wait for them, and applied in order between frames on the main thread (Apply, after each frame):
 //   screen            prints the active objects that carry a button, toggle, input, dropdown or label, each by its
 //                     path from its root ("Name#2" is the second child of that name; a path with spaces is quoted)
 //   click PATH        taps the object: NGUI's OnClick message (UIButton's onClick, UIToggle's flip, a script's
@@ -67,7 +67,7 @@ namespace PlayerStandIn
 		// The input has ended and every command of it has been applied, waits included.
 		public bool Done { get { return m_InputEnded && m_Lines.IsEmpty && m_Wait == 0; } }
 
-		// Applies the commands that are due before the next frame: those read so far, up to a wait.
+		// Applies the commands that are due after this frame: those read so far, up to a wait.
 		public void Apply()
 		{
 			if (m_Wait > 0 && --m_Wait > 0)
@@ -207,15 +207,22 @@ namespace PlayerStandIn
 			if (button != null && !button.isEnabled)
 				Say("click " + path + ": the button is disabled");
 			UICamera.Notify(go, "OnClick", null);
+			// Unity UI's event system sends the click to the first object up from the touched one that takes clicks.
 			for (Transform t = go.transform; t != null; t = t.parent)
 			{
-				List<IPointerClickHandler> handlers = t.GetComponents<Component>().OfType<IPointerClickHandler>()
-					.Where(h => !(h is Behaviour) || ((Behaviour)h).isActiveAndEnabled).ToList();
+				List<Behaviour> handlers = t.GetComponents<Behaviour>().Where(h => (h is Button || h is Toggle || h is EventTrigger) && h.isActiveAndEnabled).ToList();
 				if (handlers.Count == 0)
 					continue;
 				PointerEventData eventData = new PointerEventData(null);
-				foreach (IPointerClickHandler handler in handlers)
-					handler.OnPointerClick(eventData);
+				foreach (Behaviour handler in handlers)
+				{
+					if (handler is Button)
+						((Button)handler).OnPointerClick(eventData);
+					else if (handler is Toggle)
+						((Toggle)handler).OnPointerClick(eventData);
+					else
+						((EventTrigger)handler).OnPointerClick(eventData);
+				}
 				taken = true;
 				break;
 			}

@@ -130,16 +130,16 @@ namespace PlayerStandIn
 		}
 
 		// Runs frames (all of them when frames is 0 or less) until cancelled or the game quits, applying the touch
-		// screen's commands (if any) before each frame; the count run.
+		// screen's commands (if any) after each frame, on what it has shown; the count run.
 		public int Run(int frames, CancellationToken cancel, TouchScreen touchScreen = null)
 		{
 			Stopwatch clock = Stopwatch.StartNew();
 			int done = 0;
 			while ((frames <= 0 || done < frames) && !cancel.IsCancellationRequested && !m_Quit)
 			{
+				PlayerLoopHost.StepFrame(PlayerLoopHost.DefaultDeltaTime);
 				if (touchScreen != null)
 					touchScreen.Apply();
-				PlayerLoopHost.StepFrame(PlayerLoopHost.DefaultDeltaTime);
 				done++;
 				int wait = (int)(done * 1000 * PlayerLoopHost.DefaultDeltaTime - clock.ElapsedMilliseconds);
 				Thread.Sleep(Math.Max(wait, 1));

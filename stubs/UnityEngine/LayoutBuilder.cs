@@ -91,39 +91,19 @@ namespace UnityEngine
 			Type type;
 			if (s_Types.TryGetValue(name, out type))
 				return type;
-			type = FindLoaded(name);
-			if (type == null)
-			{
-				// an assembly that nothing has touched yet (the plugins' widgets) is loaded by its referrer
-				foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-				{
-					foreach (AssemblyName reference in assembly.GetReferencedAssemblies())
-					{
-						try { Assembly.Load(reference); }
-						catch (IOException) { }
-						catch (BadImageFormatException) { }
-					}
-				}
-				type = FindLoaded(name);
-			}
-			if (type == null)
-				throw new ArgumentException("Layout: no component type " + name);
-			s_Types[name] = type;
-			return type;
-		}
-
-		static Type FindLoaded(string name)
-		{
 			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				Type[] types;
 				try { types = assembly.GetTypes(); }
 				catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-				Type type = types.FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.FullName == name || t.Name == name));
+				type = types.FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.FullName == name || t.Name == name));
 				if (type != null)
-					return type;
+					break;
 			}
-			return null;
+			if (type == null)
+				throw new ArgumentException("Layout: no component type " + name);
+			s_Types[name] = type;
+			return type;
 		}
 
 		sealed class Build

@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.EventSystems (Unity module): EventTrigger with its entries, the event types, the
-// event data and the click handler interface. No input module sends pointer events: the player's touch screen
-// (or a test) calls OnPointerClick on the handlers of the tapped object; a trigger runs its PointerClick
-// entries in order.
+// Stand-in for UnityEngine.EventSystems (Unity module): EventTrigger with its entries, the event types and
+// the event data. No input module sends pointer events; code (or a test) that calls OnPointerClick runs the
+// trigger's PointerClick entries in order.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -17,12 +16,6 @@ namespace UnityEngine.EventSystems
 	{
 	}
 
-	// A component that takes clicks (taps) on its object.
-	public interface IPointerClickHandler
-	{
-		void OnPointerClick(PointerEventData eventData);
-	}
-
 	public partial class BaseEventData
 	{
 		public BaseEventData(EventSystem eventSystem)
@@ -35,7 +28,7 @@ namespace UnityEngine.EventSystems
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 
-	public partial class EventTrigger : MonoBehaviour, IPointerClickHandler
+	public partial class EventTrigger : MonoBehaviour
 	{
 		[Serializable]
 		public partial class TriggerEvent : UnityEvent<BaseEventData>

@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine.Events (Unity module): UnityAction delegates and UnityEvent, UnityEvent<T0>. An
-// event calls its persistent calls (those the inspector sets: a layout's "m_PersistentCalls", e.g.
-// [{ "target": "@:DebugSettingsMain", "methodName": "OnTouch_Back" }], with an optional argument
-// objectArgument, intArgument, floatArgument, stringArgument or boolArgument; with none, a method taking
-// one parameter gets the event's own argument), then its listeners in the order they were added, over a
-// snapshot taken when Invoke starts, so a listener may add or remove listeners (even all of them) while it
-// runs.
+// event calls its listeners in the order they were added, over a snapshot taken when Invoke starts, so a
+// listener may add or remove listeners (even all of them) while it runs. The listeners bound in a scene
+// (persistent calls: a target and a method name, with a static argument) run first, and RemoveAllListeners
+// leaves them, as in Unity.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
@@ -25,124 +24,22 @@ namespace UnityEngine.Events
 
 		internal List<Delegate> m_Calls { get { return s_Calls.GetOrCreateValue(this); } }
 
+		// The listeners bound in the scene (a layout's list of { "target", "methodName" } entries).
+		[SerializeField]
+		internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+		internal void InvokePersistent()
+		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+				call.Invoke();
+		}
+
 		internal void Add(Delegate call) { m_Calls.Add(call); }
 
 		// Every registration of that target and method.
 		internal void Remove(Delegate call) { m_Calls.RemoveAll(c => c.Equals(call)); }
 
 		public void RemoveAllListeners() { m_Calls.Clear(); }
-
-		// The calls set in the inspector (kept by Instantiate; RemoveAllListeners leaves them).
-		[SerializeField]
-		List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-
-		// The event's own arguments: none, or its one.
-		internal void InvokePersistent(params object[] eventArgs)
-		{
-			if (m_PersistentCalls == null)
-				return;
-			foreach (PersistentCall call in m_PersistentCalls.ToArray())
-				call.Invoke(eventArgs);
-		}
-	}
-
-	// A call set in the inspector: a method of the target, by name, with no argument, a fixed one, or the event's.
-	[Serializable]
-	public sealed partial class PersistentCall
-	{
-		[SerializeField]
-		Object m_Target;
-		[SerializeField]
-		string m_MethodName;
-		[SerializeField]
-		bool m_HasArgument;
-		[SerializeField]
-		Object m_ObjectArgument;
-		[SerializeField]
-		int m_IntArgument;
-		[SerializeField]
-		float m_FloatArgument;
-		[SerializeField]
-		string m_StringArgument;
-		[SerializeField]
-		bool m_BoolArgument;
-		[SerializeField]
-		int m_Mode;
-
-		public PersistentCall(Object target, string methodName)
-		{
-			m_Target = target;
-			m_MethodName = methodName;
-		}
-
-		public PersistentCall(Object target, string methodName, Object objectArgument) : this(target, methodName) { Fixed(1); m_ObjectArgument = objectArgument; }
-		public PersistentCall(Object target, string methodName, int intArgument) : this(target, methodName) { Fixed(2); m_IntArgument = intArgument; }
-		public PersistentCall(Object target, string methodName, float floatArgument) : this(target, methodName) { Fixed(3); m_FloatArgument = floatArgument; }
-		public PersistentCall(Object target, string methodName, string stringArgument) : this(target, methodName) { Fixed(4); m_StringArgument = stringArgument; }
-		public PersistentCall(Object target, string methodName, bool boolArgument) : this(target, methodName) { Fixed(5); m_BoolArgument = boolArgument; }
-
-		void Fixed(int mode)
-		{
-			m_HasArgument = true;
-			m_Mode = mode;
-		}
-
-		object Argument
-		{
-			get
-			{
-				switch (m_Mode)
-				{
-					case 1: return m_ObjectArgument;
-					case 2: return m_IntArgument;
-					case 3: return m_FloatArgument;
-					case 4: return m_StringArgument;
-					default: return m_BoolArgument;
-				}
-			}
-		}
-
-		// A call whose target is gone does nothing, as in Unity; one whose method is missing is logged.
-		internal void Invoke(object[] eventArgs)
-		{
-			if (m_Target == null)
-				return;
-			object[] args = m_HasArgument ? new object[] { Argument } : eventArgs;
-			MethodInfo method = Find(args);
-			if (method == null && !m_HasArgument && args.Length > 0)
-				method = Find(args = new object[0]);
-			if (method == null)
-			{
-				Debug.LogError("UnityEvent: no method " + m_MethodName + " on " + m_Target.GetType().Name + " taking " + args.Length + " argument(s)");
-				return;
-			}
-			try
-			{
-				method.Invoke(m_Target, args);
-			}
-			catch (TargetInvocationException e) when (e.InnerException != null)
-			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-			}
-		}
-
-		MethodInfo Find(object[] args)
-		{
-			for (Type t = m_Target.GetType(); t != null; t = t.BaseType)
-			{
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (m.Name != m_MethodName)
-						continue;
-					ParameterInfo[] parameters = m.GetParameters();
-					if (parameters.Length != args.Length)
-						continue;
-					if (args.Length == 0 || (args[0] == null ? !parameters[0].ParameterType.IsValueType : parameters[0].ParameterType.IsInstanceOfType(args[0])))
-						return m;
-				}
-			}
-			return null;
-		}
 	}
 
 	[Serializable]
@@ -153,7 +50,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
-			InvokePersistent(new object[0]);
+			InvokePersistent();
 			foreach (UnityAction call in m_Calls.ToArray())
 				call();
 		}
@@ -167,9 +64,60 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
-			InvokePersistent(new object[] { arg0 });
+			InvokePersistent();
 			foreach (UnityAction<T0> call in m_Calls.ToArray())
 				call(arg0);
+		}
+	}
+
+	// A listener bound in the scene: the target's public method of that name, with no parameter or one whose
+	// value is the static argument of its type (int, float, string, bool or an object), as the inspector sets it.
+	[Serializable]
+	public partial class PersistentCall
+	{
+		public Object target;
+		public string methodName = "";
+		public int intArgument;
+		public float floatArgument;
+		public string stringArgument = "";
+		public bool boolArgument;
+		public Object objectArgument;
+
+		internal void Invoke()
+		{
+			if (target == null)
+				return;
+			MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length <= 1);
+			if (method == null)
+			{
+				Debug.LogError("Could not find method '" + methodName + "' on " + target.GetType());
+				return;
+			}
+			ParameterInfo[] parameters = method.GetParameters();
+			object[] args = new object[parameters.Length];
+			if (parameters.Length == 1)
+				args[0] = Argument(parameters[0].ParameterType);
+			try
+			{
+				method.Invoke(target, args);
+			}
+			catch (TargetInvocationException e) when (e.InnerException != null)
+			{
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			}
+		}
+
+		object Argument(Type type)
+		{
+			if (type == typeof(int))
+				return intArgument;
+			if (type == typeof(float))
+				return floatArgument;
+			if (type == typeof(string))
+				return stringArgument;
+			if (type == typeof(bool))
+				return boolArgument;
+			return objectArgument != null && type.IsInstanceOfType(objectArgument) ? objectArgument : null;
 		}
 	}
 }

@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine.UI (Unity module): Text, Image, Button with its ColorBlock, Toggle, Slider,
-// InputField and Dropdown with its options. Nothing is drawn; they hold the values the game sets. Their events
-// are set in scenes (persistent calls) or added by code, and fire as Unity's do: a click (OnPointerClick, sent
-// by the player's touch screen) invokes a Button's onClick and flips a Toggle; a change of a Toggle's isOn, an
-// InputField's text or a Dropdown's value invokes its onValueChanged; an InputField's onEndEdit is invoked by
-// whoever ends the editing (the touch screen, after typing). A Dropdown keeps its caption on the selected
-// option's text when its value or options change, as Unity's does.
+// InputField and Dropdown with its options. Nothing is drawn: they hold the values the game sets. Their
+// events are bound in scenes (a layout's persistent calls) or by code: a click (OnPointerClick, as the event
+// system sends it) runs a Button's onClick and flips a Toggle; a Toggle's, Slider's or Dropdown's
+// onValueChanged runs when its value changes. A Dropdown keeps its caption on the selected option's text
+// when its value or options change, as Unity's does.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -37,40 +36,32 @@ namespace UnityEngine.UI
 		public ColorBlock colors { get; set; } = new ColorBlock { normalColor = Color.white };
 	}
 
-	public partial class Button : Selectable, IPointerClickHandler
+	public partial class Button : Selectable
 	{
 		[Serializable]
 		public partial class ButtonClickedEvent : UnityEvent
 		{
 		}
 
-		[SerializeField]
-		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-		public ButtonClickedEvent onClick
-		{
-			get { return m_OnClick; }
-			set { m_OnClick = value; }
-		}
+		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (isActiveAndEnabled)
-				m_OnClick.Invoke();
+				onClick.Invoke();
 		}
 	}
 
-	public partial class Toggle : Selectable, IPointerClickHandler
+	public partial class Toggle : Selectable
 	{
 		[Serializable]
 		public partial class ToggleEvent : UnityEvent<bool>
 		{
 		}
 
-		[SerializeField]
 		bool m_IsOn = true;
 
-		public ToggleEvent onValueChanged = new ToggleEvent();
+		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
 		public bool isOn
 		{
@@ -80,7 +71,7 @@ namespace UnityEngine.UI
 				if (m_IsOn == value)
 					return;
 				m_IsOn = value;
-				onValueChanged.Invoke(m_IsOn);
+				onValueChanged.Invoke(value);
 			}
 		}
 
@@ -93,11 +84,32 @@ namespace UnityEngine.UI
 
 	public partial class Slider : Selectable
 	{
-		public virtual float value { get; set; }
+		[Serializable]
+		public partial class SliderEvent : UnityEvent<float>
+		{
+		}
+
+		float m_Value;
+
+		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+		public virtual float value
+		{
+			get { return m_Value; }
+			set
+			{
+				if (m_Value == value)
+					return;
+				m_Value = value;
+				onValueChanged.Invoke(value);
+			}
+		}
 	}
 
 	public partial class InputField : Selectable
 	{
+		// onValueChanged runs when the text changes; onEndEdit, with the text, when the typing ends (the player's
+		// touch screen ends it after typing, as Enter does).
 		[Serializable]
 		public partial class OnChangeEvent : UnityEvent<string>
 		{
@@ -108,25 +120,10 @@ namespace UnityEngine.UI
 		{
 		}
 
-		[SerializeField]
 		string m_Text = "";
-		[SerializeField]
-		OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-		[SerializeField]
-		SubmitEvent m_OnEndEdit = new SubmitEvent();
 
-		public OnChangeEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
-
-		// Invoked with the text when the editing ends (the user submits).
-		public SubmitEvent onEndEdit
-		{
-			get { return m_OnEndEdit; }
-			set { m_OnEndEdit = value; }
-		}
+		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
 		public string text
 		{
@@ -137,7 +134,7 @@ namespace UnityEngine.UI
 				if (m_Text == value)
 					return;
 				m_Text = value;
-				m_OnValueChanged.Invoke(m_Text);
+				onValueChanged.Invoke(value);
 			}
 		}
 	}
@@ -160,17 +157,10 @@ namespace UnityEngine.UI
 		readonly List<OptionData> m_Options = new List<OptionData>();
 		Text m_CaptionText;
 		int m_Value;
-		[SerializeField]
-		DropdownEvent m_OnValueChanged = new DropdownEvent();
 
 		public List<OptionData> options { get { return m_Options; } }
 
-		// Invoked with the new value when it changes (a pick from the list, or code setting value).
-		public DropdownEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
+		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
 		// The label showing the selection: a child "Label" made on first use, as the scene's template has.
 		public Text captionText
@@ -188,7 +178,7 @@ namespace UnityEngine.UI
 			set { m_CaptionText = value; }
 		}
 
-		// Ignored while there are no options or when unchanged; else clamped to the options, shown and announced.
+		// Ignored while there are no options or when unchanged; else clamped to the options, shown and told.
 		public int value
 		{
 			get { return m_Value; }
@@ -198,7 +188,7 @@ namespace UnityEngine.UI
 					return;
 				m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
 				RefreshShownValue();
-				m_OnValueChanged.Invoke(m_Value);
+				onValueChanged.Invoke(m_Value);
 			}
 		}
 
