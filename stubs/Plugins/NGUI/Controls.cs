@@ -66,7 +66,7 @@ public class UIInput : MonoBehaviour
 	// The input being submitted, while onSubmit runs.
 	public static UIInput current;
 
-	// Shows the value.
+	// Shows the value; with none set, the label on its object or below it (where NGUI's input prefabs have it).
 	public UILabel label;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -87,6 +87,8 @@ public class UIInput : MonoBehaviour
 			if (mValue == value)
 				return;
 			mValue = value;
+			if (label == null)
+				label = GetComponentInChildren<UILabel>(true);
 			if (label != null)
 				label.text = string.IsNullOrEmpty(mValue) ? defaultText : mValue;
 			EventDelegate.Execute(onChange);
