@@ -40,22 +40,24 @@ namespace PlayerStandIn
 			(7, "TutorialScene", typeof(GameSceneMain_Tutorial)),
 		};
 
-		// The settings naming servers already running.
-		public const string AppServerSetting = "APPSERVER_URL";
-		public const string MultiplayerServerSetting = "QUANOVEL_SERVER";
-
-		readonly StandInAppServer m_AppServer;
+		readonly StandInAppServer m_AppServer = new StandInAppServer();
 		readonly InProcessServer m_Servers;
 		readonly string m_AppServerState;
 		bool m_Quit;
+
+		// The settings naming servers already running, which the player then uses instead of its own.
+		public const string AppServerSetting = "APPSERVER_URL";
+		public const string MultiplayerServerSetting = "QUANOVEL_SERVER";
+		// Its own app server runs (none is named).
+		readonly bool m_OwnAppServer;
 
 		UnityPlayer(int firstScene)
 		{
 			PlayerLoopHost.Reset();
 			string appServer = Environment.GetEnvironmentVariable(AppServerSetting);
-			if (string.IsNullOrEmpty(appServer))
+			m_OwnAppServer = string.IsNullOrEmpty(appServer);
+			if (m_OwnAppServer)
 			{
-				m_AppServer = new StandInAppServer();
 				m_AppServerState = Path.ChangeExtension(PlayerPrefs.FilePath, ".appserver.json");
 				m_AppServer.LoadState(m_AppServerState);
 				m_AppServer.Start();
@@ -80,7 +82,7 @@ namespace PlayerStandIn
 				settings.ServerAddress = multiplayer.Substring(0, colon);
 				settings.ServerPort = port;
 			}
-			Debug.Log("Player: app server " + (m_AppServer != null ? "stand-in " : "") + "at " + AppServer.Config.urlBase
+			Debug.Log("Player: app server " + (m_OwnAppServer ? "stand-in " : "") + "at " + AppServer.Config.urlBase
 				+ ", multiplayer servers " + (m_Servers != null ? "stand-in " : "") + "at " + settings.ServerAddress + ":" + settings.ServerPort
 				+ ", PlayerPrefs in " + PlayerPrefs.FilePath);
 			foreach (var scene in Scenes)
@@ -153,10 +155,9 @@ namespace PlayerStandIn
 			Application.quitting -= OnQuit;
 			if (m_Servers != null)
 				m_Servers.Dispose();
-			if (m_AppServer != null)
-				m_AppServer.Stop();
+			m_AppServer.Stop();
 			PlayerPrefs.Save();
-			if (m_AppServer != null)
+			if (m_OwnAppServer)
 				m_AppServer.SaveState(m_AppServerState);
 		}
 	}
