@@ -73,7 +73,7 @@ namespace UnityEngine.Events
 	// A listener bound in the scene: the target's public method of that name, with no parameter or one whose
 	// value is the static argument of its type (int, float, string, bool or an object), as the inspector sets it.
 	[Serializable]
-	public partial class PersistentCall
+	internal partial class PersistentCall
 	{
 		public Object target;
 		public string methodName = "";
