@@ -49,7 +49,7 @@ namespace Game.Tests.Player
                     header = GameObject.Find("PlayerSceneMainNew/uiHeader");
                     return header != null && AppServerManager.instance.isLoggedIn;
                 }, 1200));
-                UI.UIPopMsgWindowController popMsg = GameObject.Find("PlayerSceneMainNew/uiPopMsgWindow").GetComponent<UI.UIPopMsgWindowController>();
+                UI.UIPopMsgWindowController popMsg = header.GetComponent<UI.UIHeaderMenuController>().uiPopMsgWindow;
                 string noRuby = LocalizedDataManager.GetText("sys54");
                 Assert.NotEqual(noRuby, popMsg.Msg);
 
