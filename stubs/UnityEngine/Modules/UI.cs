@@ -108,7 +108,35 @@ namespace UnityEngine.UI
 
 	public partial class InputField : Selectable
 	{
-		public string text { get; set; } = "";
+		// onValueChanged runs when the text changes; onEndEdit, with the text, when the typing ends (the player's
+		// touch screen ends it after typing, as Enter does).
+		[Serializable]
+		public partial class OnChangeEvent : UnityEvent<string>
+		{
+		}
+
+		[Serializable]
+		public partial class SubmitEvent : UnityEvent<string>
+		{
+		}
+
+		string m_Text = "";
+
+		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+
+		public string text
+		{
+			get { return m_Text; }
+			set
+			{
+				value = value ?? "";
+				if (m_Text == value)
+					return;
+				m_Text = value;
+				onValueChanged.Invoke(value);
+			}
+		}
 	}
 
 	public partial class Dropdown : Selectable
