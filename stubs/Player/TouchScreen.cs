@@ -8,6 +8,9 @@
 //                     which goes to the first object up from it that takes clicks
 //   type PATH TEXT    sets the input's value (NGUI UIInput, Unity UI InputField) and submits it, as Enter does
 //   select PATH N     picks entry N (from 0) of a Unity UI Dropdown or an NGUI popup list
+//   hold PATH N       holds a finger on the object for N frames, then lifts it: NGUI's press goes to the object,
+//                     or past it to the screen's fall-through object (the race pad appears under the finger), and
+//                     each frame the touch is on the screen and the engine's ray from it hits the object's collider
 //   wait N            runs N frames before the next command
 // Empty lines and lines starting with # are skipped. A command on a missing or inactive object, or one the object
 // can't take, prints one line and the next command goes on.
@@ -32,6 +35,7 @@ namespace PlayerStandIn
 		readonly TextWriter m_Output;
 		volatile bool m_InputEnded;
 		int m_Wait;
+		Action m_Lift;
 
 		// Reads the input's lines on a background thread until its end.
 		public TouchScreen(TextReader input, TextWriter output)
@@ -65,13 +69,19 @@ namespace PlayerStandIn
 		}
 
 		// The input has ended and every command of it has been applied, waits included.
-		public bool Done { get { return m_InputEnded && m_Lines.IsEmpty && m_Wait == 0; } }
+		public bool Done { get { return m_InputEnded && m_Lines.IsEmpty && m_Wait == 0 && m_Lift == null; } }
 
 		// Applies the commands that are due after this frame: those read so far, up to a wait.
 		public void Apply()
 		{
 			if (m_Wait > 0 && --m_Wait > 0)
 				return;
+			if (m_Lift != null)
+			{
+				Action lift = m_Lift;
+				m_Lift = null;
+				lift();
+			}
 			string line;
 			while (m_Wait == 0 && m_Lines.TryDequeue(out line))
 				Run(line.TrimEnd('\r'));
@@ -102,15 +112,18 @@ namespace PlayerStandIn
 					case "click":
 					case "type":
 					case "select":
+					case "hold":
 						string argument;
 						string path = SplitPath(rest, out argument);
-						GameObject go = Resolve(path, command);
+						GameObject go = Resolve(path, command, command == "hold");
 						if (go == null)
 							return;
 						if (command == "click")
 							Click(go, path);
 						else if (command == "type")
 							TypeInto(go, path, argument);
+						else if (command == "hold")
+							Hold(go, path, argument);
 						else
 							Select(go, path, argument);
 						return;
@@ -152,8 +165,9 @@ namespace PlayerStandIn
 			return path;
 		}
 
-		// The object at the path, or null after saying that there is none or that it is not active.
-		GameObject Resolve(string path, string command)
+		// The object at the path, or null after saying that there is none or that it is not active (an object that
+		// appears under a finger may be inactive until then).
+		GameObject Resolve(string path, string command, bool inactive = false)
 		{
 			string[] names = path.Split('/');
 			Transform at = Pick(Roots(), names[0]);
@@ -164,7 +178,7 @@ namespace PlayerStandIn
 				Say(command + " " + path + ": no such object");
 				return null;
 			}
-			if (!at.gameObject.activeInHierarchy)
+			if (!at.gameObject.activeInHierarchy && !inactive)
 			{
 				Say(command + " " + path + ": the object is not active");
 				return null;
@@ -238,6 +252,44 @@ namespace PlayerStandIn
 					return true;
 			}
 			return false;
+		}
+
+		// A finger down on the object, held there for the frames, then lifted.
+		void Hold(GameObject go, string path, string argument)
+		{
+			int frames;
+			if (!int.TryParse(argument.Trim(), NumberStyles.None, CultureInfo.InvariantCulture, out frames) || frames < 1)
+			{
+				Say("hold " + path + " needs a number of frames");
+				return;
+			}
+			GameObject pressed = go.activeInHierarchy && go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnPress", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) ? go : UICamera.fallThrough;
+			UICamera.Notify(pressed, "OnPress", true);
+			if (!go.activeInHierarchy)
+			{
+				UICamera.Notify(pressed, "OnPress", false);
+				Say("hold " + path + ": the object is not active");
+				return;
+			}
+			Camera camera = UICamera.mainCamera;
+			Vector3 at = camera != null ? camera.WorldToScreenPoint(go.transform.position) : Vector3.zero;
+			Input.SetTouches(new Vector2(at.x, at.y));
+			Collider collider = go.GetComponent<Collider>();
+			Physics.RaycastHook = (Vector3 origin, Vector3 direction, float maxDistance, int layerMask, out RaycastHit hit) =>
+			{
+				// Only a ray through the object (from the finger) finds it.
+				Vector3 p = go.transform.position;
+				hit = new RaycastHit { collider = collider, point = new Vector3(p.x, p.y, origin.z) };
+				return collider != null && collider.enabled && go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0
+					&& (origin.x - p.x) * (origin.x - p.x) + (origin.y - p.y) * (origin.y - p.y) < 1e-4f;
+			};
+			m_Wait = frames;
+			m_Lift = () =>
+			{
+				Input.SetTouches();
+				Physics.RaycastHook = null;
+				UICamera.Notify(pressed, "OnPress", false);
+			};
 		}
 
 		// Typing into the input, then Enter.

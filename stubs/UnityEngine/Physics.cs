@@ -1,5 +1,5 @@
 // Stand-in for Unity's physics (Unity engine core): Rigidbody2D, the colliders (Collider2D, CircleCollider2D,
-// EdgeCollider2D, PolygonCollider2D, Collider, MeshCollider), Collision2D, Physics, Physics2D, RaycastHit,
+// EdgeCollider2D, PolygonCollider2D, Collider, BoxCollider, MeshCollider), Collision2D, Physics, Physics2D, RaycastHit,
 // RaycastHit2D. There is no physics engine: a body moves by its velocity each fixed step (no gravity, no
 // contacts), collisions are never reported by the engine, and a query hits nothing unless code has set its
 // hook (the stand-in's own addition, cleared at PlayerLoopHost.Reset).
@@ -80,6 +80,11 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
+	}
+
+	// A layout's box for the ray from the screen (the race pad's buttons).
+	public sealed partial class BoxCollider : Collider
+	{
 	}
 
 	public sealed partial class MeshCollider : Collider
