@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using AppServer;
 using PlayerStandIn;
 using UnityEngine;
@@ -10,12 +9,30 @@ using Xunit;
 namespace Game.Tests.Player
 {
     /// <summary>
-    /// A new player from the start: the name, the tutorial (scene 7), then from my room through the stage select into a
-    /// solo race (scene 2) to the goal, the prize, and back to scene 1, by the calls the buttons make and taps on the
-    /// race's own buttons.
+    /// A new player from the start, by taps alone (the player's touch screen): the name, the tutorial race (scene 7) with
+    /// the pad held up and down, then from my room through the stage select into a solo race (scene 2) to the goal, the
+    /// prize, and back to scene 1 with the gold in the header, the save and the app server.
     /// </summary>
     public sealed class RaceFromTheStartTests : IDisposable
     {
+        const string Flow = "click GameSceneMain/GameFlow/Panel/ButtonNext\nwait 2\n";
+        const string Pad = "\"UI Root/UserInput(Clone)/CrossPadAuto/SteeringRoot/";
+
+        static readonly string Script = string.Concat(
+            "wait 200\ntype PlayerSceneMainNew/firstPlayMenu/Input Mogu\nclick PlayerSceneMainNew/firstPlayMenu/ButtonDecision\nwait 200\n",
+            string.Concat(Enumerable.Repeat(Flow, 10)),
+            "wait 300\nhold " + Pad + "UpButton\" 200\nwait 120\nhold " + Pad + "DownButton\" 400\nwait 120\n",
+            string.Concat(Enumerable.Repeat(Flow, 3)),
+            "wait 30\n",
+            string.Concat(Enumerable.Repeat("click GameSceneMain/Tutorial/ButtonNext\nwait 2\n", 10)),
+            "wait 300\nscreen\n",
+            "click PlayerSceneMainNew/rootMenu/Button3\nwait 30\n",
+            "click PlayerSceneMainNew/courseSelectMenu/TabStageFrame/ScrollView/Grid/1010/ButtonStageImg\n",
+            "click PlayerSceneMainNew/courseSelectMenu/ButtonStart\nwait 3000\nscreen\n",
+            "click \"UI Root/Goal(Clone)/Button-Ok\"\nwait 60\n",
+            string.Concat(Enumerable.Repeat(Flow, 10)),
+            "wait 600\nscreen\n");
+
         readonly string m_folder = Path.Combine(Path.GetTempPath(), "race-start-" + Guid.NewGuid().ToString("N"));
         readonly string m_previousPrefsPath = PlayerPrefs.FilePath;
         readonly string m_previousUrl = Config.urlBase;
@@ -33,105 +50,44 @@ namespace Game.Tests.Player
             Directory.Delete(m_folder, true);
         }
 
-        static bool Frames(Func<bool> until, int seconds)
-        {
-            return PlayerLoopHost.RunUntil(until, seconds * 60);
-        }
-
-        static T Field<T>(object target, string name)
-        {
-            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-        }
-
-        /// <summary> The hub of scene 1 once it waits for a tap. </summary>
-        static PlayerSceneMainNew Hub()
-        {
-            PlayerSceneMainNew hub = null;
-            Assert.True(Frames(() => (hub = UnityEngine.Object.FindObjectOfType<PlayerSceneMainNew>()) != null
-                && Field<object>(hub, "currentState").ToString() == "Wait", 30));
-            return hub;
-        }
-
-        static void Tap(string path)
-        {
-            GameObject.Find(path).SendMessage("OnClick");
-            PlayerLoopHost.StepFrame();
-        }
-
         [Fact]
-        public void ANewPlayerPlaysTheTutorialThenASoloRaceToTheGoalAndThePrizeReachesTheSaveAndTheAppServer()
+        public void ANewPlayerPlaysTheTutorialThenASoloRaceToTheGoalByTaps_ThePrizeReachesTheHeaderTheSaveAndTheAppServer()
         {
             GlobalData.Instance.Dispose();
             SaveDataManager.Instance.Dispose();
             using (UnityPlayer.Start())
             {
-                // The name, then the tutorial.
-                PlayerSceneMainNew hub = Hub();
-                Assert.True(SaveDataManager.Instance.IsFirstPlay());
-                Field<UILabel>(hub, "L_PlayerName").text = "Mogu";
-                hub.OnTouch_PlayerName();
-                GameSceneMain_Tutorial tutorial = null;
-                Assert.True(Frames(() => (tutorial = UnityEngine.Object.FindObjectOfType<GameSceneMain_Tutorial>()) != null, 10));
-                GameObject flow = Field<GameObject>(tutorial, "GameFlow");
-                Assert.True(Frames(() => flow.activeInHierarchy, 5));
-                for (int i = 0; i < 10; i++)
-                    Tap("GameFlow/Panel/ButtonNext");
-                GameSceneData data = GameSceneData.Instance;
-                Assert.True(Frames(() => data.isReadyToStart && !data.player.isLock, 20));
-                UI.UITutorialPartsController parts = Field<UI.UITutorialPartsController>(tutorial, "uiTutorialPartsCtrl");
-                Assert.True(Frames(() => { data.player.UpKeyMotionOnUpdate(); return parts.IsShowOK(); }, 20));
-                Assert.True(Frames(() => !parts.IsShowOK(), 5));
-                Assert.True(Frames(() => { data.player.DownKeyMotionOnUpate(); return parts.IsShowOK(); }, 20));
-                Assert.True(Frames(() => flow.activeSelf, 5));
-                for (int i = 0; i < 3; i++)
-                    Tap("GameFlow/Panel/ButtonNext");
-                for (int i = 0; i < 10; i++)
-                    Tap("Tutorial/ButtonNext");
+                StringWriter output = new StringWriter();
+                TouchScreen touch = new TouchScreen(new StringReader(Script), output);
+                Assert.True(PlayerLoopHost.RunUntil(() =>
+                {
+                    touch.Apply();
+                    return touch.Done;
+                }, 7000));
+                string[] screens = output.ToString().Split("Player: screen at frame");
+                Assert.Equal(4, screens.Length);
+                Assert.DoesNotContain("no such object", screens[0]);
 
-                // From my room: offline, the first course, the machine, start.
-                hub = Hub();
-                Assert.Equal(1000, GlobalData.Instance.iGameLevel);
-                hub.OnTouch_Offline();
-                hub.OnTouch_CourseSelectDecide();
-                hub.OnTouch_Start();
-                GameSceneMain race = null;
-                Assert.True(Frames(() => (race = UnityEngine.Object.FindObjectOfType<GameSceneMain>()) != null, 10));
-                data = GameSceneData.Instance;
-                Assert.True(Frames(() => data.isReadyToStart && !data.player.isLock, 20));
-                float start = data.player.transform.position.x;
-                Assert.Equal(4, data.allCharacters.Count);
+                // After the tutorial, my room.
+                Assert.Contains("PlayerSceneMainNew/uiHeader/WindowName/Label: label \"Mogu\"", screens[1]);
+                Assert.Contains("PlayerSceneMainNew/uiHeader/WindowMoney/Label: label \"0 gold\"", screens[1]);
 
-                // The cars run from the start to the goal; the goal screen lists the finishers.
-                int gold = GlobalData.Instance.iGold;
-                Assert.True(Frames(() => GameObject.Find("Goal(Clone)") != null, 120));
-                Assert.True(data.player.transform.position.x > data.goalPositionX && data.goalPositionX > start);
-                Assert.True(Frames(() => data.rankingModels.Count == 4, 60));
-                PlayerLoopHost.RunFrames(4 * 60);
-                string own = "Record-Scroll/Grid/TimeRecord-" + data.rankingModels.FindIndex(r => r.isOwnPlayer) + "/Label/";
-                Assert.Contains("Mogu", GameObject.Find(own + "Name").GetComponent<UILabel>().text);
-                Assert.NotEmpty(GameObject.Find(own + "Gold").GetComponent<UILabel>().text);
-                int coins = data.coinProperty.Value;
-                Tap("Goal(Clone)/Button-Ok");
-
-                // Level 1000's story after a race, then the winnings count up to the prize, and back to scene 1.
-                flow = Field<GameObject>(race, "GameFlow");
-                Assert.True(Frames(() => flow.activeSelf, 5));
-                while (flow.activeSelf)
-                    Tap("GameFlow/Panel/ButtonNext");
-                GameObject winnings = Field<GameObject>(race, "PrizeWinning");
-                Assert.True(winnings.activeSelf);
-                int prize = winnings.GetComponent<UI.UIWinningsController>().PrizeGold;
+                // The goal screen ranks the four cars, the player among them with a prize.
+                Assert.Contains("/TimeRecord-3/Label/Name", screens[2]);
+                string own = screens[2].Split('\n').Single(l => l.Contains("/Label/Name\": label \"[6EFFF6]Mogu\""));
+                string row = own.Substring(0, own.IndexOf("/Label/Name"));
+                string gold = screens[2].Split('\n').Single(l => l.StartsWith(row + "/Label/Gold\":")).Split("]")[1];
+                int prize = int.Parse(gold.Substring(0, gold.IndexOf("gold")));
                 Assert.True(prize > 0);
-                Assert.Equal(gold + coins + prize, GlobalData.Instance.iGold);
-                hub = Hub();
 
-                // The gold is in the save and on the app server.
+                // Back in my room, the prize is the gold shown, saved and on the app server.
+                Assert.Contains("PlayerSceneMainNew/uiHeader/WindowMoney/Label: label \"" + prize + " gold\"", screens[3]);
                 UserData saved;
                 Assert.True(SaveDataManager.Instance.LoadUserData(out saved));
-                Assert.Equal(gold + coins + prize, saved.iGold);
+                Assert.Equal(prize, saved.iGold);
                 BBCommon.gold_num = -1;
                 AppServerManager.instance.UserMoneyGet();
-                Assert.True(Frames(() => BBCommon.gold_num == GlobalData.Instance.iGold, 10));
+                Assert.True(PlayerLoopHost.RunUntil(() => BBCommon.gold_num == prize, 600));
             }
         }
     }
