@@ -13,8 +13,8 @@ namespace Game.Tests.Player
     /// <summary>The hub as the player builds it from its layouts: the title, my room, the machine select and the machine shop, opened by taps.</summary>
     public sealed class HubScreensTests : IDisposable
     {
-        // the views and controllers whose layouts are the hub's own
-        static readonly Regex OwnScreens = new Regex(@"at (PlayerSceneMainNew|UI\.(UIMyRoom|UIMachineSelect|UIBuyMachineSelect|UILoginBonus|UIBuyRuby|UIHeaderMenu)(View|Controller))\.");
+        // the hub and the views and controllers of its screens
+        static readonly Regex OwnScreens = new Regex(@"at (PlayerSceneMainNew|GameEntryCharacter|UI\.\w+(View|Controller))\.");
 
         readonly string m_folder = Path.Combine(Path.GetTempPath(), "hub-screens-" + Guid.NewGuid().ToString("N"));
         readonly string m_previousPrefsPath = PlayerPrefs.FilePath;
