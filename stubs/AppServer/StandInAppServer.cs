@@ -1,6 +1,6 @@
 // Stand-in of the game's HTTP app server (the API that AppServer.BBNBase calls under BBCommon.URLBase), on loopback.
-// A plain replacement, not the real server: users, balances, save data, ad-free dates, transfer codes and the
-// receipts a test accepted are kept in memory, and every answer is computed from the request. Every answer is
+// A plain replacement, not the real server: users, balances, save data, ad-free dates, transfer codes, login days
+// and the receipts a test accepted are kept in memory, and every answer is computed from the request. Every answer is
 // HTTP 200 with a JSON object whose "result" carries the outcome (200, or a 9xx code), as the client reads it;
 // each request and its result are written to the console.
 using System;
@@ -32,6 +32,10 @@ namespace AppServerStandIn
 		// as MySetting.AdFreeTimeSpanSec, counted from now
 		private const int AdFreeDays = 30;
 		private const int TransferCodeDays = 7;
+		// the login bonus, as the game's calendar shows it (UILoginBonusController): 50 gold a day, five days in a row
+		private const int LoginBonusGold = 50;
+		private const int LoginBonusDays = 5;
+		private const string DayFormat = "yyyy-MM-dd";
 
 		private class User
 		{
@@ -46,6 +50,11 @@ namespace AppServerStandIn
 			public string adunlockDate = "0001-01-01 00:00:00";
 			public string transferCode;
 			public DateTime transferLimit;
+			// the user's day: the UTC offset in hours sent at registration; the day of the last login (registration
+			// counts as one) and the run of login-bonus days up to it
+			public int offsetHours;
+			public DateTime lastLoginDay;
+			public int loginBonusDay;
 		}
 
 		private readonly object gate = new object();
@@ -209,19 +218,40 @@ namespace AppServerStandIn
 				return Result(AlreadyRegist);
 			}
 			var user = new User { userId = (nextUserId++).ToString(CultureInfo.InvariantCulture), uuid = uuid, token = NewToken() };
+			user.offsetHours = Number(body, "offset_time");
+			user.lastLoginDay = Today(user);
 			users[user.userId] = user;
 			return new JsonObject { ["result"] = OK, ["access_token"] = user.token, ["user_id"] = user.userId, ["preregist_bonus"] = "" };
 		}
 
+		// The first login of a new day (in the user's offset) earns the login bonus: the next day of a run when the
+		// last login was the day before and the run is not complete, else day 1 of a new run; the gold is added to
+		// the balance that the answer carries. The run's dates are its first and fifth day.
 		private JsonObject Login(JsonObject body, User user)
 		{
+			DateTime today = Today(user);
+			int bonus = 0;
+			if (today > user.lastLoginDay)
+			{
+				bool next = today == user.lastLoginDay.AddDays(1) && user.loginBonusDay > 0 && user.loginBonusDay < LoginBonusDays;
+				user.loginBonusDay = next ? user.loginBonusDay + 1 : 1;
+				user.lastLoginDay = today;
+				bonus = LoginBonusGold;
+				user.gold += bonus;
+			}
 			JsonObject answer = UserGet(body, user);
+			DateTime first = today.AddDays(1 - Math.Max(user.loginBonusDay, 1));
 			answer["preregist_bonus"] = "";
-			answer["login_bonus_gold_num"] = 0;
-			answer["login_bonus_day_count"] = 0;
-			answer["login_bonus_base_date"] = "";
-			answer["login_bonus_end_date"] = "";
+			answer["login_bonus_gold_num"] = bonus;
+			answer["login_bonus_day_count"] = user.loginBonusDay;
+			answer["login_bonus_base_date"] = user.loginBonusDay > 0 ? first.ToString(DayFormat, CultureInfo.InvariantCulture) : "";
+			answer["login_bonus_end_date"] = user.loginBonusDay > 0 ? first.AddDays(LoginBonusDays - 1).ToString(DayFormat, CultureInfo.InvariantCulture) : "";
 			return answer;
+		}
+
+		private static DateTime Today(User user)
+		{
+			return DateTime.UtcNow.AddHours(user.offsetHours).Date;
 		}
 
 		private JsonObject UserGet(JsonObject body, User user)
