@@ -100,11 +100,8 @@ namespace Game.Tests.Player
                 player.StandardInput.WriteLine("screen");
                 player.StandardInput.Flush();
                 Thread.Sleep(250);
-                lock (output)
-                {
-                    if (output.ToString().Contains(text))
-                        return true;
-                }
+                if (Text(output).Contains(text))
+                    return true;
             }
             return false;
         }
@@ -126,6 +123,13 @@ namespace Game.Tests.Player
             return false;
         }
 
+        /// <summary>What player A has written so far (its output comes on other threads).</summary>
+        static string Text(StringBuilder output)
+        {
+            lock (output)
+                return output.ToString();
+        }
+
         static string Slot(string name)
         {
             return "LabelPlayer: label \"Player 0\\d/" + name + "\"";
@@ -140,19 +144,19 @@ namespace Game.Tests.Player
             {
                 naming.StandardInput.Write("wait 5\ntype PlayerSceneMainNew/firstPlayMenu/Input Alice\nclick PlayerSceneMainNew/firstPlayMenu/ButtonDecision\n");
                 naming.StandardInput.Close();
-                Assert.True(naming.WaitForExit(30000), a.ToString());
+                Assert.True(naming.WaitForExit(30000), Text(a));
             }
             // next run: the debug settings raise it to level 4 (host and guest open there), back to the title, my room,
             // host, the room's name, create; in the entry scene the course, then the machine
             m_hostProcess = StartPlayerA(a, 3600, "DebugSettings");
             m_hostProcess.StandardInput.Write("wait 2\nclick DebugSettingsMain/Tabs/ButtonUser\nselect DebugSettingsMain/MenuGO_User/DropdownLevel 4\nclick DebugSettingsMain/ButtonBack\n");
-            Assert.True(SeenOnScreen(m_hostProcess, a, "PlayerSceneMainNew/rootMenu/Button2: button"), a.ToString());
+            Assert.True(SeenOnScreen(m_hostProcess, a, "PlayerSceneMainNew/rootMenu/Button2: button"), Text(a));
             m_hostProcess.StandardInput.Write("click PlayerSceneMainNew/rootMenu/Button2\nwait 10\ntype PlayerSceneMainNew/createRoomMenu/Window/InputHostName " + Room + "\nclick PlayerSceneMainNew/createRoomMenu/ButtonDecision\n");
-            Assert.True(SeenOnScreen(m_hostProcess, a, "GameEntrySceneMainNew/CourseSelectMenu/ButtonDecide: button"), a.ToString());
+            Assert.True(SeenOnScreen(m_hostProcess, a, "GameEntrySceneMainNew/CourseSelectMenu/ButtonDecide: button"), Text(a));
             m_hostProcess.StandardInput.Write("click GameEntrySceneMainNew/CourseSelectMenu/ButtonDecide\n");
-            Assert.True(SeenOnScreen(m_hostProcess, a, "GameEntrySceneMainNew/MachineSelectMenu/ButtonDecide: button"), a.ToString());
+            Assert.True(SeenOnScreen(m_hostProcess, a, "GameEntrySceneMainNew/MachineSelectMenu/ButtonDecide: button"), Text(a));
             m_hostProcess.StandardInput.Write("click GameEntrySceneMainNew/MachineSelectMenu/ButtonDecide\n");
-            Assert.True(SeenOnScreen(m_hostProcess, a, "Player 01/Alice\""), a.ToString());
+            Assert.True(SeenOnScreen(m_hostProcess, a, "Player 01/Alice\""), Text(a));
 
             // player B, who has played before: my room, guest, the room's name, join; the machine
             GlobalData.Instance.Dispose();
@@ -171,9 +175,9 @@ namespace Game.Tests.Player
                 Assert.Matches(Slot("Bob"), b.ToString());
 
                 // A sees B come in
-                Assert.True(SeenOnScreen(m_hostProcess, a, "/Bob\""), a.ToString());
-                Assert.Matches(Slot("Bob"), a.ToString());
-                Assert.DoesNotContain("Exception", a.ToString());
+                Assert.True(SeenOnScreen(m_hostProcess, a, "/Bob\""), Text(a));
+                Assert.Matches(Slot("Bob"), Text(a));
+                Assert.DoesNotContain("Exception", Text(a));
             }
         }
     }
