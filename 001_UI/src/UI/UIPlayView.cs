@@ -232,7 +232,7 @@ namespace UI
                     // Only the most recently collected id (the last entry of itemIds) gets the
                     // highlight colour, and only while its plain label is showing. The colour
                     // string is then applied to every animated label.
-                    if (g.Key == nowItemIds[nowItemIds.Count() - 1] && labObj[g.Key] != null && labObj[g.Key].activeSelf)
+                    if (g.Key == nowItemIds[nowItemIds.Count() - 1] && labObj[g.Key].activeSelf)
                     {
                         color = "[FFCF0A]";
                         getItemId = g.Key;

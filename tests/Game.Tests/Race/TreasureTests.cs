@@ -5,7 +5,7 @@ namespace Game.Tests.Race
 {
 	/// <summary>
 	/// The treasure lottery: a draw over the box's table (Json/TreasureSlot01.json for the red box: thunder 0.05,
-	/// inert 0.1, giant 0.1, net 0.2, dash 0.25, missile 0.3 once sorted by ratio).
+	/// giant 0.15, dash 0.25, net 0.25, missile 0.3 once sorted by ratio).
 	/// </summary>
 	public sealed class TreasureTests
 	{
@@ -54,12 +54,12 @@ namespace Game.Tests.Race
 				PickUp(race, eMapObject.treasure_one, race.Player);
 				Assert.Single(race.Data.itemList);
 				Assert.True(PlayerLoopHost.RunUntil(() => race.Data.itemList.Count == 2, 8 * 60, 1 / 60f));
-				Assert.Equal(new[] { 0, 4 }, race.Data.itemList);
+				Assert.Equal(new[] { 0, 5 }, race.Data.itemList);
 
 				// With no thunder, rearmost, and the leader 200 or more ahead, the draw is over the thunder table
 				// (TreasureSlot01_Thunder): 0.8 is a thunder there and a missile in the plain table.
 				race.Data.RemoveItem(0);
-				race.Data.RemoveItem(4);
+				race.Data.RemoveItem(5);
 				NPCharacter[] npcs = race.Npcs;
 				npcs[0].transform.SetXPos(race.Player.transform.position.x + 250f);
 				npcs[1].transform.SetXPos(race.Player.transform.position.x + 10f);
@@ -85,7 +85,7 @@ namespace Game.Tests.Race
 					npc.RemoveItem(item);
 				Assert.Equal(0, npc.HasItemNum());
 
-				NextRandomValue(v => v > 0.3f && v < 0.4f);
+				NextRandomValue(v => v > 0.5f && v < 0.6f);
 				PickUp(race, eMapObject.treasure_one, npc);
 				Assert.Equal(1, npc.HasItemNum());
 				Assert.True(npc.HasItem((int)eItem.Net));
