@@ -11,31 +11,24 @@ using Xunit;
 namespace Game.Tests.Player
 {
     /// <summary>The hub as the player builds it from its layouts: the title, my room, the machine select and the machine shop, opened by taps.</summary>
-    public sealed class HubScreensTests : IDisposable
+    public sealed class HubScreensTests : PlayerTest
     {
         // the hub and the views and controllers of its screens
         static readonly Regex OwnScreens = new Regex(@"at (PlayerSceneMainNew|GameEntryCharacter|UI\.\w+(View|Controller))\.");
 
-        readonly string m_folder = Path.Combine(Path.GetTempPath(), "hub-screens-" + Guid.NewGuid().ToString("N"));
-        readonly string m_previousPrefsPath = PlayerPrefs.FilePath;
-        readonly string m_previousUrl = Config.urlBase;
         readonly TextWriter m_previousOut = Console.Out;
         readonly StringWriter m_console = new StringWriter();
 
         public HubScreensTests()
         {
             PlayerLoopHost.Reset();
-            PlayerPrefs.FilePath = Path.Combine(m_folder, "PlayerPrefs.json");
             Console.SetOut(m_console);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Console.SetOut(m_previousOut);
-            PlayerLoopHost.Reset();
-            Config.urlBase = m_previousUrl;
-            PlayerPrefs.FilePath = m_previousPrefsPath;
-            Directory.Delete(m_folder, true);
+            base.Dispose();
         }
 
         /// <summary>A start of the player (the game's stores afresh, as in a new process), run until the title sequence waits for taps.</summary>

@@ -10,26 +10,9 @@ using Xunit;
 namespace Game.Tests.Player
 {
     /// <summary>The start as the README runs it: the player stand-in with its servers, for a bounded number of frames, twice.</summary>
-    public sealed class PlayerStartTests : IDisposable
+    public sealed class PlayerStartTests : PlayerTest
     {
         const int Frames = 240;
-
-        readonly string m_folder = Path.Combine(Path.GetTempPath(), "player-start-" + Guid.NewGuid().ToString("N"));
-        readonly string m_previousPrefsPath = PlayerPrefs.FilePath;
-        readonly string m_previousUrl = Config.urlBase;
-
-        public PlayerStartTests()
-        {
-            PlayerPrefs.FilePath = Path.Combine(m_folder, "PlayerPrefs.json");
-        }
-
-        public void Dispose()
-        {
-            PlayerLoopHost.Reset();
-            Config.urlBase = m_previousUrl;
-            PlayerPrefs.FilePath = m_previousPrefsPath;
-            Directory.Delete(m_folder, true);
-        }
 
         /// <summary>One run of the player; the game's stores start afresh, as in a new process.</summary>
         static void Run()

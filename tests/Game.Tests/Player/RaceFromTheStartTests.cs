@@ -13,7 +13,7 @@ namespace Game.Tests.Player
     /// the pad held up and down, then from my room through the stage select into a solo race (scene 2) to the goal, the
     /// prize, and back to scene 1 with the gold in the header, the save and the app server.
     /// </summary>
-    public sealed class RaceFromTheStartTests : IDisposable
+    public sealed class RaceFromTheStartTests : PlayerTest
     {
         const string Flow = "click GameSceneMain/GameFlow/Panel/ButtonNext\nwait 2\n";
         const string Pad = "\"UI Root/UserInput(Clone)/CrossPadAuto/SteeringRoot/";
@@ -32,23 +32,6 @@ namespace Game.Tests.Player
             "click \"UI Root/Goal(Clone)/Button-Ok\"\nwait 60\n",
             string.Concat(Enumerable.Repeat(Flow, 10)),
             "wait 600\nscreen\n");
-
-        readonly string m_folder = Path.Combine(Path.GetTempPath(), "race-start-" + Guid.NewGuid().ToString("N"));
-        readonly string m_previousPrefsPath = PlayerPrefs.FilePath;
-        readonly string m_previousUrl = Config.urlBase;
-
-        public RaceFromTheStartTests()
-        {
-            PlayerPrefs.FilePath = Path.Combine(m_folder, "PlayerPrefs.json");
-        }
-
-        public void Dispose()
-        {
-            PlayerLoopHost.Reset();
-            Config.urlBase = m_previousUrl;
-            PlayerPrefs.FilePath = m_previousPrefsPath;
-            Directory.Delete(m_folder, true);
-        }
 
         [Fact]
         public void ANewPlayerPlaysTheTutorialThenASoloRaceToTheGoalByTaps_ThePrizeReachesTheHeaderTheSaveAndTheAppServer()

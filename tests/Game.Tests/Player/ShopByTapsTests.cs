@@ -13,28 +13,11 @@ namespace Game.Tests.Player
     /// The machine shop and the options by taps alone, played as a command script on the player's own touch screen
     /// with frames stepped fast: what the screen shows, and the balance the app server keeps.
     /// </summary>
-    public sealed class ShopByTapsTests : IDisposable
+    public sealed class ShopByTapsTests : PlayerTest
     {
         const string Hub = "PlayerSceneMainNew/";
         const string Shop = Hub + "uiBuyMachine/";
         static readonly string Roller = Shop + "TabBuyMachineFrame/ScrollView/Grid/" + ((int)eMachineType.RollerBattler).ToString("0000");
-
-        readonly string m_folder = Path.Combine(Path.GetTempPath(), "shop-taps-" + Guid.NewGuid().ToString("N"));
-        readonly string m_previousPrefsPath = PlayerPrefs.FilePath;
-        readonly string m_previousUrl = Config.urlBase;
-
-        public ShopByTapsTests()
-        {
-            PlayerPrefs.FilePath = Path.Combine(m_folder, "PlayerPrefs.json");
-        }
-
-        public void Dispose()
-        {
-            PlayerLoopHost.Reset();
-            Config.urlBase = m_previousUrl;
-            PlayerPrefs.FilePath = m_previousPrefsPath;
-            Directory.Delete(m_folder, true);
-        }
 
         /// <summary>A start of the player (the game's stores afresh, as in a new process), run until my room waits for taps.</summary>
         static UnityPlayer StartToMyRoom()

@@ -12,25 +12,8 @@ using Xunit;
 namespace Game.Tests.Player
 {
     /// <summary>The player's touch screen: a command script read as the start reads standard input, applied between the player's frames.</summary>
-    public sealed class TouchScreenTests : IDisposable
+    public sealed class TouchScreenTests : PlayerTest
     {
-        readonly string m_folder = Path.Combine(Path.GetTempPath(), "player-touch-" + Guid.NewGuid().ToString("N"));
-        readonly string m_previousPrefsPath = PlayerPrefs.FilePath;
-        readonly string m_previousUrl = Config.urlBase;
-
-        public TouchScreenTests()
-        {
-            PlayerPrefs.FilePath = Path.Combine(m_folder, "PlayerPrefs.json");
-        }
-
-        public void Dispose()
-        {
-            PlayerLoopHost.Reset();
-            Config.urlBase = m_previousUrl;
-            PlayerPrefs.FilePath = m_previousPrefsPath;
-            Directory.Delete(m_folder, true);
-        }
-
         [Fact]
         public void ScreenShowsTheHeader_ClickRunsTheButton_TypeSetsTheInput_AMissingPathIsOneLine()
         {
