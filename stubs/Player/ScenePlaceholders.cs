@@ -1,5 +1,7 @@
 // Part of the Unity player stand-in: what a scene file would have set on its objects. There are no scene files;
-// each serialized field of a scene's game components that a scene would fill is given a blank of its type, as
+// what the code looks up in a scene comes from its layouts (LayoutBuilder: the scene's roots, the main component's
+// and each screen's layout, built onto the object made for it), and the game components they hold stand for their
+// types. Each serialized field of a scene's game components that a scene would fill is given a blank of its type, as
 // Unity's deserialization leaves it: a reference to a GameObject or a component gets a blank object of the scene
 // (one per field; one component per game type in the scene, as a scene holds one of each controller and manager,
 // whose own fields are filled the same way); art and other assets get a blank asset (Resources' placeholder);

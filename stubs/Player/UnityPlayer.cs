@@ -2,8 +2,8 @@
 // needs on loopback (the app server, the multiplayer servers) and points the settings at them, unless a setting
 // names a server already running (APPSERVER_URL for the app server, QUANOVEL_SERVER=host:port for the
 // multiplayer servers: several players then meet on the same servers); registers the build's scenes (each one a
-// builder that makes the scene's main component and fills what the scene file would have set, see
-// ScenePlaceholders), loads the first scene (1, or the one asked for, as the editor plays the open scene) and
+// builder that builds the scene's layouts and its main component and fills what the scene file would have set,
+// see ScenePlaceholders), loads the first scene (1, or the one asked for, as the editor plays the open scene) and
 // runs frames in real time (60 a second) until the given count, Ctrl+C or Application.Quit, applying the touch
 // screen's commands between frames (TouchScreen). Debug output goes to the console; an exception in a callback
 // is logged and the frame goes on (PlayerLoopHost). At the end its servers stop and PlayerPrefs are saved; the
