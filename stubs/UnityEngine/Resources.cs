@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.Resources, ResourceRequest and TextAsset (Unity engine core). Data files are read
 // from the game's Resources folder (001_UI/Resources: the setting Resources.RootPath, else the environment
 // variable UNITY_RESOURCES_PATH, else the first such folder found above the running assembly or the current
-// directory); a path names a file without its extension, in any letter case. A file is loaded as a TextAsset;
-// any other asset (prefabs, art) is not here and comes back as a blank placeholder of the asked type, built
+// directory); a path names a file without its extension, in any letter case. A file is loaded as a TextAsset; a
+// prefab whose layout is there (a .prefab file) is built from it (LayoutBuilder); any other asset (prefabs without a
+// layout, art) is not here and comes back as a blank placeholder of the asked type, built
 // as an asset (for a component type, a blank asset GameObject carrying that component), its serialized arrays,
 // lists and strings empty rather than null, as Unity deserializes them. A missing data file
 // (TextAsset) or an untyped load of a missing path gives null, as in Unity. Loads are cached until
