@@ -106,7 +106,7 @@ namespace UnityEngine
 			}
 		}
 
-		static object Invoke(object target, MethodInfo method, object[] args)
+		internal static object Invoke(object target, MethodInfo method, object[] args)
 		{
 			try
 			{

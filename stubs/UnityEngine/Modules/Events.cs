@@ -97,14 +97,7 @@ namespace UnityEngine.Events
 			object[] args = new object[parameters.Length];
 			if (parameters.Length == 1)
 				args[0] = Argument(parameters[0].ParameterType);
-			try
-			{
-				method.Invoke(target, args);
-			}
-			catch (TargetInvocationException e) when (e.InnerException != null)
-			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-			}
+			Lifecycle.Invoke(target, method, args);
 		}
 
 		object Argument(Type type)
