@@ -38,12 +38,6 @@ namespace UnityEngine
 		const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
-		// Whether a layout file is at the path (a Resources path without extension).
-		public static bool Exists(string path)
-		{
-			return Resources.LayoutFile(path) != null;
-		}
-
 		// Builds the layout at the path onto the object (its children, components and values); false when there is none.
 		public static bool BuildOnto(string path, GameObject target)
 		{
@@ -159,7 +153,7 @@ namespace UnityEngine
 				m_Paths[path] = go;
 				if (node.ValueKind == JsonValueKind.Array)
 				{
-					Components(go, node);
+					Components(go, path, node);
 					return;
 				}
 				JsonElement value;
@@ -175,7 +169,7 @@ namespace UnityEngine
 						Child(go, path, child.Name, child.Value);
 				}
 				if (node.TryGetProperty("components", out value))
-					Components(go, value);
+					Components(go, path, value);
 				if (node.TryGetProperty("active", out value) && !value.GetBoolean())
 					go.SetActive(false);
 			}
@@ -201,7 +195,7 @@ namespace UnityEngine
 				Node(at, path, node);
 			}
 
-			void Components(GameObject go, JsonElement list)
+			void Components(GameObject go, string path, JsonElement list)
 			{
 				foreach (JsonElement spec in list.EnumerateArray())
 				{
@@ -213,7 +207,7 @@ namespace UnityEngine
 						component = (Component)Resources.Deserialized(go.AddComponent(type));
 						string layout = Resources.LayoutFile(LayoutsFolder + type.Name);
 						if (layout != null)
-							Layout(go, Path(go), layout);
+							Layout(go, path, layout);
 					}
 					if (spec.ValueKind != JsonValueKind.Object)
 						continue;
@@ -346,16 +340,6 @@ namespace UnityEngine
 				if (component == null)
 					throw new ArgumentException("Layout: no " + type.Name + " on @" + path);
 				return component;
-			}
-
-			string Path(GameObject go)
-			{
-				foreach (KeyValuePair<string, GameObject> built in m_Paths)
-				{
-					if (built.Value == go)
-						return built.Key;
-				}
-				return "";
 			}
 
 			internal void Resolve()
