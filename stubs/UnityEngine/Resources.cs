@@ -87,7 +87,7 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			string key = path.Replace('\\', '/').Trim('/').ToLowerInvariant();
+			string key = Key(path);
 			Tuple<Type, string> cacheKey = Tuple.Create(systemTypeInstance, key);
 			Object found;
 			if (s_Cache.TryGetValue(cacheKey, out found) && found)
@@ -110,9 +110,10 @@ namespace UnityEngine
 		static Object Find(string key, Type type, string path)
 		{
 			string file;
-			if (LayoutFile(path) != null && (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)))
+			bool there = Files().TryGetValue(key, out file);
+			if (there && IsLayout(file) && (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)))
 				return Prefab(type, path);
-			if (Files().TryGetValue(key, out file) && !IsLayout(file) && type.IsAssignableFrom(typeof(TextAsset)))
+			if (there && !IsLayout(file) && type.IsAssignableFrom(typeof(TextAsset)))
 				return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 			if (type.IsAssignableFrom(typeof(TextAsset)))
 				return null;
@@ -123,7 +124,13 @@ namespace UnityEngine
 		internal static string LayoutFile(string path)
 		{
 			string file;
-			return Files().TryGetValue(path.Replace('\\', '/').Trim('/').ToLowerInvariant(), out file) && IsLayout(file) ? file : null;
+			return Files().TryGetValue(Key(path), out file) && IsLayout(file) ? file : null;
+		}
+
+		// The key of a path in the files: relative, with forward slashes, in lower case.
+		static string Key(string path)
+		{
+			return path.Replace('\\', '/').Trim('/').ToLowerInvariant();
 		}
 
 		static bool IsLayout(string file)
