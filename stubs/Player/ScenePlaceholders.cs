@@ -33,14 +33,7 @@ namespace PlayerStandIn
 		internal ScenePlaceholders(Transform root, List<GameObject> sceneObjects)
 		{
 			m_Root = root;
-			List<Component> built = sceneObjects.SelectMany(go => go.GetComponentsInChildren<Component>(true)).Where(c => c.GetType().Assembly == s_Game).ToList();
-			foreach (Component component in built)
-			{
-				if (!m_Shared.ContainsKey(component.GetType()))
-					m_Shared[component.GetType()] = component;
-			}
-			foreach (Component component in built)
-				Fill(component, 0);
+			Adopt(sceneObjects.SelectMany(go => go.GetComponentsInChildren<Component>(true)), 0);
 		}
 
 		// The scene's main component (on the root, unless the scene's layout holds it), with its layout.
@@ -52,27 +45,33 @@ namespace PlayerStandIn
 			main = m_Root.gameObject.AddComponent(type);
 			m_Shared[type] = main;
 			LayoutBuilder.BuildOnto(LayoutPath(type), m_Root.gameObject);
-			Adopt(m_Root.gameObject, main, 0);
+			Adopt(Below(m_Root.gameObject, main), 1);
 			Fill(main, 0);
 			return main;
 		}
 
-		// The game components that a layout built below its object (a screen in a scene's menu) stand for their
+		// The game components that a layout built (a scene's roots, a screen in a scene's menu) stand for their
 		// types as the scene's others do (the first of a type), and their fields not set there are filled as the
-		// others.
-		void Adopt(GameObject built, Component owner, int depth)
+		// others, at that depth.
+		void Adopt(IEnumerable<Component> built, int depth)
 		{
-			List<Component> adopted = built.GetComponentsInChildren<Component>(true).Where(c => c != owner && c.GetType().Assembly == s_Game).ToList();
+			List<Component> adopted = built.Where(c => c.GetType().Assembly == s_Game).ToList();
 			foreach (Component component in adopted)
 			{
 				if (!m_Shared.ContainsKey(component.GetType()))
 					m_Shared[component.GetType()] = component;
 			}
-			if (depth < MaxDepth)
+			if (depth <= MaxDepth)
 			{
 				foreach (Component component in adopted)
-					Fill(component, depth + 1);
+					Fill(component, depth);
 			}
+		}
+
+		// The components on and under the object that its layout gave it, besides the one it was made for.
+		static IEnumerable<Component> Below(GameObject go, Component owner)
+		{
+			return go.GetComponentsInChildren<Component>(true).Where(c => c != owner);
 		}
 
 		// A screen's or manager's layout is keyed by the component that the scene creates it for.
@@ -185,7 +184,7 @@ namespace PlayerStandIn
 			{
 				m_Shared[type] = created;
 				LayoutBuilder.BuildOnto(LayoutPath(type), created.gameObject);
-				Adopt(created.gameObject, created, depth + 1);
+				Adopt(Below(created.gameObject, created), depth + 2);
 				if (depth < MaxDepth)
 					Fill(created, depth + 1);
 			}
