@@ -216,7 +216,7 @@ namespace PlayerStandIn
 		// A touch on the object: NGUI's click message, then Unity UI's pointer click.
 		void Click(GameObject go, string path)
 		{
-			bool taken = go.GetComponents<MonoBehaviour>().Any(c => HasOnClick(c.GetType()));
+			bool taken = Takes(go, "OnClick", Type.EmptyTypes);
 			UIButton button = go.GetComponent<UIButton>();
 			if (button != null && !button.isEnabled)
 				Say("click " + path + ": the button is disabled");
@@ -244,12 +244,16 @@ namespace PlayerStandIn
 				Say("click " + path + ": nothing there takes a tap");
 		}
 
-		static bool HasOnClick(Type type)
+		// Whether a script of the object has the message's method (OnClick(), OnPress(bool)), as SendMessage finds it.
+		static bool Takes(GameObject go, string message, Type[] parameters)
 		{
-			for (; type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+			foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
 			{
-				if (type.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null)
-					return true;
+				for (Type type = script.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+				{
+					if (type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null) != null)
+						return true;
+				}
 			}
 			return false;
 		}
@@ -263,7 +267,7 @@ namespace PlayerStandIn
 				Say("hold " + path + " needs a number of frames");
 				return;
 			}
-			GameObject pressed = go.activeInHierarchy && go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnPress", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) ? go : UICamera.fallThrough;
+			GameObject pressed = go.activeInHierarchy && Takes(go, "OnPress", new[] { typeof(bool) }) ? go : UICamera.fallThrough;
 			UICamera.Notify(pressed, "OnPress", true);
 			if (!go.activeInHierarchy)
 			{
