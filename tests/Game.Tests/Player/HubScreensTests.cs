@@ -31,20 +31,6 @@ namespace Game.Tests.Player
             base.Dispose();
         }
 
-        /// <summary>A start of the player (the game's stores afresh, as in a new process), run until the title sequence waits for taps.</summary>
-        static UnityPlayer StartAndWaitForTheTitle(out PlayerSceneMainNew hub)
-        {
-            GlobalData.Instance.Dispose();
-            SaveDataManager.Instance.Dispose();
-            UnityPlayer player = UnityPlayer.Start();
-            FieldInfo state = typeof(PlayerSceneMainNew).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic);
-            PlayerSceneMainNew main = null;
-            Assert.True(PlayerLoopHost.RunUntil(() => (main = UnityEngine.Object.FindObjectOfType<PlayerSceneMainNew>()) != null
-                && state.GetValue(main).ToString() == "Wait", 3000));
-            hub = main;
-            return player;
-        }
-
         static void Tap(PlayerSceneMainNew hub, string path)
         {
             hub.transform.Find(path).gameObject.SendMessage("OnClick");

@@ -17,9 +17,7 @@ namespace Game.Tests.Player
         /// <summary>One run of the player; the game's stores start afresh, as in a new process.</summary>
         static void Run()
         {
-            GlobalData.Instance.Dispose();
-            SaveDataManager.Instance.Dispose();
-            using (UnityPlayer player = UnityPlayer.Start())
+            using (UnityPlayer player = StartAfresh())
             {
                 Assert.Equal(Frames, player.Run(Frames, CancellationToken.None));
                 PlayerSceneMainNew hub = UnityEngine.Object.FindObjectOfType<PlayerSceneMainNew>();

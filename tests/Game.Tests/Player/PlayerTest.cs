@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
 using AppServer;
+using PlayerStandIn;
 using UnityEngine;
+using Xunit;
 
 namespace Game.Tests.Player
 {
@@ -23,6 +26,26 @@ namespace Game.Tests.Player
             Config.urlBase = m_previousUrl;
             PlayerPrefs.FilePath = m_previousPrefsPath;
             Directory.Delete(m_folder, true);
+        }
+
+        /// <summary>A start of the player with the game's stores afresh, as in a new process.</summary>
+        protected static UnityPlayer StartAfresh()
+        {
+            GlobalData.Instance.Dispose();
+            SaveDataManager.Instance.Dispose();
+            return UnityPlayer.Start();
+        }
+
+        /// <summary>A start afresh, run until the title sequence waits for taps.</summary>
+        protected static UnityPlayer StartAndWaitForTheTitle(out PlayerSceneMainNew hub)
+        {
+            UnityPlayer player = StartAfresh();
+            FieldInfo state = typeof(PlayerSceneMainNew).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic);
+            PlayerSceneMainNew main = null;
+            Assert.True(PlayerLoopHost.RunUntil(() => (main = UnityEngine.Object.FindObjectOfType<PlayerSceneMainNew>()) != null
+                && state.GetValue(main).ToString() == "Wait", 3000));
+            hub = main;
+            return player;
         }
     }
 }

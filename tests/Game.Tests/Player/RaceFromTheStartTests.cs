@@ -36,9 +36,7 @@ namespace Game.Tests.Player
         [Fact]
         public void ANewPlayerPlaysTheTutorialThenASoloRaceToTheGoalByTaps_ThePrizeReachesTheHeaderTheSaveAndTheAppServer()
         {
-            GlobalData.Instance.Dispose();
-            SaveDataManager.Instance.Dispose();
-            using (UnityPlayer.Start())
+            using (StartAfresh())
             {
                 StringWriter output = new StringWriter();
                 TouchScreen touch = new TouchScreen(new StringReader(Script), output);

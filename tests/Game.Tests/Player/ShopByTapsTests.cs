@@ -19,19 +19,6 @@ namespace Game.Tests.Player
         const string Shop = Hub + "uiBuyMachine/";
         static readonly string Roller = Shop + "TabBuyMachineFrame/ScrollView/Grid/" + ((int)eMachineType.RollerBattler).ToString("0000");
 
-        /// <summary>A start of the player (the game's stores afresh, as in a new process), run until my room waits for taps.</summary>
-        static UnityPlayer StartToMyRoom()
-        {
-            GlobalData.Instance.Dispose();
-            SaveDataManager.Instance.Dispose();
-            UnityPlayer player = UnityPlayer.Start();
-            FieldInfo state = typeof(PlayerSceneMainNew).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic);
-            PlayerSceneMainNew hub = null;
-            Assert.True(PlayerLoopHost.RunUntil(() => (hub = UnityEngine.Object.FindObjectOfType<PlayerSceneMainNew>()) != null
-                && state.GetValue(hub).ToString() == "Wait", 3000));
-            return player;
-        }
-
         /// <summary>The script's commands applied between frames stepped fast; the screens it printed, in order.</summary>
         static string[] Play(params string[] script)
         {
@@ -68,7 +55,7 @@ namespace Game.Tests.Player
             GlobalData.Instance.AdvanceGameLevel();
             GlobalData.Instance.SaveUserData();
             int price = MySetting.GetMachinePrice(eMachineType.RollerBattler);
-            using (StartToMyRoom())
+            using (StartAndWaitForTheTitle(out _))
             {
                 string[] screens = Play(
                     "click " + Hub + "rootMenu/ButtonGarage",
@@ -90,7 +77,7 @@ namespace Game.Tests.Player
             user["lastLoginDay"] = user["lastLoginDay"].GetValue<DateTime>().AddDays(-1);
             File.WriteAllText(state, saved.ToJsonString());
 
-            using (StartToMyRoom())
+            using (StartAndWaitForTheTitle(out _))
             {
                 // the day's first login: the login bonus's 50 gold on top, its window closed by a tap; then the purchase
                 string[] screens = Play(
