@@ -14,6 +14,7 @@ namespace AppServerStandIn
 		{
 			public int nextUserId;
 			public List<User> users;
+			public List<string> rewardedPreregistIds;
 		}
 
 		/// <summary>Reads the users a SaveState wrote; a missing file leaves the server empty.</summary>
@@ -32,6 +33,8 @@ namespace AppServerStandIn
 				{
 					users[user.userId] = user;
 				}
+				rewardedPreregistIds.Clear();
+				rewardedPreregistIds.UnionWith(state.rewardedPreregistIds ?? new List<string>());
 			}
 		}
 
@@ -39,7 +42,7 @@ namespace AppServerStandIn
 		{
 			lock (gate)
 			{
-				File.WriteAllText(path, JsonSerializer.Serialize(new State { nextUserId = nextUserId, users = new List<User>(users.Values) }, StateOptions));
+				File.WriteAllText(path, JsonSerializer.Serialize(new State { nextUserId = nextUserId, users = new List<User>(users.Values), rewardedPreregistIds = new List<string>(rewardedPreregistIds) }, StateOptions));
 			}
 		}
 	}

@@ -1,6 +1,8 @@
 // Stand-in of the game's HTTP app server (the API that AppServer.BBNBase calls under BBCommon.URLBase), on loopback.
-// A plain replacement, not the real server: users, balances, save data, ad-free dates, transfer codes, login days
-// and the receipts a test accepted are kept in memory, and every answer is computed from the request. Every answer is
+// A plain replacement, not the real server: users, balances, save data, ad-free dates, transfer codes, login days,
+// the pre-registration ids already rewarded and the receipts a test accepted are kept in memory, and every answer is
+// computed from the request. Its clock is UTC now, moved by the days in APPSERVER_CLOCK_DAYS (a setting of its own,
+// read on each request, for tests). Every answer is
 // HTTP 200 with a JSON object whose "result" carries the outcome (200, or a 9xx code), as the client reads it;
 // each request and its result are written to the console.
 using System;
@@ -32,7 +34,7 @@ namespace AppServerStandIn
 		// as MySetting.AdFreeTimeSpanSec, counted from now
 		private const int AdFreeDays = 30;
 		private const int TransferCodeDays = 7;
-		// the login bonus, as the game's calendar shows it (UILoginBonusController): 50 gold a day, five days in a row
+		// the login bonus, as the game's calendar shows it (UILoginBonusController): 50 gold a day, days 1 to 5
 		private const int LoginBonusGold = 50;
 		private const int LoginBonusDays = 5;
 		private const string DayFormat = "yyyy-MM-dd";
@@ -50,9 +52,7 @@ namespace AppServerStandIn
 			public string adunlockDate = "0001-01-01 00:00:00";
 			public string transferCode;
 			public DateTime transferLimit;
-			// the user's day: the UTC offset in hours sent at registration; the day of the last login (registration
-			// counts as one) and the run of login-bonus days up to it
-			public int offsetHours;
+			// the server's day of the last login (registration counts as one) and the login-bonus day counted on it
 			public DateTime lastLoginDay;
 			public int loginBonusDay;
 		}
@@ -60,6 +60,7 @@ namespace AppServerStandIn
 		private readonly object gate = new object();
 		private readonly Dictionary<string, User> users = new Dictionary<string, User>();
 		private readonly Dictionary<string, int> acceptedReceipts = new Dictionary<string, int>();
+		private readonly HashSet<string> rewardedPreregistIds = new HashSet<string>();
 		private readonly Dictionary<string, Func<JsonObject, User, JsonObject>> routes;
 		// routes answered without the user-id and token headers
 		private readonly HashSet<string> openRoutes = new HashSet<string>
@@ -68,6 +69,8 @@ namespace AppServerStandIn
 		};
 		private int nextUserId = 100001;
 		private HttpListener listener;
+
+		public const string ClockSetting = "APPSERVER_CLOCK_DAYS";
 
 		public string BaseUrl { get; private set; }
 
@@ -218,30 +221,27 @@ namespace AppServerStandIn
 				return Result(AlreadyRegist);
 			}
 			var user = new User { userId = (nextUserId++).ToString(CultureInfo.InvariantCulture), uuid = uuid, token = NewToken() };
-			user.offsetHours = Number(body, "offset_time");
-			user.lastLoginDay = Today(user);
+			user.lastLoginDay = Now().Date;
 			users[user.userId] = user;
-			return new JsonObject { ["result"] = OK, ["access_token"] = user.token, ["user_id"] = user.userId, ["preregist_bonus"] = "" };
+			return new JsonObject { ["result"] = OK, ["access_token"] = user.token, ["user_id"] = user.userId, ["preregist_bonus"] = PreregistBonus(body) };
 		}
 
-		// The first login of a new day (in the user's offset) earns the login bonus: the next day of a run when the
-		// last login was the day before and the run is not complete, else day 1 of a new run; the gold is added to
-		// the balance that the answer carries. The run's dates are its first and fifth day.
+		// The first login of a new day (the server's) earns the login bonus: it counts the day, 1 to 5 and then from 1
+		// again, and adds the gold to the balance that the answer carries. The period's dates are its first and fifth day.
 		private JsonObject Login(JsonObject body, User user)
 		{
-			DateTime today = Today(user);
+			DateTime today = Now().Date;
 			int bonus = 0;
 			if (today > user.lastLoginDay)
 			{
-				bool next = today == user.lastLoginDay.AddDays(1) && user.loginBonusDay > 0 && user.loginBonusDay < LoginBonusDays;
-				user.loginBonusDay = next ? user.loginBonusDay + 1 : 1;
+				user.loginBonusDay = user.loginBonusDay % LoginBonusDays + 1;
 				user.lastLoginDay = today;
 				bonus = LoginBonusGold;
 				user.gold += bonus;
 			}
 			JsonObject answer = UserGet(body, user);
 			DateTime first = today.AddDays(1 - Math.Max(user.loginBonusDay, 1));
-			answer["preregist_bonus"] = "";
+			answer["preregist_bonus"] = PreregistBonus(body);
 			answer["login_bonus_gold_num"] = bonus;
 			answer["login_bonus_day_count"] = user.loginBonusDay;
 			answer["login_bonus_base_date"] = user.loginBonusDay > 0 ? first.ToString(DayFormat, CultureInfo.InvariantCulture) : "";
@@ -249,9 +249,17 @@ namespace AppServerStandIn
 			return answer;
 		}
 
-		private static DateTime Today(User user)
+		private static DateTime Now()
 		{
-			return DateTime.UtcNow.AddHours(user.offsetHours).Date;
+			string days = Environment.GetEnvironmentVariable(ClockSetting);
+			return DateTime.UtcNow.AddDays(string.IsNullOrEmpty(days) ? 0 : double.Parse(days, CultureInfo.InvariantCulture));
+		}
+
+		// The gift of a pre-registration id (the id itself), once for each id; empty for none or one already rewarded.
+		private string PreregistBonus(JsonObject body)
+		{
+			string id = Text(body, "preregist_id");
+			return !string.IsNullOrEmpty(id) && rewardedPreregistIds.Add(id) ? id : "";
 		}
 
 		private JsonObject UserGet(JsonObject body, User user)
@@ -297,7 +305,7 @@ namespace AppServerStandIn
 			{
 				return Result(Short);
 			}
-			user.adunlockDate = DateTime.UtcNow.AddDays(AdFreeDays).ToString(DateFormat, CultureInfo.InvariantCulture);
+			user.adunlockDate = Now().AddDays(AdFreeDays).ToString(DateFormat, CultureInfo.InvariantCulture);
 			return new JsonObject { ["result"] = OK, ["adunlock_date"] = user.adunlockDate, ["ruby_paid_num"] = user.rubyPaid, ["ruby_free_num"] = user.rubyFree };
 		}
 
@@ -309,7 +317,7 @@ namespace AppServerStandIn
 			}
 			user.savedata = Text(body, "savedata") ?? user.savedata;
 			user.transferCode = Convert.ToHexString(RandomNumberGenerator.GetBytes(4));
-			user.transferLimit = DateTime.UtcNow.AddDays(TransferCodeDays);
+			user.transferLimit = Now().AddDays(TransferCodeDays);
 			return new JsonObject { ["result"] = OK, ["password"] = user.transferCode, ["limit_date"] = user.transferLimit.ToString(DateFormat, CultureInfo.InvariantCulture) };
 		}
 
@@ -323,7 +331,7 @@ namespace AppServerStandIn
 			{
 				return Result(InvalidRegist);
 			}
-			if (DateTime.UtcNow > user.transferLimit)
+			if (Now() > user.transferLimit)
 			{
 				return Result(Expired);
 			}

@@ -55,9 +55,10 @@ namespace PlayerStandIn
 		// Its own app server runs (none is named).
 		readonly bool m_OwnAppServer;
 
-		UnityPlayer(int firstScene)
+		UnityPlayer(int firstScene, string url)
 		{
 			PlayerLoopHost.Reset();
+			Application.absoluteURL = url;
 			string appServer = Environment.GetEnvironmentVariable(AppServerSetting);
 			m_OwnAppServer = string.IsNullOrEmpty(appServer);
 			if (m_OwnAppServer)
@@ -94,10 +95,10 @@ namespace PlayerStandIn
 			SceneManager.LoadScene(firstScene);
 		}
 
-		// Starts with scene 1, or the scene of that build index.
-		public static UnityPlayer Start(int firstScene = FirstScene)
+		// Starts with scene 1, or the scene of that build index; opened through the link given, if any.
+		public static UnityPlayer Start(int firstScene = FirstScene, string url = "")
 		{
-			return new UnityPlayer(firstScene);
+			return new UnityPlayer(firstScene, url);
 		}
 
 		// The build index of a scene given by index or by name; false when the build has no such scene.

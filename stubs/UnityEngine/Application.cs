@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Application, SystemInfo, Screen, Input, Handheld and their enums (Unity engine
 // core): the player's platform facts, answered for this machine. Some can be set by the host or a test (the
 // stand-in's own setters, back to their defaults at PlayerLoopHost.Reset): Application.systemLanguage (by
-// default Japanese where the user's culture is Japanese, else English), Application.platform, Screen's size
+// default Japanese where the user's culture is Japanese, else English), Application.platform, the link the app
+// was opened through (Application.absoluteURL, empty when it was started directly), Screen's size
 // (Screen.SetResolution), the touches (Input.SetTouches) and a key press (Input.PressKey, down for the next
 // Update only). The network is always reachable; OpenURL only logs; Quit logs and raises Application.quitting.
 using System;
@@ -45,6 +46,7 @@ namespace UnityEngine
 			{
 				s_SystemLanguage = null;
 				s_Platform = null;
+				absoluteURL = "";
 			};
 		}
 
@@ -68,6 +70,8 @@ namespace UnityEngine
 			}
 			set { s_Platform = value; }
 		}
+
+		public static string absoluteURL { get; set; } = "";
 
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 

@@ -1,5 +1,5 @@
 // Stand-in for the ad SDK class Maio (an ad service, not rebuilt): no ad is ever fetched. Start reports the SDK
-// initialised; a zone can show an ad only once a test made it ready (SetReady); Show on a ready zone reports
+// initialised; every zone can show an ad unless a test made it not ready (SetReady); Show on a ready zone reports
 // at once the ad finished and closed, or the result a test set (SetShowResult). Test state is cleared on
 // PlayerLoopHost.Reset; the handlers registered on the events stay.
 using System;
@@ -19,7 +19,7 @@ public static class Maio
 	public static event Action<string> OnClosedAd;
 	public static event Action<string, FailReason> OnFailed;
 
-	static readonly HashSet<string> s_ReadyZones = new HashSet<string>();
+	static readonly HashSet<string> s_UnreadyZones = new HashSet<string>();
 	static bool s_Skipped;
 	static FailReason? s_Failure;
 
@@ -27,7 +27,7 @@ public static class Maio
 	{
 		PlayerLoopHost.OnReset += () =>
 		{
-			s_ReadyZones.Clear();
+			s_UnreadyZones.Clear();
 			s_Skipped = false;
 			s_Failure = null;
 		};
@@ -41,7 +41,7 @@ public static class Maio
 
 	public static bool CanShow(string zoneId)
 	{
-		return s_ReadyZones.Contains(zoneId);
+		return !s_UnreadyZones.Contains(zoneId);
 	}
 
 	// Nothing happens for a zone that is not ready.
@@ -65,9 +65,9 @@ public static class Maio
 	public static void SetReady(string zoneId, bool ready)
 	{
 		if (ready)
-			s_ReadyZones.Add(zoneId);
+			s_UnreadyZones.Remove(zoneId);
 		else
-			s_ReadyZones.Remove(zoneId);
+			s_UnreadyZones.Add(zoneId);
 	}
 
 	// Test hook (the stand-in's own): what Show reports from now on: the ad finished (skipped or not), or it

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Advertisements (Unity's ad service): no ad is fetched, so none is ready unless a
-// test made it so (Advertisement.TestIsReady, the stand-in's own); a shown ad completes at once with the
+// Stand-in for UnityEngine.Advertisements (Unity's ad service): nothing is fetched, and an ad is ready unless a
+// test made it not (Advertisement.TestIsReady, the stand-in's own); a shown ad completes at once with the
 // result a test chose (Advertisement.TestShowResult, Finished by default). Both go back to their defaults at
 // PlayerLoopHost.Reset.
 using System;
@@ -15,14 +15,14 @@ namespace UnityEngine.Advertisements
 
 	public static partial class Advertisement
 	{
-		public static bool TestIsReady;
+		public static bool TestIsReady = true;
 		public static ShowResult TestShowResult = ShowResult.Finished;
 
 		static Advertisement()
 		{
 			PlayerLoopHost.OnReset += () =>
 			{
-				TestIsReady = false;
+				TestIsReady = true;
 				TestShowResult = ShowResult.Finished;
 			};
 		}

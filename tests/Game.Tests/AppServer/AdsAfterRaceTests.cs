@@ -3,7 +3,6 @@ using AppServer;
 using AppServerStandIn;
 using Game.Tests.Race;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using Xunit;
 
 namespace Game.Tests.AppServer
@@ -49,8 +48,6 @@ namespace Game.Tests.AppServer
                 GlobalData data = GlobalData.Instance;
                 data.iGameLevel = 5000;
                 data.iLanguage = (int)language;
-                Advertisement.TestIsReady = true;
-                Maio.SetReady(MaioManager.MaioZoneId, true);
 
                 race.Start();
                 race.Go();

@@ -1,9 +1,5 @@
-using System;
 using System.IO;
-using System.Reflection;
 using System.Text.Json.Nodes;
-using AppServer;
-using PlayerStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -19,41 +15,11 @@ namespace Game.Tests.Player
         const string Shop = Hub + "uiBuyMachine/";
         static readonly string Roller = Shop + "TabBuyMachineFrame/ScrollView/Grid/" + ((int)eMachineType.RollerBattler).ToString("0000");
 
-        /// <summary>The script's commands applied between frames stepped fast; the screens it printed, in order.</summary>
-        static string[] Play(params string[] script)
-        {
-            StringWriter output = new StringWriter();
-            TouchScreen touch = new TouchScreen(new StringReader(string.Join("\n", script)), output);
-            Assert.True(PlayerLoopHost.RunUntil(() => { touch.Apply(); return touch.Done; }, 3000));
-            // every tap found its object, and each screen is one entry
-            Assert.DoesNotContain("Player: click", output.ToString());
-            return output.ToString().Split("Player: screen at frame ")[1..];
-        }
-
-        static string Label(string path, string text)
-        {
-            return "  " + path + ": label \"" + text + "\"\n";
-        }
-
-        /// <summary>The balance on the app server.</summary>
-        static int ServerGold()
-        {
-            BBCommon.gold_num = -1;
-            AppServerManager.instance.UserMoneyGet();
-            Assert.True(PlayerLoopHost.RunUntil(() => BBCommon.gold_num >= 0, 600));
-            return BBCommon.gold_num;
-        }
-
         [Fact]
-        public void TooLittleGoldBuysNothing_ADayLaterTheLoginBonusAndTheSavedGoldBuyTheMachine_OptionsAndBack()
+        public void TooLittleGoldBuysNothing_TheSavedGoldBuysTheMachine_OptionsAndBack()
         {
             // a saved player past two levels, registered on this start: the roller battler is for sale, with no gold
-            GlobalData.Instance.Dispose();
-            SaveDataManager.Instance.Dispose();
-            GlobalData.Instance.sPlayerName = "Shopper";
-            GlobalData.Instance.AdvanceGameLevel();
-            GlobalData.Instance.AdvanceGameLevel();
-            GlobalData.Instance.SaveUserData();
+            SavePlayer("Shopper", 2);
             int price = MySetting.GetMachinePrice(eMachineType.RollerBattler);
             using (StartAndWaitForTheTitle(out _))
             {
@@ -69,25 +35,22 @@ namespace Game.Tests.Player
                 Assert.Equal(0, ServerGold());
             }
 
-            // the server's saved state a day later, with the machine's price saved up
+            // the server's saved state with the machine's price saved up
             string state = Path.ChangeExtension(PlayerPrefs.FilePath, ".appserver.json");
             JsonNode saved = JsonNode.Parse(File.ReadAllText(state));
             JsonNode user = saved["users"][0];
             user["gold"] = user["gold"].GetValue<int>() + price;
-            user["lastLoginDay"] = user["lastLoginDay"].GetValue<DateTime>().AddDays(-1);
             File.WriteAllText(state, saved.ToJsonString());
 
             using (StartAndWaitForTheTitle(out _))
             {
-                // the day's first login: the login bonus's 50 gold on top, its window closed by a tap; then the purchase
+                // the saved gold in the header; then the purchase
                 string[] screens = Play(
                     "screen",
-                    "click " + Hub + "uiLoginBonus/ButtonExit",
                     "click " + Hub + "rootMenu/ButtonGarage",
                     "click " + Roller + "/ButtonBg",
                     "click " + Shop + "ButtonDecision");
-                Assert.Contains("  " + Hub + "uiLoginBonus/ButtonExit: button\n", screens[0]);
-                Assert.Contains(Label(Hub + "uiHeader/WindowMoney/Label", (price + 50) + " gold"), screens[0]);
+                Assert.Contains(Label(Hub + "uiHeader/WindowMoney/Label", price + " gold"), screens[0]);
                 Assert.True(PlayerLoopHost.RunUntil(() => GlobalData.Instance.GetMachineState(eMachineType.RollerBattler) == eShopItemState.Have, 600));
 
                 // the machine is owned, the header and the server hold the rest; then the options scene and back
@@ -101,12 +64,11 @@ namespace Game.Tests.Player
                     "wait 200",
                     "screen");
                 Assert.Contains(Label(Roller + "/Label", "[FE0000]" + LocalizedDataManager.GetText("sys21") + "[-]"), screens[0]);
-                Assert.Contains(Label(Hub + "uiHeader/WindowMoney/Label", "50 gold"), screens[0]);
-                Assert.DoesNotContain("uiLoginBonus", screens[0]);
-                Assert.Equal(50, ServerGold());
+                Assert.Contains(Label(Hub + "uiHeader/WindowMoney/Label", "0 gold"), screens[0]);
+                Assert.Equal(0, ServerGold());
                 Assert.Contains(Label("OptionSceneMain/Menu/LabelPlayerName", "Shopper"), screens[1]);
                 Assert.Contains("  " + Hub + "rootMenu/ButtonSet: button\n", screens[2]);
-                Assert.Contains(Label(Hub + "uiHeader/WindowMoney/Label", "50 gold"), screens[2]);
+                Assert.Contains(Label(Hub + "uiHeader/WindowMoney/Label", "0 gold"), screens[2]);
             }
         }
     }
