@@ -1,8 +1,8 @@
 // Stand-in for Unity's physics (Unity engine core): Rigidbody2D, the colliders (Collider2D, CircleCollider2D,
 // EdgeCollider2D, PolygonCollider2D, Collider, BoxCollider, MeshCollider), Collision2D, Physics, Physics2D, RaycastHit,
-// RaycastHit2D. There is no physics engine: a body moves by its velocity each fixed step (no gravity, no
-// contacts), collisions are never reported by the engine, and a query hits nothing unless code has set its
-// hook (the stand-in's own addition, cleared at PlayerLoopHost.Reset).
+// RaycastHit2D. There is no physics engine: a body moves by its velocity and turns by its angular velocity (degrees
+// a second about z) each fixed step (no gravity, no contacts), collisions are never reported by the engine, and a
+// query hits nothing unless code has set its hook (the stand-in's own addition, cleared at PlayerLoopHost.Reset).
 using System;
 using System.Collections.Generic;
 
@@ -21,6 +21,7 @@ namespace UnityEngine
 		}
 
 		public Vector2 velocity { get; set; }
+		public float angularVelocity { get; set; }
 		public float gravityScale { get; set; } = 1f;
 		public float mass { get; set; } = 1f;
 
@@ -34,8 +35,11 @@ namespace UnityEngine
 		{
 			foreach (Rigidbody2D body in s_Moving.ToArray())
 			{
-				if (body)
-					body.transform.position += (Vector3)(body.velocity * Time.fixedDeltaTime);
+				if (!body)
+					continue;
+				body.transform.position += (Vector3)(body.velocity * Time.fixedDeltaTime);
+				if (body.angularVelocity != 0f)
+					body.transform.rotation = Quaternion.Euler(0f, 0f, body.angularVelocity * Time.fixedDeltaTime) * body.transform.rotation;
 			}
 		}
 	}

@@ -120,10 +120,14 @@ namespace PelnoTia
             global::A.F.K = this;
         }
 
-        /// <summary>Each frame: the transport's callbacks, then the reliable room traffic.</summary>
+        /// <summary>Each frame: the transport's callbacks, the send tick of the views, then the reliable room traffic.</summary>
         protected virtual void Update()
         {
             Mrs.mrs_update();
+            if (_inRoom)
+            {
+                SendViewStates();
+            }
             i();
         }
 
@@ -331,6 +335,42 @@ namespace PelnoTia
             if (!_inRoom || targets == NormerelTargets.All || targets == NormerelTargets.AllBuffered)
             {
                 view.Invoke(methodName, parameters);
+            }
+        }
+
+        /// <summary>
+        /// The send tick: each object this client answers for (its own, and the room's on the host)
+        /// whose view has a state to send streams it to the others (0xda), reliably for
+        /// ReliableDeltaCompressed. The reader hands the stream's first header value to the receive
+        /// handler as the view id (and looks the owner up by the frame's view id), so both carry it.
+        /// </summary>
+        private void SendViewStates()
+        {
+            foreach (GameObject go in _instantiatedObjects.Values.ToArray())
+            {
+                NormerelView view = go == null ? null : go.GetComponent<NormerelView>();
+                if (view == null || !(view.isMine || (view.ownerId == 0 && NormerelNetwork.isHost)))
+                {
+                    continue;
+                }
+                object[] state = view.SerializeState();
+                if (state == null)
+                {
+                    continue;
+                }
+                SpanBuffer values = new SpanBuffer(BufferManager.New(BufferManager.GetAllocSize(64)), 0, 0);
+                foreach (object value in state)
+                {
+                    global::A.b.A(ref values, value);
+                }
+                byte[] packed = new byte[values.GetDataLen()];
+                values.GetData().CopyTo(packed);
+                values.Dispose();
+                Hashtable stream = new Hashtable();
+                stream.Add((byte)0, view.viewID);
+                stream.Add((byte)1, (short)0);
+                stream.Add((short)2, new object[] { state.Length, packed });
+                A(view.synchronization == ViewSynchronization.ReliableDeltaCompressed, false, false, view.viewID, NormerelTargets.Others, null, stream);
             }
         }
 
@@ -671,7 +711,7 @@ namespace PelnoTia
             global::A.M.A(NormerelNetworkingMessage.OnLeftRoom, new object[0]);
         }
 
-        /// <summary>Sends the objects this client answers for to a player who joined.</summary>
+        /// <summary>Sends the objects this client answers for to a player who joined; their next states go whole.</summary>
         private void SendInstantiations(int playerId)
         {
             foreach (GameObject go in _instantiatedObjects.Values.ToArray())
@@ -680,6 +720,7 @@ namespace PelnoTia
                 if (view != null && (view.isMine || (view.ownerId == 0 && NormerelNetwork.isHost)))
                 {
                     SendInstantiation(view, NormerelTargets.LimitedPlayer, new int[] { playerId });
+                    view.sentState = null;
                 }
             }
         }

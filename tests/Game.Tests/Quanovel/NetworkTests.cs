@@ -12,7 +12,7 @@ namespace Game.Tests.Quanovel
     /// The library against the stand-in servers over loopback TCP: the first client is this
     /// process's NormerelNetwork, the second a Remote one.
     /// </summary>
-    public sealed class NetworkTests : IDisposable
+    public sealed partial class NetworkTests : IDisposable
     {
         readonly InProcessServer m_server = InProcessServer.Start();
         readonly Remote m_second = new Remote();

@@ -113,9 +113,22 @@ namespace Game.Tests.Quanovel
             NormerelNetwork.room.open = open;
         }
 
-        public static int SpawnProbe()
+        /// <summary>Instantiates a probe; "probe/Unreliable" and the like is one whose view has that synchronization.</summary>
+        public static int SpawnProbe(string prefab = "probe")
         {
-            return NormerelNetwork.Instantiate("probe", Vector3.zero, Quaternion.identity, 0, new object[] { 1, "probe" }, false).GetComponent<NormerelView>().viewID;
+            return NormerelNetwork.Instantiate(prefab, Vector3.zero, Quaternion.identity, 0, new object[] { 1, "probe" }, false).GetComponent<NormerelView>().viewID;
+        }
+
+        public static void MoveProbe(int viewId, float x, float y)
+        {
+            NormerelView.Find(viewId).transform.position = new Vector3(x, y, 0f);
+        }
+
+        /// <summary>The position of that view's object as "x,y", or null while there is no such view.</summary>
+        public static string ProbePosition(int viewId)
+        {
+            NormerelView view = NormerelView.Find(viewId);
+            return view == null ? null : view.transform.position.x + "," + view.transform.position.y;
         }
 
         public static void CallProbe(int viewId, int number, string text, float x, float y, float z)
@@ -157,6 +170,10 @@ namespace Game.Tests.Quanovel
                 GameObject go = new GameObject(prefabId);
                 go.transform.position = position;
                 go.AddComponent<Probe>();
+                if (prefabId.StartsWith("probe/"))
+                {
+                    go.AddComponent<NormerelView>().synchronization = (ViewSynchronization)Enum.Parse(typeof(ViewSynchronization), prefabId.Substring(6));
+                }
                 return go;
             }
 
