@@ -342,7 +342,8 @@ namespace PelnoTia
         /// The send tick: each object this client answers for (its own, and the room's on the host)
         /// whose view has a state to send streams it to the others (0xda), reliably for
         /// ReliableDeltaCompressed. The reader hands the stream's first header value to the receive
-        /// handler as the view id (and looks the owner up by the frame's view id), so both carry it.
+        /// handler as the view id (and looks the owner up by the frame's view id), so both carry it;
+        /// the second, which the handler gets as its label, is 0. The state is the stream's one entry.
         /// </summary>
         private void SendViewStates()
         {
