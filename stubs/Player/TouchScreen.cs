@@ -278,20 +278,10 @@ namespace PlayerStandIn
 			Camera camera = UICamera.mainCamera;
 			Vector3 at = camera != null ? camera.WorldToScreenPoint(go.transform.position) : Vector3.zero;
 			Input.SetTouches(new Vector2(at.x, at.y));
-			Collider collider = go.GetComponent<Collider>();
-			Physics.RaycastHook = (Vector3 origin, Vector3 direction, float maxDistance, int layerMask, out RaycastHit hit) =>
-			{
-				// Only a ray through the object (from the finger) finds it.
-				Vector3 p = go.transform.position;
-				hit = new RaycastHit { collider = collider, point = new Vector3(p.x, p.y, origin.z) };
-				return collider != null && collider.enabled && go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0
-					&& (origin.x - p.x) * (origin.x - p.x) + (origin.y - p.y) * (origin.y - p.y) < 1e-4f;
-			};
 			m_Wait = frames;
 			m_Lift = () =>
 			{
 				Input.SetTouches();
-				Physics.RaycastHook = null;
 				UICamera.Notify(pressed, "OnPress", false);
 			};
 		}

@@ -7,7 +7,7 @@
 // A node is either a list of components or an object with any of
 //   "components": [ "TypeName", { "type": "TypeName", "field": value, ... } ],
 //   "children":   { "Name": node, "Path/To/Name": node, ... }   (in order; "Name#2" is a second child "Name")
-//   "tag", "layer", "active": false, "position": [x, y, z] (local)
+//   "tag", "layer", "active": false, "position": [x, y, z], "scale": [x, y, z] (local)
 // A component named again on the same object (the root's own, say) gets the values, not a second copy; a component
 // added whose type has a layout in Layouts/ (a screen's controller) brings that layout onto its object. A value is
 // JSON for the field's type: numbers, strings, enums by name, [x, y(, z(, w))] for vectors and colours, lists, objects
@@ -163,6 +163,8 @@ namespace UnityEngine
 					go.layer = value.GetInt32();
 				if (node.TryGetProperty("position", out value))
 					go.transform.localPosition = (Vector3)Convert(value, typeof(Vector3));
+				if (node.TryGetProperty("scale", out value))
+					go.transform.localScale = (Vector3)Convert(value, typeof(Vector3));
 				if (node.TryGetProperty("children", out value))
 				{
 					foreach (JsonProperty child in value.EnumerateObject())

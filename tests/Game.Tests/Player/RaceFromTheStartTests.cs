@@ -21,14 +21,14 @@ namespace Game.Tests.Player
         static readonly string Script = string.Concat(
             "wait 200\ntype PlayerSceneMainNew/firstPlayMenu/Input Mogu\nclick PlayerSceneMainNew/firstPlayMenu/ButtonDecision\nwait 200\n",
             string.Concat(Enumerable.Repeat(Flow, 10)),
-            "wait 300\nhold " + Pad + "UpButton\" 200\nwait 120\nhold " + Pad + "DownButton\" 400\nwait 120\n",
+            "wait 300\nhold " + Pad + "UpButton\" 160\nwait 120\nhold " + Pad + "DownButton\" 400\nwait 120\n",
             string.Concat(Enumerable.Repeat(Flow, 3)),
             "wait 30\n",
             string.Concat(Enumerable.Repeat("click GameSceneMain/Tutorial/ButtonNext\nwait 2\n", 10)),
             "wait 300\nscreen\n",
             "click PlayerSceneMainNew/rootMenu/Button3\nwait 30\n",
             "click PlayerSceneMainNew/courseSelectMenu/TabStageFrame/ScrollView/Grid/1010/ButtonStageImg\n",
-            "click PlayerSceneMainNew/courseSelectMenu/ButtonStart\nwait 3000\nscreen\n",
+            "click PlayerSceneMainNew/courseSelectMenu/ButtonStart\nwait 3600\nscreen\n",
             "click \"UI Root/Goal(Clone)/Button-Ok\"\nwait 60\n",
             string.Concat(Enumerable.Repeat(Flow, 10)),
             "wait 600\nscreen\n");

@@ -75,7 +75,7 @@ namespace Game.Tests.Player
                 string[] screens = Play(
                     "click " + Hub + "rootMenu/Button3", "wait 30",
                     "click " + Hub + "courseSelectMenu/TabStageFrame/ScrollView/Grid/1010/ButtonStageImg",
-                    "click " + Hub + "courseSelectMenu/ButtonStart", "wait 3000",
+                    "click " + Hub + "courseSelectMenu/ButtonStart", "wait 3600",
                     "screen",
                     "click \"UI Root/Goal(Clone)/Button-Ok\"", "wait 60",
                     "screen",

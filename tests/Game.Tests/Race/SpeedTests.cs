@@ -6,16 +6,16 @@ namespace Game.Tests.Race
 	/// <summary> The player's speed from the machine's gear tables and the terrain under it, as GameSceneMain probes it. </summary>
 	public sealed class SpeedTests
 	{
-		/// <summary> The terrain the race's +z ray finds: a collider of that tag. </summary>
+		/// <summary> The terrain the race's +z ray finds first: a mesh of that tag in front of the course's. </summary>
 		static void GroundOf(string terrainTag)
 		{
 			GameObject layer = new GameObject(terrainTag);
 			layer.tag = terrainTag;
-			Collider collider = layer.AddComponent<MeshCollider>();
-			Physics.RaycastHook = (Vector3 origin, Vector3 direction, float maxDistance, int layerMask, out RaycastHit hit) =>
+			layer.transform.position = new Vector3(0f, 0f, -10f);
+			layer.AddComponent<MeshCollider>().sharedMesh = new Mesh
 			{
-				hit = new RaycastHit { collider = collider };
-				return true;
+				vertices = new[] { new Vector3(-1e4f, -1e4f), new Vector3(-1e4f, 1e4f), new Vector3(1e4f, 1e4f), new Vector3(1e4f, -1e4f) },
+				triangles = new[] { 0, 1, 2, 0, 2, 3 },
 			};
 		}
 
@@ -50,8 +50,11 @@ namespace Game.Tests.Race
 				Assert.Equal(12f * 0.58f * 0.8f, actor.accelerationAfterPenalty, 3);
 				Assert.Equal(21f, race.Player.rigidbody2d.velocity.x, 2);
 
-				// Ground already dug counts as none; a held brake stops the car.
-				Physics2D.OverlapPointHook = (point, mask) => race.Player.actorComponent.modelEventPhysics.mycollider;
+				// Ground already dug counts as none (a hole all along the holes' band, the hole camera's offset); a held
+				// brake stops the car.
+				GameObject dug = new GameObject("Dug");
+				dug.transform.position = new Vector3(0f, Object.FindObjectOfType<CameraManager>().holeCamOffsetPositiony, 0f);
+				dug.AddComponent<BoxCollider2D>().size = new Vector2(1e5f, 100f);
 				Drive(8f);
 				Assert.Equal(30f, race.Player.rigidbody2d.velocity.x, 2);
 				race.Player.LeftKeyClickedAuto(true);
