@@ -979,7 +979,7 @@ public partial class GameSceneMain : UnityEngine.MonoBehaviour {
 				       }
 					});
 				}else{
-					Debug.LogError( "onGetTreasure:NPC is NULL " + mapobj.lastCollidedObject.transform.parent.parent.gameObject.name );
+					Debug.LogError( "onGetTreasure:NPC is NULL " + mapobj.lastCollidedObject.name );
 				}
 				return;
 			}
