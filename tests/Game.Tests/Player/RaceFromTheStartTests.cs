@@ -28,7 +28,7 @@ namespace Game.Tests.Player
             "wait 300\nscreen\n",
             "click PlayerSceneMainNew/rootMenu/Button3\nwait 30\n",
             "click PlayerSceneMainNew/courseSelectMenu/TabStageFrame/ScrollView/Grid/1010/ButtonStageImg\n",
-            "click PlayerSceneMainNew/courseSelectMenu/ButtonStart\nwait 3600\nscreen\n",
+            "click PlayerSceneMainNew/courseSelectMenu/ButtonStart\nwait 4200\nscreen\n",
             "click \"UI Root/Goal(Clone)/Button-Ok\"\nwait 60\n",
             string.Concat(Enumerable.Repeat(Flow, 10)),
             "wait 600\nscreen\n");
@@ -44,7 +44,7 @@ namespace Game.Tests.Player
                 {
                     touch.Apply();
                     return touch.Done;
-                }, 7000));
+                }, 8000));
                 string[] screens = output.ToString().Split("Player: screen at frame");
                 Assert.Equal(4, screens.Length);
                 Assert.DoesNotContain("no such object", screens[0]);

@@ -14,7 +14,7 @@ namespace Game.Tests.Player
     {
         const string Hub = "PlayerSceneMainNew/";
         const string Grid = Hub + "uiLoginBonus/ScrollViewLB/Grid/";
-        static readonly int[] SoloPrize = { 300, 200 };
+        static readonly int[] SoloPrize = { 300, 200, 150, 100 };
 
         public override void Dispose()
         {
@@ -75,15 +75,15 @@ namespace Game.Tests.Player
                 string[] screens = Play(
                     "click " + Hub + "rootMenu/Button3", "wait 30",
                     "click " + Hub + "courseSelectMenu/TabStageFrame/ScrollView/Grid/1010/ButtonStageImg",
-                    "click " + Hub + "courseSelectMenu/ButtonStart", "wait 3600",
+                    "click " + Hub + "courseSelectMenu/ButtonStart", "wait 4200",
                     "screen",
                     "click \"UI Root/Goal(Clone)/Button-Ok\"", "wait 60",
                     "screen",
                     "click GameSceneMain/PopSelectWindow/PanelSelect2/ButtonYes", "wait 60",
                     "screen", "wait 600", "screen");
-                // the solo race's prize by place (GameSceneSetUp; the player and one NPC), in full: a declined ad pays half
-                string place = screens[0].Split('\n').Single(l => l.Contains("/Label/I\": label \"[6EFFF6]"));
-                string prize = SoloPrize[place.Contains("[6EFFF6]1st") ? 0 : 1].ToString();
+                // the solo race's prize by place (GameSceneSetUp; the player and three NPCs), in full: a declined ad pays half
+                string place = screens[0].Split('\n').Single(l => l.Contains("/Label/Num\": label \"[6EFFF6]"));
+                string prize = SoloPrize[place[place.IndexOf("[6EFFF6]") + 8] - '1'].ToString();
 
                 Assert.Contains(Label("GameSceneMain/PopSelectWindow/PanelSelect2/Label", LocalizedDataManager.GetText("sys47")), screens[1]);
                 Assert.Contains(Label("GameSceneMain/PrizeWinning/Panel/Label_Gold", prize), screens[2]);
