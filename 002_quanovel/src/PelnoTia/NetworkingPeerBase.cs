@@ -7,6 +7,7 @@ using PelnoTia.Definitions;
 using quanovel;
 using quanovel.STREAM;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using P = A.P;
 
 namespace PelnoTia
@@ -21,7 +22,8 @@ namespace PelnoTia
     /// lobby's room list, the room, its players, the host and the network objects, turns what L
     /// hands to its abstract handlers into that state and into NormerelNetworkingMessage calls, and
     /// sends what the facade asks for. Network objects travel as events: 202 instantiate (re-sent by
-    /// their owner, or the host for room objects, to each player who joins), 204 destroy, 200 RPC.
+    /// their owner, or the host for room objects, to each player who joins and to each who loads the
+    /// scene they are in, which asks for them with 212), 204 destroy, 200 RPC.
     /// </summary>
     internal abstract class NetworkingPeerBase : QuanovelNetworkClient
     {
@@ -81,6 +83,8 @@ namespace PelnoTia
         private byte m_enteredCode;
         /// <summary>The failure code of the room request waiting for an answer (0xe3, 0xe2, 0xe1), or 0.</summary>
         private byte m_requestFailureCode;
+        /// <summary>The last view id each owner has used in this room: a new object's id counts on from it.</summary>
+        private Dictionary<int, int> m_lastViewIds;
 
         protected NetworkingPeerBase(string playerName)
         {
@@ -117,6 +121,8 @@ namespace PelnoTia
             QuanovelClientSessionToProxyServer.Initialize(this);
             QuanovelClientSessionToRoomServer.Initialize(this);
             Mrs.mrs_initialize();
+            m_lastViewIds = new Dictionary<int, int>();
+            SceneManager.sceneLoaded += OnSceneLoaded;
             global::A.F.K = this;
         }
 
@@ -137,10 +143,23 @@ namespace PelnoTia
             {
                 return;
             }
+            SceneManager.sceneLoaded -= OnSceneLoaded;
             Disconnect();
             Mrs.mrs_finalize();
             global::A.F.K = null;
             NetworkingPeer.m_IsCreated = false;
+        }
+
+        /// <summary>
+        /// A scene loaded in a room took the copies the scene before held: the others in the same
+        /// scene send this client their objects again (212), as to a player who joins.
+        /// </summary>
+        private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            if (_inRoom && !m_entering)
+            {
+                A(true, false, false, NormerelTargets.Others, null, QuanovelEvent.AddSyncPlayerInstance, scene.buildIndex, NormerelNetwork.player.ID);
+            }
         }
 
         internal NormerelPlayer E(int playerId)
@@ -270,7 +289,15 @@ namespace PelnoTia
         internal GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data, bool isRoomObject)
         {
             int ownerId = isRoomObject ? 0 : NormerelNetwork.player.ID;
-            int viewId = ownerId * 1000 + 1;
+            int viewId;
+            if (m_lastViewIds.TryGetValue(ownerId, out viewId))
+            {
+                viewId++;
+            }
+            else
+            {
+                viewId = ownerId * 1000 + 1;
+            }
             while (NormerelView.Find(viewId) != null)
             {
                 viewId++;
@@ -297,6 +324,11 @@ namespace PelnoTia
             view.prefabName = prefabName;
             view.group = group;
             _instantiatedObjects[viewId.ToString()] = go;
+            int lastViewId;
+            if (!m_lastViewIds.TryGetValue(ownerId, out lastViewId) || lastViewId < viewId)
+            {
+                m_lastViewIds[ownerId] = viewId;
+            }
             return go;
         }
 
@@ -454,6 +486,12 @@ namespace PelnoTia
                     }
                     break;
                 }
+                case QuanovelEvent.AddSyncPlayerInstance:
+                    if ((int)data[0] == SceneManager.GetActiveScene().buildIndex)
+                    {
+                        SendInstantiations((int)data[1]);
+                    }
+                    break;
                 case QuanovelEvent.Destroy:
                 {
                     NormerelView view = NormerelView.Find((int)data[0]);
@@ -671,6 +709,7 @@ namespace PelnoTia
             NormerelNetwork.player.ID = (int)values[global::A.J.aG];
             m_room = new Room((string)values[global::A.J.aF], (byte)values[global::A.J.af], (bool)values[global::A.J.ag], (bool)values[global::A.J.aH], (Hashtable)values[global::A.J.ai]);
             _playerRoomInfos = new NormerelPlayer[0];
+            m_lastViewIds.Clear();
             _hostId = 0;
             _inRoom = true;
             m_entering = true;

@@ -2,13 +2,22 @@
 // test) registers each scene of the build as a builder that creates its objects in code
 // (SceneManager.RegisterScene, the stand-in's own). LoadScene, by build index or by name, takes effect at the
 // start of the next frame, as in Unity: the objects of the current scene are destroyed (not those kept with
-// DontDestroyOnLoad), then the scene's builder runs. A second load asked for in the same frame replaces the
-// first.
+// DontDestroyOnLoad), then it is the active scene, its builder runs and sceneLoaded is raised. A
+// second load asked for in the same frame replaces the first.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
+	public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+	public struct Scene
+	{
+		public int buildIndex { get; internal set; }
+		public string name { get; internal set; }
+	}
+
 	public static partial class SceneManager
 	{
 		sealed class SceneEntry
@@ -20,6 +29,11 @@ namespace UnityEngine.SceneManagement
 
 		static readonly List<SceneEntry> s_Scenes = new List<SceneEntry>();
 		static SceneEntry s_Pending;
+		static Scene s_Active;
+
+		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+		public static Scene GetActiveScene() { return s_Active; }
 
 		static SceneManager() { PlayerLoopHost.OnReset += () => s_Pending = null; }
 
@@ -60,7 +74,10 @@ namespace UnityEngine.SceneManagement
 			if (scene == null)
 				return;
 			PlayerLoopHost.DestroySceneObjects();
+			s_Active = new Scene { buildIndex = scene.buildIndex, name = scene.name };
 			scene.build();
+			if (sceneLoaded != null)
+				sceneLoaded(s_Active, LoadSceneMode.Single);
 		}
 	}
 }

@@ -165,5 +165,44 @@ namespace Game.Tests.Quanovel
             Assert.True(RunUntil(() => TestClient.Messages().Contains("OnJoinRoomFailed -3017")));
             Assert.False(TestClient.InRoom());
         }
+
+        [Fact]
+        public void AnObjectMadeAfterAnotherWasDroppedHereOnlyReachesTheOtherClient()
+        {
+            BothInRoom();
+            int first = TestClient.SpawnProbe();
+            Assert.True(RunUntil(() => m_second.Call("ProbePrefab", first) != null));
+
+            // A scene change drops alice's object without a network destroy: bob still holds his copy of it.
+            TestClient.DropProbe(first);
+            TestClient.Step();
+            int second = TestClient.SpawnProbe("probe/Off");
+
+            Assert.True(RunUntil(() => m_second.Call<string>("ProbePrefab", second) == "probe/Off"));
+            Assert.Equal("probe", m_second.Call<string>("ProbePrefab", first));
+        }
+
+        [Fact]
+        public void AClientThatLoadsTheSceneAnotherIsInGetsItsObjectsAgain()
+        {
+            BothInRoom();
+            TestClient.LoadScene(100);
+            TestClient.Step();
+            int viewId = TestClient.SpawnProbe();
+            Assert.True(RunUntil(() => m_second.Call("ProbePrefab", viewId) != null));
+
+            // In another scene bob's copy goes with the scene before and does not come back; in alice's scene it does.
+            m_second.Call("LoadScene", 101);
+            Assert.True(RunUntil(() => m_second.Call("ProbePrefab", viewId) == null));
+            for (int i = 0; i < 30; i++)
+            {
+                TestClient.Step();
+                m_second.Call("Step");
+            }
+            Assert.Null(m_second.Call("ProbePrefab", viewId));
+            m_second.Call("LoadScene", 100);
+
+            Assert.True(RunUntil(() => m_second.Call<string>("ProbePrefab", viewId) == "probe"));
+        }
     }
 }

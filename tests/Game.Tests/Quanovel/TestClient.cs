@@ -8,6 +8,7 @@ using AlneTec;
 using PelnoTia;
 using QuanovelServer;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Game.Tests.Quanovel
 {
@@ -129,6 +130,26 @@ namespace Game.Tests.Quanovel
         {
             NormerelView view = NormerelView.Find(viewId);
             return view == null ? null : view.transform.position.x + "," + view.transform.position.y;
+        }
+
+        /// <summary>Destroys that view's object here only, as a scene change does.</summary>
+        public static void DropProbe(int viewId)
+        {
+            UnityEngine.Object.Destroy(NormerelView.Find(viewId).gameObject);
+        }
+
+        /// <summary>The prefab that view's object was made from, or null while there is no such view.</summary>
+        public static string ProbePrefab(int viewId)
+        {
+            NormerelView view = NormerelView.Find(viewId);
+            return view == null ? null : view.gameObject.name;
+        }
+
+        /// <summary>Loads an empty scene at that build index (at the next frame).</summary>
+        public static void LoadScene(int buildIndex)
+        {
+            SceneManager.RegisterScene(buildIndex, "scene" + buildIndex, () => { });
+            SceneManager.LoadScene(buildIndex);
         }
 
         public static void CallProbe(int viewId, int number, string text, float x, float y, float z)
