@@ -1,13 +1,17 @@
 // Part of the Unity player stand-in: the device's touch screen and keyboard. The user's taps and typing come as
 // commands, one a line (from standard input at the start), read on a thread of their own into a queue so that
 // frames never wait for them, and applied in order between frames on the main thread (Apply, after each frame):
-//   screen            prints the active objects that carry a button, toggle, input, dropdown or label, each by its
-//                     path from its root ("Name#2" is the second child of that name; a path with spaces is quoted)
+//   screen            prints the active objects that carry a button, toggle, input, dropdown, slider or label,
+//                     each by its path from its root ("Name#2" is the second child of that name; a path with spaces
+//                     is quoted), then the buttons and labels of the last OnGUI pass as GUI/<text>
 //   click PATH        taps the object: NGUI's OnClick message (UIButton's onClick, UIToggle's flip, a script's
 //                     OnClick) and Unity UI's pointer click (Button's onClick, Toggle's flip, an EventTrigger),
-//                     which goes to the first object up from it that takes clicks
+//                     which goes to the first object up from it that takes clicks; on GUI/<text>, the OnGUI button
+//                     of that text, whose GUILayout.Button call returns true in the next pass
 //   type PATH TEXT    sets the input's value (NGUI UIInput, Unity UI InputField) and submits it, as Enter does
 //   select PATH N     picks entry N (from 0) of a Unity UI Dropdown or an NGUI popup list
+//   slide PATH VALUE  moves an NGUI bar (scroll bar, 0 to 1) or a Unity UI Slider (its own range) to the value,
+//                     which runs its change event as a finger's drag does
 //   hold PATH N       holds a finger on the object for N frames, then lifts it: NGUI's press goes to the object,
 //                     or past it to the screen's fall-through object (the race pad appears under the finger), and
 //                     each frame the touch is on the screen and the engine's ray from it hits the object's collider
@@ -31,6 +35,8 @@ namespace PlayerStandIn
 {
 	public sealed class TouchScreen
 	{
+		// The path of a button or label that OnGUI draws: GUI/<text>.
+		const string GUIPrefix = "GUI/";
 		readonly ConcurrentQueue<string> m_Lines = new ConcurrentQueue<string>();
 		readonly TextWriter m_Output;
 		volatile bool m_InputEnded;
@@ -113,8 +119,15 @@ namespace PlayerStandIn
 					case "type":
 					case "select":
 					case "hold":
+					case "slide":
 						string argument;
 						string path = SplitPath(rest, out argument);
+						if (command == "click" && path.StartsWith(GUIPrefix, StringComparison.Ordinal))
+						{
+							if (!PlayerLoopHost.PressGUIButton(path.Substring(GUIPrefix.Length)))
+								Say("click " + path + ": no such button");
+							return;
+						}
 						GameObject go = Resolve(path, command, command == "hold");
 						if (go == null)
 							return;
@@ -124,6 +137,8 @@ namespace PlayerStandIn
 							TypeInto(go, path, argument);
 						else if (command == "hold")
 							Hold(go, path, argument);
+						else if (command == "slide")
+							Slide(go, path, argument);
 						else
 							Select(go, path, argument);
 						return;
@@ -349,7 +364,25 @@ namespace PlayerStandIn
 				popup.value = popup.items[n];
 		}
 
-		// What is on the screen: the active objects with widgets, depth first from each root.
+		// A finger dragging the bar's or slider's thumb to the value.
+		void Slide(GameObject go, string path, string argument)
+		{
+			UIProgressBar bar = go.GetComponent<UIProgressBar>();
+			Slider slider = go.GetComponent<Slider>();
+			float value;
+			if (bar == null && slider == null)
+				Say("slide " + path + ": no slider there");
+			else if (!float.TryParse(argument.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+				Say("slide " + path + " needs a value");
+			else if (bar != null ? !bar.enabled : !slider.enabled)
+				Say("slide " + path + ": the slider is disabled");
+			else if (bar != null)
+				bar.value = value;
+			else
+				slider.value = value;
+		}
+
+		// What is on the screen: the active objects with widgets, depth first from each root, then the OnGUI pass's.
 		void Screen()
 		{
 			StringBuilder text = new StringBuilder();
@@ -357,6 +390,8 @@ namespace PlayerStandIn
 			List<Transform> roots = Roots();
 			foreach (Transform root in roots)
 				List(root, Segment(roots, root), text);
+			foreach (KeyValuePair<string, bool> drawn in PlayerLoopHost.GUIDrawn)
+				text.Append("  ").Append(Shown(GUIPrefix + drawn.Key)).Append(": ").Append(drawn.Value ? "button" : "label " + Quote(drawn.Key)).Append('\n');
 			text.Append("Player: end of screen");
 			m_Output.WriteLine(text.ToString());
 			m_Output.Flush();
@@ -374,10 +409,16 @@ namespace PlayerStandIn
 					parts.Add(part);
 			}
 			if (parts.Count > 0)
-				text.Append("  ").Append(path.IndexOf(' ') >= 0 ? "\"" + path + "\"" : path).Append(": ").Append(string.Join(", ", parts)).Append('\n');
+				text.Append("  ").Append(Shown(path)).Append(": ").Append(string.Join(", ", parts)).Append('\n');
 			List<Transform> children = t.Cast<Transform>().ToList();
 			foreach (Transform child in children)
 				List(child, path + "/" + Segment(children, child), text);
+		}
+
+		// The path as a command takes it: quoted when it holds spaces.
+		static string Shown(string path)
+		{
+			return path.IndexOf(' ') >= 0 ? "\"" + path + "\"" : path;
 		}
 
 		// The name, with "#n" when an earlier sibling has the same name.
@@ -401,12 +442,16 @@ namespace PlayerStandIn
 				return "popup " + Quote(((UIPopupList)c).value) + " of " + Entries(((UIPopupList)c).items) + off;
 			if (c is UILabel)
 				return off.Length > 0 ? null : "label " + Quote(((UILabel)c).text);
+			if (c is UIProgressBar)
+				return "slider " + ((UIProgressBar)c).value.ToString(CultureInfo.InvariantCulture) + off;
 			if (c is Button)
 				return "button" + off;
 			if (c is Toggle)
 				return "toggle " + (((Toggle)c).isOn ? "on" : "off") + off;
 			if (c is InputField)
 				return "input " + Quote(((InputField)c).text) + off;
+			if (c is Slider)
+				return "slider " + ((Slider)c).value.ToString(CultureInfo.InvariantCulture) + off;
 			if (c is Dropdown)
 				return "dropdown " + ((Dropdown)c).value + " of " + Entries(((Dropdown)c).options.Select(o => o.text)) + off;
 			if (c is Text)

@@ -1,5 +1,9 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle; Unity engine core), used only by
-// debug overlays: nothing is drawn and no button is ever clicked. The frame loop does not call OnGUI.
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle; Unity engine core), used by debug
+// overlays: nothing is drawn. The frame loop calls OnGUI once a frame (PlayerLoopHost); the buttons and labels
+// drawn in that pass are kept for the touch screen (PlayerLoopHost.GUIDrawn), and a button it presses
+// (PlayerLoopHost.PressGUIButton) is clicked in the next pass: its GUILayout.Button call returns true.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public partial class GUIStyle
@@ -25,10 +29,32 @@ namespace UnityEngine
 
 	public partial class GUILayout
 	{
+		// The controls drawn in the pass under way and in the last one: (text, true for a button).
+		static List<KeyValuePair<string, bool>> s_Drawing = new List<KeyValuePair<string, bool>>();
+		internal static List<KeyValuePair<string, bool>> s_Drawn = new List<KeyValuePair<string, bool>>();
+		// The text of the button pressed for the next pass, or null.
+		internal static string s_Pressed;
+
 		public static void Label(string text, params GUILayoutOption[] options)
 		{
+			s_Drawing.Add(new KeyValuePair<string, bool>(text, false));
 		}
 
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		public static bool Button(string text, params GUILayoutOption[] options)
+		{
+			s_Drawing.Add(new KeyValuePair<string, bool>(text, true));
+			if (s_Pressed != text)
+				return false;
+			s_Pressed = null;
+			return true;
+		}
+
+		// The pass is over: its controls are what is on the screen, and a press it did not draw is dropped.
+		internal static void EndPass()
+		{
+			s_Drawn = s_Drawing;
+			s_Drawing = new List<KeyValuePair<string, bool>>();
+			s_Pressed = null;
+		}
 	}
 }

@@ -1,6 +1,6 @@
 // Part of the Unity engine stand-in (no Unity counterpart): the lifecycle of components as Unity runs it.
 // Awake then OnEnable when a component comes alive (inside AddComponent/Instantiate, or on the first activation
-// of its object); Start once before its first Update; Update and LateUpdate each frame; OnDisable on
+// of its object); Start once before its first Update; Update, LateUpdate and OnGUI each frame; OnDisable on
 // deactivation; OnDestroy on destruction, which Destroy defers to the end of the frame. Messages are found by
 // name on the component's type and its bases, private ones included; a thrown exception is logged and the
 // frame goes on.
@@ -16,7 +16,7 @@ namespace UnityEngine
 	{
 		internal sealed class Messages
 		{
-			internal MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy;
+			internal MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy;
 		}
 
 		struct PendingDestroy
@@ -26,7 +26,7 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
-		// Components with FixedUpdate, Update or LateUpdate that have woken, in waking order.
+		// Components with FixedUpdate, Update, LateUpdate or OnGUI that have woken, in waking order.
 		static readonly List<Component> s_Updating = new List<Component>();
 		static readonly List<Component> s_StartQueue = new List<Component>();
 		static readonly List<PendingDestroy> s_PendingDestroy = new List<PendingDestroy>();
@@ -59,6 +59,7 @@ namespace UnityEngine
 					FixedUpdate = Find(type, "FixedUpdate"),
 					Update = Find(type, "Update"),
 					LateUpdate = Find(type, "LateUpdate"),
+					OnGUI = Find(type, "OnGUI"),
 					OnDisable = Find(type, "OnDisable"),
 					OnDestroy = Find(type, "OnDestroy"),
 				};
@@ -126,7 +127,7 @@ namespace UnityEngine
 				return;
 			c.m_Awoken = true;
 			c.m_Messages = MessagesOf(c.GetType());
-			if (c.m_Messages.FixedUpdate != null || c.m_Messages.Update != null || c.m_Messages.LateUpdate != null)
+			if (c.m_Messages.FixedUpdate != null || c.m_Messages.Update != null || c.m_Messages.LateUpdate != null || c.m_Messages.OnGUI != null)
 				s_Updating.Add(c);
 			Call(c, c.m_Messages.Awake);
 			if (c.IsEnabled && !c.m_Destroyed && IsLive(c.m_GameObject))
@@ -327,6 +328,13 @@ namespace UnityEngine
 		internal static void RunUpdates(bool late)
 		{
 			RunUpdates(c => late ? c.m_Messages.LateUpdate : c.m_Messages.Update);
+		}
+
+		// The GUI pass: OnGUI of each active, enabled behaviour.
+		internal static void RunGUI()
+		{
+			RunUpdates(c => c.m_Messages.OnGUI);
+			GUILayout.EndPass();
 		}
 
 		static void RunUpdates(Func<Component, MethodInfo> message)

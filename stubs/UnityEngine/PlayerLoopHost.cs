@@ -3,10 +3,11 @@
 //
 // A frame (StepFrame): time advances; work posted to the main-thread SynchronizationContext runs; Start for
 // components enabled since; fixed steps (FixedUpdate, OnFixedUpdate); Update; OnUpdate; coroutines whose wait is over;
-// Start again for what Update enabled; LateUpdate; coroutines waiting for the end of the frame; the destroys
-// that are due. An exception thrown by any of these is logged (Debug.LogException) and the frame goes on.
+// Start again for what Update enabled; LateUpdate; OnGUI; coroutines waiting for the end of the frame; the
+// destroys that are due. An exception thrown by any of these is logged (Debug.LogException) and the frame goes on.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace UnityEngine
@@ -54,6 +55,7 @@ namespace UnityEngine
 			CoroutineRunner.ResumeFrame();
 			Lifecycle.RunStarts();
 			Lifecycle.RunUpdates(true);
+			Lifecycle.RunGUI();
 			CoroutineRunner.ResumeEndOfFrame();
 			Lifecycle.DestroyDue();
 		}
@@ -93,7 +95,22 @@ namespace UnityEngine
 			Time.s_FixedTime = 0.0;
 			Time.timeScale = 1f;
 			Time.fixedDeltaTime = 0.02f;
+			GUILayout.s_Drawn.Clear();
+			GUILayout.s_Pressed = null;
 			Raise(OnReset);
+		}
+
+		// The buttons and labels that the last OnGUI pass drew, in order: (text, true for a button).
+		public static IReadOnlyList<KeyValuePair<string, bool>> GUIDrawn { get { return GUILayout.s_Drawn; } }
+
+		// A touch on the button of that text that the last OnGUI pass drew: its GUILayout.Button call returns true in
+		// the next pass. False when the last pass drew no such button.
+		public static bool PressGUIButton(string text)
+		{
+			if (!GUILayout.s_Drawn.Contains(new KeyValuePair<string, bool>(text, true)))
+				return false;
+			GUILayout.s_Pressed = text;
+			return true;
 		}
 
 		// For a scene load: destroys now every object of the scene except DontDestroyOnLoad ones and assets.

@@ -3,7 +3,7 @@
 // OnClick message (UICamera.Notify, sent by the player's touch screen), which UIButton answers by running onClick
 // unless it is disabled, and UIToggle by flipping its value. An input shows its value on its label (the default
 // text while empty) and runs onChange when the value changes and onSubmit when the typing is submitted; a popup
-// list runs onChange when its value changes.
+// list and a bar (scroll bar) run onChange when their value changes.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -134,16 +134,25 @@ public class UIPopupList : MonoBehaviour
 	}
 }
 
-// A bar whose value runs from 0 to 1.
+// A bar whose value runs from 0 to 1; runs onChange each time its value changes.
 public class UIProgressBar : MonoBehaviour
 {
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
 	[SerializeField]
 	float m_Value = 1f;
 
 	public float value
 	{
 		get { return m_Value; }
-		set { m_Value = Mathf.Clamp01(value); }
+		set
+		{
+			value = Mathf.Clamp01(value);
+			if (m_Value == value)
+				return;
+			m_Value = value;
+			EventDelegate.Execute(onChange);
+		}
 	}
 }
 

@@ -2,8 +2,8 @@
 // InputField and Dropdown with its options. Nothing is drawn: they hold the values the game sets. Their
 // events are bound in scenes (a layout's persistent calls) or by code: a click (OnPointerClick, as the event
 // system sends it) runs a Button's onClick and flips a Toggle; a Toggle's, Slider's or Dropdown's
-// onValueChanged runs when its value changes. A Dropdown keeps its caption on the selected option's text
-// when its value or options change, as Unity's does.
+// onValueChanged runs when its value changes; a Slider's value stays in its range. A Dropdown keeps its caption
+// on the selected option's text when its value or options change, as Unity's does.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -90,6 +90,11 @@ namespace UnityEngine.UI
 		}
 
 		float m_Value;
+		// Its range (the scene's minimum and maximum): the value stays inside it.
+		[SerializeField]
+		float m_MinValue = 0f;
+		[SerializeField]
+		float m_MaxValue = 1f;
 
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
@@ -98,6 +103,7 @@ namespace UnityEngine.UI
 			get { return m_Value; }
 			set
 			{
+				value = Mathf.Clamp(value, m_MinValue, m_MaxValue);
 				if (m_Value == value)
 					return;
 				m_Value = value;
