@@ -28,12 +28,12 @@ namespace Game.Tests.Player
             Directory.Delete(m_folder, true);
         }
 
-        /// <summary>A start of the player with the game's stores afresh, as in a new process; opened through the link given, if any.</summary>
-        protected static UnityPlayer StartAfresh(string url = "")
+        /// <summary>A start of the player with the game's stores afresh, as in a new process; opened through the link given, if any, on scene 1 or the one given.</summary>
+        protected static UnityPlayer StartAfresh(string url = "", int scene = 1)
         {
             GlobalData.Instance.Dispose();
             SaveDataManager.Instance.Dispose();
-            return UnityPlayer.Start(1, url);
+            return UnityPlayer.Start(scene, url);
         }
 
         /// <summary>A start afresh, run until the title sequence waits for taps.</summary>
