@@ -35,7 +35,14 @@ namespace UnityEngine.SceneManagement
 
 		public static Scene GetActiveScene() { return s_Active; }
 
-		static SceneManager() { PlayerLoopHost.OnReset += () => s_Pending = null; }
+		static SceneManager()
+		{
+			PlayerLoopHost.OnReset += () =>
+			{
+				s_Pending = null;
+				s_Active = default(Scene);
+			};
+		}
 
 		// Registers (or replaces) the scene at that build index.
 		public static void RegisterScene(int buildIndex, string name, Action build)
