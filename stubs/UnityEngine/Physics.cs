@@ -1,8 +1,8 @@
 // Stand-in for Unity's physics (Unity engine core): Rigidbody2D, the colliders (Collider2D, CircleCollider2D,
 // BoxCollider2D, EdgeCollider2D, PolygonCollider2D, Collider, BoxCollider, MeshCollider), Collision2D, Physics,
-// Physics2D, RaycastHit, RaycastHit2D. No engine is rebuilt, only what the game asks of one: no forces, gravity or
-// collision response. Each fixed step a body moves by its velocity and turns by its angular velocity (degrees a
-// second about z); then the enabled 2D colliders of active objects that overlap (each shape where its transform's
+// Physics2D, RaycastHit, RaycastHit2D. No engine is rebuilt, only what the game asks of one: no other force and no
+// collision response. Each fixed step a body's velocity gains its gravity (Physics2D.gravity times its gravityScale
+// times the step), then it moves by its velocity and turns by its angular velocity (degrees a second about z); then the enabled 2D colliders of active objects that overlap (each shape where its transform's
 // position, rotation and scale and its offset put it) tell the scripts of both objects, and of their bodies' objects,
 // once when the overlap starts and once when it ends or a collider goes (disabled, inactive, destroyed):
 // OnTriggerEnter2D/OnTriggerExit2D with the other collider when either is a trigger, else
@@ -45,6 +45,7 @@ namespace UnityEngine
 			{
 				if (!body)
 					continue;
+				body.velocity += Physics2D.gravity * (body.gravityScale * Time.fixedDeltaTime);
 				body.transform.position += (Vector3)(body.velocity * Time.fixedDeltaTime);
 				if (body.angularVelocity != 0f)
 					body.transform.rotation = Quaternion.Euler(0f, 0f, body.angularVelocity * Time.fixedDeltaTime) * body.transform.rotation;
@@ -475,6 +476,8 @@ namespace UnityEngine
 
 	public static partial class Physics2D
 	{
+		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+
 		public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, ~0); }
 
 		// A collider in the mask whose shape holds the point, or null.
