@@ -66,6 +66,26 @@ namespace Game.Tests.Race
 		}
 
 		[Fact]
+		public void ACarHeldUpPastTheSurfaceLeavesTheGroundAndGravityBringsItBackOntoIt()
+		{
+			using (RaceScene race = new RaceScene())
+			{
+				race.Start(0);
+				race.Go();
+				PCharacter player = race.Player;
+				Actor actor = player.actorComponent;
+				// Up held until the car jumps out above the ground line (42), then let go.
+				Assert.True(PlayerLoopHost.RunUntil(() => { player.UpKeyMotionOnUpdate(); return actor.isJumping; }, 20 * 60, 1 / 60f));
+				float top = 0f;
+				Assert.True(PlayerLoopHost.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return actor.isOnGround; }, 3 * 60, 1 / 60f));
+
+				// It flew above the surface and now rests on it, touching the ground line.
+				Assert.True(top > 45f);
+				Assert.Equal(42.25f, player.transform.position.y, 2);
+			}
+		}
+
+		[Fact]
 		public void AMissileFromTheHudFliesToTheCarAheadHitsItAndHalvesItsSpeed()
 		{
 			using (RaceScene race = new RaceScene())
