@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +59,41 @@ namespace Game.Tests.Race
 				Assert.False(player.isStayProperty.Value);
 				PlayerLoopHost.RunFrames(60, 1 / 60f);
 				Assert.True(player.rigidbody2d.velocity.x > 0f);
+			}
+		}
+
+		[Fact]
+		public void AThunderedCarDiggingThroughTheGroundKeepsTheRaceGoing()
+		{
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			using (RaceScene race = new RaceScene())
+			{
+				// Stage 1 and its strata; the car drives in the clay under the surface.
+				GlobalData.Instance.CurrentSelectCourse = 0;
+				race.Start(1);
+				race.Go();
+				PCharacter player = race.Player;
+				player.transform.SetYPos(26.5f);
+				race.Npcs[0].Thunder();
+				Assert.True(player.isThundered);
+				float hp = player.currentHPProperty.Value;
+				float clock = race.Data.gameTimeProperty.Value;
+				try
+				{
+					// Each dig sound raises the pitch of the effect the sound manager plays.
+					Console.SetOut(log);
+					PlayerLoopHost.RunFrames(180, 1 / 60f);
+				}
+				finally
+				{
+					Console.SetOut(console);
+				}
+				Assert.True(player.isThundered);
+				Assert.Equal(eTerrain.nendo, player.nowTerrainProperty.Value);
+				Assert.DoesNotContain("Exception", log.ToString());
+				Assert.Equal(clock + 3f, race.Data.gameTimeProperty.Value, 1);
+				Assert.True(player.currentHPProperty.Value < hp);
 			}
 		}
 	}
