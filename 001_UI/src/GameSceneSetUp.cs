@@ -12,18 +12,19 @@ public class GameSceneSetUp : MonoBehaviour
 	int[] npcNos = { 1, 2, 3 };
 	[SerializeField]
 	bool isDisableSpawn;
-	/// <summary> By course number: each course, then the map its red pipes lead to (terrain 101, no map objects). </summary>
+	/// <summary> By course number: each course, then the map its pipes lead to (the course's own terrain and map objects, so
+	/// that map has the red pipes a car comes out at and the pipes back). </summary>
 	[SerializeField]
 	MapModel[] mapModels =
 	{
-		new MapModel(eGroundType.castle, 1010, 1000, false), new MapModel(eGroundType.castle, 101, 1000, false),
-		new MapModel(eGroundType.castle, 1010, 1200, false), new MapModel(eGroundType.castle, 101, 1200, false),
-		new MapModel(eGroundType.castle, 1010, 1400, false), new MapModel(eGroundType.castle, 101, 1400, false),
-		new MapModel(eGroundType.castle, 1010, 1600, false), new MapModel(eGroundType.castle, 101, 1600, false),
-		new MapModel(eGroundType.castle, 1010, 2000, false), new MapModel(eGroundType.castle, 101, 2000, false),
-		new MapModel(eGroundType.castle, 1010, 2200, false), new MapModel(eGroundType.castle, 101, 2200, false),
-		new MapModel(eGroundType.castle, 1010, 2400, false), new MapModel(eGroundType.castle, 101, 2400, false),
-		new MapModel(eGroundType.castle, 1010, 2600, true), new MapModel(eGroundType.castle, 101, 2600, true),
+		new MapModel(eGroundType.castle, 1010, 1000, false), new MapModel(eGroundType.castle, 1010, 1000, false),
+		new MapModel(eGroundType.castle, 1010, 1200, false), new MapModel(eGroundType.castle, 1010, 1200, false),
+		new MapModel(eGroundType.castle, 1010, 1400, false), new MapModel(eGroundType.castle, 1010, 1400, false),
+		new MapModel(eGroundType.castle, 1010, 1600, false), new MapModel(eGroundType.castle, 1010, 1600, false),
+		new MapModel(eGroundType.castle, 1010, 2000, false), new MapModel(eGroundType.castle, 1010, 2000, false),
+		new MapModel(eGroundType.castle, 1010, 2200, false), new MapModel(eGroundType.castle, 1010, 2200, false),
+		new MapModel(eGroundType.castle, 1010, 2400, false), new MapModel(eGroundType.castle, 1010, 2400, false),
+		new MapModel(eGroundType.castle, 1010, 2600, true), new MapModel(eGroundType.castle, 1010, 2600, true),
 	};
 	/// <summary> Gold by finishing place, for a solo race and an online one. </summary>
 	[SerializeField]

@@ -66,6 +66,25 @@ namespace Game.Tests.Race
 		}
 
 		[Fact]
+		public void ACarDrivenIntoAPipeComesOutAtTheRedPipeOfTheCoursesPairedMap()
+		{
+			using (RaceScene race = FirstCourse(0))
+			{
+				PCharacter player = race.Player;
+				// Placed in its lane just before the course's first pipe, at (450, 30), the car drives into it.
+				player.transform.SetXPos(430f);
+				Assert.True(PlayerLoopHost.RunUntil(() => player.mapId != 0, 20 * 60, 1 / 60f));
+
+				// It is on the paired map, at that map's red pipe nearest the pipe it took (the car is alone), not
+				// at the start line.
+				Assert.Equal(1, RaceScene.Get<int>(race.Main, "mapModelsIndex"));
+				Assert.Equal(1, player.mapId);
+				Assert.InRange(player.modelCenterTransform.position.x, 600f, 601f);
+				Assert.Equal(30f, player.modelCenterTransform.position.y, 3);
+			}
+		}
+
+		[Fact]
 		public void AMissileFromTheHudFliesToTheCarAheadHitsItAndHalvesItsSpeed()
 		{
 			using (RaceScene race = new RaceScene())
