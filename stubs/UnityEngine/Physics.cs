@@ -2,8 +2,9 @@
 // BoxCollider2D, EdgeCollider2D, PolygonCollider2D, Collider, BoxCollider, MeshCollider), Collision2D, Physics,
 // Physics2D, RaycastHit, RaycastHit2D. No engine is rebuilt, only what the game asks of one: no other force and no
 // collision response. Each fixed step a body's velocity gains its gravity (Physics2D.gravity times its gravityScale
-// times the step), then it moves by its velocity and turns by its angular velocity (degrees a second about z); then the enabled 2D colliders of active objects that overlap (each shape where its transform's
-// position, rotation and scale and its offset put it) tell the scripts of both objects, and of their bodies' objects,
+// times the step), then it moves by its velocity and turns by its angular velocity (degrees a second about z); then
+// the enabled 2D colliders of active objects that overlap (each shape where its transform's position, rotation and
+// scale and its offset put it) tell the scripts of both objects, and of their bodies' objects,
 // once when the overlap starts and once when it ends or a collider goes (disabled, inactive, destroyed):
 // OnTriggerEnter2D/OnTriggerExit2D with the other collider when either is a trigger, else
 // OnCollisionEnter2D/OnCollisionExit2D with a Collision2D. As in the engine, two colliders touch only when one has a
