@@ -140,6 +140,7 @@ namespace AppServer
     		if(www.isNetworkError)
             {
     			Debug.Log( www.error ) ;
+    			p_Callback(null);
     		}else
             {
     			if(www.downloadHandler != null)
@@ -159,8 +160,11 @@ namespace AppServer
     					Texture2D wTexture = new Texture2D(1, 1);
                         try
                         {
-                            wTexture.LoadImage(www.downloadHandler.data);
-                            // Only bytes that decoded without an exception are written to the
+                            if (!wTexture.LoadImage(www.downloadHandler.data))
+                            {
+                                throw new Exception();
+                            }
+                            // Only bytes that decoded successfully are written to the
                             // cache.
                             if (p_bUseCache)
                             {
