@@ -57,7 +57,7 @@ public class AppServerManager : MonoBehaviour
 	private void Awake()
 	{
 		// インスタンスは無いか
-		if ( null != s_Instance )
+		if ( null != s_Instance && this != s_Instance )
 		{
 			// このインスタンスを破棄する
 			Destroy( gameObject );
