@@ -88,6 +88,7 @@ public class MOBonusItem : MO
     private void DeployItemsSequencially()
     {
         int getCount = 0;
+        (disposable).SafeDispose();
         disposable = Observable.Interval(TimeSpan.FromSeconds(interval)).
             Subscribe(num =>
         {
@@ -161,8 +162,8 @@ public class MOBonusItem : MO
             {
                 lastCollidedObject = coll.gameObject;
                 
-                // Each collision starts a new release sequence and replaces the stored
-                // subscription; only the last one is disposed on destroy.
+                // Each collision starts a new release sequence and disposes and replaces the
+                // stored subscription; the current one is disposed on destroy.
                 DeployItemsSequencially();
 
                 onCollided.Call(this);
