@@ -271,9 +271,9 @@ public class NPCRegulator : ManagedUpdateNormerelBehaviour {
           iCounter = MapObjectText.IndexOf("\"y\":", iCounter);
           if (iCounter >= 0) {
             string y = MapObjectText.Substring(iCounter + 4, MapObjectText.IndexOf(",", iCounter) - iCounter - 4);
-            // float.Parse uses the current culture. Under a culture with a comma decimal
-            // separator, values such as "12.5" parse differently or throw.
-            AvoidTraps.Add(new float[] { float.Parse(x), float.Parse(y) });
+            // float.Parse uses the invariant culture, so values such as "12.5" read the same
+            // under any device locale.
+            AvoidTraps.Add(new float[] { float.Parse(x, System.Globalization.CultureInfo.InvariantCulture), float.Parse(y, System.Globalization.CultureInfo.InvariantCulture) });
           } else {
             break;
           }
