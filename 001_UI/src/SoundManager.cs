@@ -315,6 +315,15 @@ public class SoundManager : MonoBehaviour
             return false;
         }
 
+		if (m_BGMAudioSource != null && !m_BGMAudioSource.loop)
+        {
+			// A one-shot track still has a delayed destroy pending, so it is replaced by a new object.
+			m_BGMAudioSource.Stop();
+			Destroy(m_BGMObj);
+			m_BGMObj = null;
+			m_BGMAudioSource = null;
+		}
+
 		if(m_BGMObj == null)
         {
 			m_BGMObj = new GameObject("BGM");
