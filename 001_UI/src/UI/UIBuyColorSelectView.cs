@@ -108,7 +108,7 @@ namespace UI
 
                             // An object is reused if one with this name already exists, so
                             // switching machines only re-labels and re-shows it.
-                            if (GameObject.Find("TabBuyColorFrame/ScrollView/Grid/" + s[3]) == null) //一回機体しか変わらないと書き入れないように
+                            if (this.transform.Find("TabBuyColorFrame/ScrollView/Grid/" + s[3]) == null) //一回機体しか変わらないと書き入れないように
                             {
                                 //カラーオブjクトの生成
                                 var newColorObj = NGUITools.AddChild(GameObject.Find("TabBuyColorFrame/ScrollView/Grid"), this.colorSelectObj);
@@ -132,7 +132,7 @@ namespace UI
                                 this.transform.Find("TabBuyColorFrame/ScrollView/Grid/" + s[3] + "/Label").GetComponent<UILabel>().color = new Color(255f, 255f, 255f);
                             }
                             // Turns the object back on after the hide loop above.
-                            GameObject.Find("TabBuyColorFrame/ScrollView/Grid/" + s[3]).SetActive(true);
+                            this.transform.Find("TabBuyColorFrame/ScrollView/Grid/" + s[3]).gameObject.SetActive(true);
                             //クリックイベントの登録
                             UIButton btn = this.transform.Find("TabBuyColorFrame/ScrollView/Grid/" + s[3] + "/Frame").GetComponent<UIButton>();
                             // NGUI binds by method name, so OnTouch_ColorButton must stay public
