@@ -127,7 +127,13 @@ namespace UI
                             string[] colorArray = colorLineArray.Split('|');
 
                             // Buttons already in the grid are not created again, so duplicate
-                            // names in the data yield one button.
+                            // names in the data yield one button. A hidden button left from an
+                            // earlier machine is removed so it is built again.
+                            Transform oldButton = objectsParent.transform.Find(colorArray[3]);
+                            if ( oldButton != null && !oldButton.gameObject.activeSelf )
+                            {
+                                DestroyImmediate(oldButton.gameObject);
+                            }
                             if ( GameObject.Find("TabColorFrame/ScrollView/Grid/" + colorArray[3]) == null )
                             {
                                 // Only colours whose second field is 1 get a button.
