@@ -102,20 +102,24 @@ namespace UI
 
             // ルーム一覧を出力
             int count = 0;
-            // Rows are added each time Show runs and are never removed, so showing the view again
-            // repeats the list.
+            // Rows from an earlier Show are removed first, so showing the view again does not
+            // repeat the list.
+            foreach (Transform oldRow in transform.Find("RoomList/ScrollView/Grid"))
+            {
+                Destroy(oldRow.gameObject);
+            }
             foreach (string roomName in model.roomList)
             {
                 GameObject sourse = Instantiate(RoomSelectObj) as GameObject;
-                // The number in the name makes each row unique, so the Find below reaches this
-                // row's own label.
+                // The number in the name makes each row unique; the Find below searches inside
+                // this row for its own label.
                 sourse.name = "Room" + (count++);
                 // The parent is set before the local position and scale, so the copied prefab
                 // values apply inside the grid.
                 sourse.transform.parent = transform.Find("RoomList/ScrollView/Grid");
                 sourse.transform.localPosition = RoomSelectObj.transform.localPosition;
                 sourse.transform.localScale = RoomSelectObj.transform.localScale;
-                transform.Find("RoomList/ScrollView/Grid/" + sourse.name + "/Button/Label").GetComponent<UILabel>().text = roomName;
+                sourse.transform.Find("Button/Label").GetComponent<UILabel>().text = roomName;
             }
 
             // コールバックをプロパティで共有する
