@@ -27,8 +27,8 @@ namespace UI
         private UnityEngine.GameObject loginBonusListObj;
         private UnityEngine.GameObject goPerfect;
         /// <summary>
-        /// Position counter compared against loginBonusNumProperty. It is a field and is not reset
-        /// in Show.
+        /// Position counter compared against loginBonusNumProperty. It is a field and is reset at
+        /// the start of Show.
         /// </summary>
         private int nowLBcount;
         private string[] txtNosNowArray = new string[6];
@@ -42,6 +42,15 @@ namespace UI
             var _Model = input[0] as Model;
 
             disposables = new UniRx.CompositeDisposable();
+            nowLBcount = 0;
+
+            var _Grid = transform.Find("ScrollViewLB/Grid");
+            for (int i = _Grid.childCount - 1; i >= 0; i--)
+            {
+                var _Old = _Grid.GetChild(i);
+                _Old.parent = null;
+                Destroy(_Old.gameObject);
+            }
 
             periodLabel.text = LocalizedDataManager.GetText("sys25").Replace("<tag:string>", _Model.periodProperty.Value);
 
