@@ -161,7 +161,7 @@ namespace UI
                         Debug.LogWarning("QUICK：" + quick);
                         quick = Mathf.Clamp(quick, 0, quickMax);
                     }
-                    nowQuick = Mathf.Floor(quick);
+                    nowQuick = quick;
                     // This is the fraction from 0 to 1 used as the fill amount. quickMax must be
                     // above zero.
                     barQuick = nowQuick / quickMax;
