@@ -20,6 +20,7 @@ namespace UI
             while (player == null)
             {
                 yield return null;
+                player = gameData.player;
             }
 
             view.Show(new UIPlayView.Model
@@ -66,6 +67,7 @@ namespace UI
                 return;
             }
 
+            cacheRtn = false;
             switch (id)
             {
                 case 0:
