@@ -407,10 +407,7 @@ namespace UI
                 {
                     nowMachine = (int)eMachine.N;
                 }
-                model.stratumProperty.Subscribe(stratum =>
-                {
-                    GearChange(stratum);
-                }).AddTo(disposables);
+                GearChange(model.stratumProperty.Value);
             }).AddTo(disposables);
             
             model.nowTakoProperty.Subscribe(mgh => {
@@ -494,7 +491,7 @@ namespace UI
                 euler.z = setDegree;
 
                 tacoMeter.transform.localEulerAngles = euler;
-            });
+            }).AddTo(disposables);
         }
 
         /// <summary>
