@@ -56,8 +56,8 @@ namespace UI
             
             disposables = new CompositeDisposable();
 
-            // Both panels start hidden; panelProperty then turns one on. A later value does not
-            // turn the other panel off, so switching from 0 to 1 leaves both visible.
+            // Both panels start hidden; panelProperty then turns one on. A later value of 0 or 1
+            // turns the other panel off, so only one of them is visible at a time.
             panel1Obj.SafeSetActive(false);
             panel2Obj.SafeSetActive(false);
 
@@ -68,6 +68,7 @@ namespace UI
                 {
                     if (panel == 0)
                     {
+                        panel2Obj.SafeSetActive(false);
                         panel1Obj.SafeSetActive(true);
                         // defaultText, value and savedAs are all set so the issued values show and
                         // are not replaced by a stored input value.
@@ -88,6 +89,7 @@ namespace UI
                     }
                     else if (panel == 1)
                     {
+                        panel1Obj.SafeSetActive(false);
                         panel2Obj.SafeSetActive(true);
                         onButtonP2Ok = model.onButtonP2OkClicked;
                         onButtonP2Cancel = model.onButtonP2CancelClicked;
