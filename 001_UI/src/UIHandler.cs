@@ -150,6 +150,10 @@ public class UIHandler : MonoBehaviour
 
         stack.Push(ui);
         ui.SetActive(true);
+        if (objects4Lock.Count > 0)
+        {
+            lockOrUnlock(ui, true);
+        }
 
         return ui;
     }
