@@ -1049,7 +1049,7 @@ namespace A
             int totalSize = 0;
             for (int i = 0; i < reqCache.Count; i++)
             {
-                if ((totalSize + reqCache[i].Size()) > global::A.i.A().RpcSendLimitBytesPerFrame)
+                if ((this.sendQueue.Count > 0) && ((totalSize + reqCache[i].Size()) > global::A.i.A().RpcSendLimitBytesPerFrame))
                 {
                     int sentCount = this.sendQueue.Count;
                     RoomRPCBufferRequest bufferRequest = new RoomRPCBufferRequest(this.sendQueue);
@@ -2111,6 +2111,7 @@ namespace A
                     {
                         return;
                     }
+                    this.voiceParameters.Clear();
                     for (int k = 0; k < count; k++)
                     {
                         byte valueType = buf.ReadUInt8();

@@ -36,7 +36,7 @@ namespace PelnoTia
         /// request's data must fit the relay's 1024-byte BinaryData.
         /// </summary>
         public int RpcSendLimitBytesPerFrame = 1024;
-        /// <summary>The largest object stream request; not above RpcSendLimitBytesPerFrame, so that each one can be flushed.</summary>
+        /// <summary>The largest object stream request; one above RpcSendLimitBytesPerFrame is flushed alone.</summary>
         public int ObjectStreamSendLimitBytesPerFrame = 1024;
         public CustomAuthenticationType CustomAuthType = CustomAuthenticationType.None;
         public string CustomAuthServerAddress = string.Empty;
