@@ -25,6 +25,7 @@ public class QuanovelVersion
 
 	public static IntPtr RemoteConnection
 	{
+		get { return s_RemoteConnection; }
 		set { s_RemoteConnection = value; }
 	}
 
