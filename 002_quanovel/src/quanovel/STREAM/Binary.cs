@@ -63,8 +63,12 @@ namespace quanovel.STREAM
 
         public override bool Equals(object value)
         {
-            return value.GetType() == typeof(Binary)
-                    && data == ((Binary)value).data;
+            if (value == null || value.GetType() != typeof(Binary))
+                return false;
+
+            byte[] other = ((Binary)value).data;
+            return data == other
+                    || (data != null && other != null && System.Linq.Enumerable.SequenceEqual(data, other));
         }
 
         public override int GetHashCode() => 0;
