@@ -128,6 +128,11 @@ namespace quanovel.STREAM
         public bool Unpack(ref mrs.Buffer buffer)
         {
             data_size = (int)buffer.ReadUInt32();
+            if (data == null || data.Length < data_size)
+            {
+                mrs.BufferManager.Delete(ref data);
+                data = mrs.BufferManager.New(mrs.BufferManager.GetAllocSize((uint)data_size));
+            }
             return buffer.Read(data, (uint)data_size);
         }
     }
