@@ -80,12 +80,13 @@ namespace quanovel.STREAM
 
         public bool Unpack(ref mrs.Buffer buffer)
         {
-            playerParametersLen = buffer.ReadUInt16();
+            ushort len = buffer.ReadUInt16();
 
-            // The count is stored before this check, so on false the fields may already hold
+            // The count is stored only after this check; on false the fields may already hold
             // partly read data.
-            if (playerParametersLen > 10)
+            if (len > 10)
                 return false;
+            playerParametersLen = len;
 
             for (ushort i = 0; i < playerParametersLen; i++)
                 if (!playerParameters[i].Unpack(ref buffer))
