@@ -215,7 +215,7 @@ namespace Extensions
                 totalSize += sizeof(uint);
             }
             {
-                totalSize += (uint)myself.text.Length;
+                totalSize += (uint)System.Text.Encoding.UTF8.GetByteCount(myself.text);
             }
             return totalSize;
         }
