@@ -93,6 +93,9 @@ namespace quanovel
         public static void Disconnect()
         {
             if ( s_pConnectModule != IntPtr.Zero ){
+                if ( PelnoTia.QuanovelVersion.RemoteConnection == s_pConnectModule ){
+                    PelnoTia.QuanovelVersion.RemoteConnection = IntPtr.Zero;
+                }
                 Mrs.mrs_close( s_pConnectModule );
                 s_pConnectModule = IntPtr.Zero;
                 s_pResolverModule = IntPtr.Zero;

@@ -115,6 +115,9 @@ namespace quanovel
 
             // Zero check makes repeated calls harmless.
             if ( s_pConnectModule != IntPtr.Zero ){
+                if ( PelnoTia.QuanovelVersion.RemoteConnection == s_pConnectModule ){
+                    PelnoTia.QuanovelVersion.RemoteConnection = IntPtr.Zero;
+                }
                 Mrs.mrs_close( s_pConnectModule );
                 s_pConnectModule = IntPtr.Zero;
                 s_pRoomModule = IntPtr.Zero;
