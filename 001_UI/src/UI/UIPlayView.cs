@@ -430,7 +430,7 @@ namespace UI
                 // Format to one decimal and drop the point, so 123.45 becomes "123.5", then
                 // "1235". nowMgh is therefore ten times the speed, with the tenths kept as the
                 // last digit.
-                var mghStr = mgh.ToString("#0.0").Replace(".", string.Empty);
+                var mghStr = mgh.ToString("#0.0", System.Globalization.CultureInfo.InvariantCulture).Replace(".", string.Empty);
                 // Guard against an empty string before parsing, since float.Parse would throw on
                 // it.
                 if (mghStr == string.Empty)
