@@ -86,11 +86,13 @@ namespace quanovel.STREAM
         public bool Unpack(ref mrs.Buffer buffer)
         {
             playerId = buffer.ReadInt32();
-            playerParametersLen = buffer.ReadUInt16();
+            ushort len = buffer.ReadUInt16();
 
-            // On false, playerId and the count have already been overwritten.
-            if (playerParametersLen > 10)
+            // On false, playerId has already been overwritten; the count is stored only after
+            // this check.
+            if (len > 10)
                 return false;
+            playerParametersLen = len;
 
             for (ushort i = 0; i < playerParametersLen; i++)
                 if (!playerParameters[i].Unpack(ref buffer))

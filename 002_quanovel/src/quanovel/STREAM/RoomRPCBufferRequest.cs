@@ -102,14 +102,15 @@ namespace quanovel.STREAM
 		
 		public bool Unpack(ref mrs.Buffer buffer)
 		{
-			// The count is stored before it is validated, so after a failed Unpack
-			// roomRPCBufferLen may not match the entries actually read.
-			roomRPCBufferLen = buffer.ReadUInt16();
+			// The count is stored only after it is validated, so a count past the 255-entry array
+			// never reaches Dispose; after a failed entry it may still exceed the entries read.
+			ushort len = buffer.ReadUInt16();
 
-			if(roomRPCBufferLen > 255)
+			if(len > 255)
 			{
 				return false;
 			}
+			roomRPCBufferLen = len;
 			for(int i = 0; i < roomRPCBufferLen; i++)
 			{
 				// Entries are read into existing slots, so slots up to the read count must already
@@ -228,12 +229,13 @@ namespace quanovel.STREAM
 		
 		public bool Unpack(ref mrs.Buffer buffer)
 		{
-			roomRPCBufferLen = buffer.ReadUInt16();
+			ushort len = buffer.ReadUInt16();
 
-			if(roomRPCBufferLen > 255)
+			if(len > 255)
 			{
 				return false;
 			}
+			roomRPCBufferLen = len;
 			for(int i = 0; i < roomRPCBufferLen; i++)
 			{
 				if(!roomRPCBuffer[i].Unpack(ref buffer))
