@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -64,6 +66,38 @@ namespace Game.Tests.Race
 				Assert.True(PlayerLoopHost.RunUntil(() => npc.transform.position.y > 15f, 60, 1 / 60f));
 				PlayerLoopHost.RunFrames(60, 1 / 60f);
 				Assert.InRange(npc.transform.position.y, 15f, 18f);
+			}
+		}
+
+		/// <summary>
+		/// On a device whose locale writes a decimal comma, the traps the NPCs steer around are read from the course's
+		/// map data (dot decimals) where they stand, and the HUD shows the car's speed in tenths as elsewhere.
+		/// </summary>
+		[Fact]
+		public void UnderADecimalCommaLocaleTheTrapsAndTheHudSpeedReadAsElsewhere()
+		{
+			CultureInfo previous = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				using (RaceScene race = new RaceScene())
+				{
+					race.Start(1);
+					race.Go();
+					// The course's first pipe, at (450, 30), is the first trap.
+					float[] trap = RaceScene.Get<List<float[]>>(race.Regulator, "AvoidTraps")[0];
+					Assert.Equal(new[] { 450f, 30f }, trap);
+
+					PlayerLoopHost.RunFrames(5 * 60, 1 / 60f);
+					float speed = race.Player.currentSpeedProperty.Value;
+					string shown = GameObject.Find("Play(Clone)/Label-int").GetComponent<UILabel>().text;
+					Assert.True(speed > 1f);
+					Assert.InRange(int.Parse(shown) / 10f, speed * 0.9f, speed * 1.1f);
+				}
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = previous;
 			}
 		}
 	}
