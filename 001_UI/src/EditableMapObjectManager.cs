@@ -78,7 +78,7 @@ public class EditableMapObjectManager : EntityMapObjectManager
     {
         // The +50 shift makes the index one bucket ahead of the camera, so the bucket the camera
         // is in (arrayIndex - 1) is created first; OnUpdate then takes the next one.
-        int arrayIndex = Mathf.FloorToInt(myMainCam.transform.position.x + (float)MeterInUnit) / MeterInUnit;
+        int arrayIndex = Mathf.FloorToInt(myMainCam.transform.position.x + MeterInUnit) / MeterInUnit;
         CreateObjects(arrayIndex - 1);
         lastRenderedObjectModelIndex = arrayIndex - 1;
     }
@@ -244,7 +244,7 @@ public class EditableMapObjectManager : EntityMapObjectManager
 
     public void OnUpdate()
     {
-        int arrayIndex = Mathf.FloorToInt(myMainCam.transform.position.x + (float)MeterInUnit) / MeterInUnit;
+        int arrayIndex = Mathf.FloorToInt(myMainCam.transform.position.x + MeterInUnit) / MeterInUnit;
 
         if (arrayIndex > lastRenderedObjectModelIndex)
         {

@@ -60,7 +60,7 @@ public class GameEntryCharacter : PelnoTia.MonoBehaviour
         else 
         {
             // Without instantiation data the model is built from the local player's own settings.
-            machineId = (int)globalData.iMachineType;
+            machineId = globalData.iMachineType;
             this.name = globalData.sPlayerName;
             machineColor = (eMachineColor)globalData.iMachineColor;
         }

@@ -392,8 +392,8 @@ public partial class GameSceneMain : UnityEngine.MonoBehaviour {
 			List<EntityCharacter> orderedCharList = gameData.orderedCharacters;
 			// The player is moved to index 0, which breaks the ascending order until the next
 			// LateUpdate rebuilds the list.
-			gameData.orderedCharacters.Remove ((EntityCharacter)player);
-			gameData.orderedCharacters.Insert (0, (EntityCharacter)player);
+			gameData.orderedCharacters.Remove (player);
+			gameData.orderedCharacters.Insert (0, player);
 
 			Vector3 targetCharacterPos = Vector3.zero;
 			// With fewer than three characters, the player is placed by the docan it entered.

@@ -222,7 +222,7 @@ namespace AppServer
     					{
     						if (p_ErrCallback != null)
     						{
-    							p_ErrCallback((long)wResult, "APIError");
+    							p_ErrCallback(wResult, "APIError");
     						}
     					}
     					Dispose(this);

@@ -15,7 +15,7 @@ public class UIColorSelectController : UIController<UIColorSelectView>
 	{
 		globalData = GlobalData.Instance;
 		moneyProperty.Value = globalData.iGold;
-		machineIdProperty.Value = (int)globalData.iMachineType;
+		machineIdProperty.Value = globalData.iMachineType;
 		view.Show (
 			new UIColorSelectView.Model {
 				machineIdProperty = machineIdProperty,

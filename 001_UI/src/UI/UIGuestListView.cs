@@ -110,7 +110,7 @@ namespace UI
             }
             foreach (string roomName in model.roomList)
             {
-                GameObject sourse = Instantiate(RoomSelectObj) as GameObject;
+                GameObject sourse = Instantiate(RoomSelectObj);
                 // The number in the name makes each row unique; the Find below searches inside
                 // this row for its own label.
                 sourse.name = "Room" + (count++);

@@ -183,7 +183,7 @@ namespace UI
                 // used for the child path lookups below and for the atlas sprites.
                 var name = "item-" + buSortList[i].ToString("D3");
 
-                GameObject clone = Instantiate(itemButtonObj) as GameObject;
+                GameObject clone = Instantiate(itemButtonObj);
                 clone.name = name;
                 clone.transform.parent = transform.Find(path);
                 clone.transform.localPosition = itemButtonObj.transform.localPosition;
