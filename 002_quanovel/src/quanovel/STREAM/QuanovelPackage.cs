@@ -35,7 +35,7 @@ namespace quanovel.STREAM
             long read_pos = (long)buffer.GetData().ByteOffset + buffer.GetReadPos();
             // Bounds check before reading. An out-of-range length yields an empty string and
             // leaves the read position after the length field.
-            if (raw == null || read_pos < 0 || read_pos > raw.Length || (long)text_size > raw.Length - read_pos)
+            if (raw == null || read_pos < 0 || read_pos > raw.Length || text_size > raw.Length - read_pos)
             {
                 text = string.Empty;
                 return;

@@ -309,7 +309,7 @@ public class MasterUpdatePlayerNameResponse
 
 	public MasterUpdatePlayerNameResponse()
 	{
-		playerId = (Int32)0;
+		playerId = 0;
 		playerName = new Text();
 	}
 
@@ -368,13 +368,13 @@ public class RoomMasterSetAddressRequest
 
 	public RoomMasterSetAddressRequest()
 	{
-		roomUid = (ulong)0;
+		roomUid = 0;
 		// Starts with an empty address so that Pack on a default instance has a Text to write.
 		address = new Text(string.Empty);
-		tcp_port = (ushort)0;
-		udp_port = (ushort)0;
-		ws_port = (ushort)0;
-		wss_port = (ushort)0;
+		tcp_port = 0;
+		udp_port = 0;
+		ws_port = 0;
+		wss_port = 0;
 	}
 
 	public RoomMasterSetAddressRequest(ulong _roomUid, ref Text _address, ushort _tcp_port, ushort _udp_port, ushort _ws_port, ushort _wss_port)
@@ -457,8 +457,8 @@ public class RoomMasterSetWeightRequest
 
 	public RoomMasterSetWeightRequest()
 	{
-		roomUid = (ulong)0;
-		weight = (Int32)0;
+		roomUid = 0;
+		weight = 0;
 	}
 
 	/// <summary>
@@ -512,9 +512,9 @@ public class RoomMasterLoginPlayerRequest
 
 	public RoomMasterLoginPlayerRequest()
 	{
-		clientUidForMasterServer = (uint)0;
-		clientUidForProxyServer = (ulong)0;
-		options = (ushort)0;
+		clientUidForMasterServer = 0;
+		clientUidForProxyServer = 0;
+		options = 0;
 	}
 
 	public RoomMasterLoginPlayerRequest(ref uint _clientUidForMasterServer, ref ulong _clientUidForProxyServer, ref ushort _options)
@@ -575,11 +575,11 @@ public class RoomMasterLoginPlayerResponse
 
 	public RoomMasterLoginPlayerResponse()
 	{
-		clientUidForMasterServer = (uint)0;
-		clientUidForProxyServer = (ulong)0;
-		result = (Int32)0;
-		options = (ushort)0;
-		roomId = (ulong)0;
+		clientUidForMasterServer = 0;
+		clientUidForProxyServer = 0;
+		result = 0;
+		options = 0;
+		roomId = 0;
 		roomInfo = new RoomInfo();
 		playerInfo = new PlayerInfo();
 	}
@@ -679,9 +679,9 @@ public class RoomMasterLogoutPlayerRequest
 
 	public RoomMasterLogoutPlayerRequest()
 	{
-		roomId = (ulong)0;
-		playerId = (Int32)0;
-		options = (ushort)0;
+		roomId = 0;
+		playerId = 0;
+		options = 0;
 	}
 
 	public RoomMasterLogoutPlayerRequest(ref ulong _roomId, ref Int32 _playerId, ref ushort _options)
@@ -738,8 +738,8 @@ public class RoomMasterLogoutPlayerResponse
 
 	public RoomMasterLogoutPlayerResponse()
 	{
-		roomId = (ulong)0;
-		options = (ushort)0;
+		roomId = 0;
+		options = 0;
 		roomInfo = new RoomInfo();
 		playerInfo = new PlayerInfo();
 	}
@@ -811,9 +811,9 @@ public class RoomMasterUpdateHostIdRequest
 
 	public RoomMasterUpdateHostIdRequest()
 	{
-		roomId = (ulong)0;
-		hostId = (Int32)0;
-		options = (ushort)0;
+		roomId = 0;
+		hostId = 0;
+		options = 0;
 	}
 
 	public RoomMasterUpdateHostIdRequest(ref ulong _roomId, ref Int32 _hostId, ref ushort _options)
@@ -870,9 +870,9 @@ public class RoomMasterUpdateHostIdResponse
 
 	public RoomMasterUpdateHostIdResponse()
 	{
-		roomId = (ulong)0;
-		hostId = (Int32)0;
-		options = (ushort)0;
+		roomId = 0;
+		hostId = 0;
+		options = 0;
 	}
 
 	public RoomMasterUpdateHostIdResponse(ref ulong _roomId, ref Int32 _hostId, ref ushort _options)
@@ -927,8 +927,8 @@ public class RoomLoginPlayerRequest
 
 	public RoomLoginPlayerRequest()
 	{
-		clientUidForMasterServer = (uint)0;
-		clientUidForProxyServer = (ulong)0;
+		clientUidForMasterServer = 0;
+		clientUidForProxyServer = 0;
 	}
 
 	public RoomLoginPlayerRequest(ref uint _clientUidForMasterServer, ref ulong _clientUidForProxyServer)
@@ -979,10 +979,10 @@ public class RoomLoginPlayerResponse
 
 	public RoomLoginPlayerResponse()
 	{
-		result = (Int32)0;
-		roomId = (ulong)0;
+		result = 0;
+		roomId = 0;
 		roomInfo = new RoomInfo();
-		playerId = (Int32)0;
+		playerId = 0;
 	}
 
 	public RoomLoginPlayerResponse(ref Int32 _result, ref ulong _roomId, ref RoomInfo _roomInfo, ref Int32 _playerId)
@@ -1157,8 +1157,8 @@ public class RoomUpdateHostIdRequest
 
 	public RoomUpdateHostIdRequest()
 	{
-		roomId = (ulong)0;
-		hostId = (Int32)0;
+		roomId = 0;
+		hostId = 0;
 	}
 
 	public RoomUpdateHostIdRequest(ref ulong _roomId, ref Int32 _hostId)
@@ -1177,7 +1177,7 @@ public class RoomUpdateHostIdRequest
 	/// Unlike the other messages, this type code is a literal rather than a PAYLOAD_TYPE member, so
 	/// renumbering the enum does not change it.
 	/// </summary>
-	public UInt16 payloadType { get { return (UInt16)4010; } }
+	public UInt16 payloadType { get { return 4010; } }
 
 	public bool Pack(ref mrs.Buffer buffer)
 	{

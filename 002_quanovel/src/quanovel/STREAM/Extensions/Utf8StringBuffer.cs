@@ -66,7 +66,7 @@ namespace quanovel.STREAM.Extensions
                 int ret = 0;
                 foreach (byte val in obj)
                 {
-                    ret += (int)val;
+                    ret += val;
                 }
 
                 return ret;
