@@ -817,7 +817,7 @@ public class NPCharacter : EntityCharacter
                 }
             case eItem.Nitro:
                 {
-                    bResult = Dash(0.625f);
+                    bResult = Dash(MySetting.MaxDashDuration);
                     break;
                 }
             case eItem.Net:
@@ -1436,9 +1436,9 @@ public class NPCharacter : EntityCharacter
 
         case (int)States.DashingDelay:
             if( WaitCounter < UNDEFINED_FLOAT ) {
-                // The dash length here matches the 0.625 used for the Nitro item. The following 3
+                // The dash length here matches the one used for the Nitro item. The following 3
                 // second wait keeps Running from re-deciding during the dash.
-                Dash( 0.625f );
+                Dash( MySetting.MaxDashDuration );
                 WaitCounter = UNDEFINED_FLOAT + 3f;
                 this.TickCounter = UNDEFINED_FLOAT;
                 this.TimeCounter = UNDEFINED_FLOAT;

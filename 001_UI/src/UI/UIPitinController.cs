@@ -44,7 +44,7 @@ namespace UI
                 nowCoinProperty = gameData.coinProperty,
                 nowLimitTimeProperty = new ReactiveProperty<int>(5),
                 enMaxProperty = player.maxHPProperty,
-                quickMax = 0.625f,
+                quickMax = MySetting.MaxDashDuration,
                 recoveryTime = 5f,
                 mogMsgList = mogMsgList,
                 onButtonSetupClicked = OnButtonSetupClicked,

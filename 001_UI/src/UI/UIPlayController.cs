@@ -33,7 +33,7 @@ namespace UI
                 nowCoinProperty = gameData.coinProperty,
                 nowTimeProperty = gameData.gameTimeProperty,
                 nowMgmProperty = player.mgmProperty,
-                quickMax = 0.625f,
+                quickMax = MySetting.MaxDashDuration,
                 onButtonItemClicked = OnButtonItemClicked,
                 itemCountProerty = gameData.itemCountProperty,
                 itemIds = gameData.itemList,
@@ -84,8 +84,7 @@ namespace UI
                     }
                     else
                     {
-                        // Same 0.625 as quickMax in the model.
-                        cacheRtn = player.Dash(0.625f);
+                        cacheRtn = player.Dash(MySetting.MaxDashDuration);
                     }
                     break;
                 case 3:
