@@ -462,9 +462,9 @@ public class Actor : ManagedUpdateNormerelBehaviour
 		// logic is skipped; in the back lane, rotation is skipped too.
 		if (isBack || GlobalData.Instance.bNoJump)
 		{
-			if (transform.position.y > 42f)
+			if (transform.position.y > actorStayY)
             {
-				transform.SetYPos(42f);
+				transform.SetYPos(actorStayY);
             }
 
 			if ( isBack)

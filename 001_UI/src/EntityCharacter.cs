@@ -851,7 +851,7 @@ public abstract class EntityCharacter : ManagedUpdateNormerelBehaviour
 
 	float FuncDashSpeed()
 	{
-		return kirakiraFxSpeed * 3.5f;
+		return kirakiraFxSpeed * MySetting.DashSpeedMultiplier;
 	}
 
 	float FuncDashEndSpeed()

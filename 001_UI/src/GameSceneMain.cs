@@ -734,7 +734,7 @@ public partial class GameSceneMain : UnityEngine.MonoBehaviour {
 			// Each client's lane comes from its rank by player ID, which every client computes the
 			// same way. The spacing is 3.5 per lane, so for example rank 0 with two NPCs gives y −
 			// 10.5.
-			_Position.y -= ( orderedNormerelPlayerList.FindIndex( p => p.ID == NormerelNetwork.player.ID ) + 1 + SeparateIndex )* 3.5f;
+			_Position.y -= ( orderedNormerelPlayerList.FindIndex( p => p.ID == NormerelNetwork.player.ID ) + 1 + SeparateIndex )* MySetting.CharacterYIntervalOnStart;
 			
 			_Position.z = pCharacterRootTransform.position.z;
 
@@ -752,7 +752,7 @@ public partial class GameSceneMain : UnityEngine.MonoBehaviour {
 				// In the tutorial the player spawns at a fixed height of 20 instead of in a lane.
 				_Position.y = 20.0f;
 			} else {
-				_Position.y -= (SeparateIndex + 1) * 3.5f;
+				_Position.y -= (SeparateIndex + 1) * MySetting.CharacterYIntervalOnStart;
 			}
 			_Position.z = pCharacterRootTransform.position.z;
 
@@ -922,7 +922,7 @@ public partial class GameSceneMain : UnityEngine.MonoBehaviour {
 				character.DropItem (net.srcEntityCharacter);
 			}
 			// Big characters lose no item to a net, but they are still captured.
-			character.CapturedByNet (0.3f, 3.0f);
+			character.CapturedByNet (MySetting.NetSpeedDecreaseMultiplier, MySetting.NetSpeedDecreaseTime);
 		};
 		
 		//  ----  アイテム（コイン）のコールバック  -----

@@ -125,13 +125,13 @@ public class NPCSpawnerManager : MonoBehaviour
 
         Vector3 pos = startPositionTransform.position;
         // Rows are 3.5 units apart; the first NPC sits one row below the start point.
-        pos.y -= 3.5f;
+        pos.y -= MySetting.CharacterYIntervalOnStart;
 
         Vector3 spawnPos = pos;
         for (int i = 0; i < forcePosTimerCountMax; i++)
         {
             spawnPos = pos;
-            spawnPos.y -= i * 3.5f;
+            spawnPos.y -= i * MySetting.CharacterYIntervalOnStart;
 
             // 絶対に当たって出ていくスポーン。
             spawn.Invoke(spawnPos, i);
@@ -140,16 +140,16 @@ public class NPCSpawnerManager : MonoBehaviour
         pos = startPositionTransform.position;
         // Leaves a row for each player in a room, or one offline, before the later NPCs.
         pos.y -= GameSceneData.Instance.isOfflineSinglePlayMode
-            ? 3.5f
-            : AlneTec.NormerelNetwork.room.playerCount * 3.5f;
+            ? MySetting.CharacterYIntervalOnStart
+            : AlneTec.NormerelNetwork.room.playerCount * MySetting.CharacterYIntervalOnStart;
 
         // スレスレの所に後で生成するためにNPCCharacterを移動させる。
-        pos.y -= (forcePosTimerCountMax + 1) * 3.5f;
+        pos.y -= (forcePosTimerCountMax + 1) * MySetting.CharacterYIntervalOnStart;
 
         for (int i = forcePosTimerCountMax; i < npcNos.Count(); i++)
         {
             spawnPos = pos;
-            spawnPos.y -= (i - forcePosTimerCountMax) * 3.5f;
+            spawnPos.y -= (i - forcePosTimerCountMax) * MySetting.CharacterYIntervalOnStart;
             spawn.Invoke(spawnPos, i);
         }
     }

@@ -77,7 +77,7 @@ public class NetHandler : PelnoTia.MonoBehaviour
         net.transform.position = new Vector3(position.x, position.y, -5f);
 
         // A net that hits nothing returns to the pool after 30 seconds.
-        net.disposable = Observable.Timer(TimeSpan.FromSeconds(30))
+        net.disposable = Observable.Timer(TimeSpan.FromSeconds(MySetting.NetTimePlacedOnTerrain))
 			.Subscribe(_ => ResetNet(net));
 
 		net.onHit = (Collider2D c) =>

@@ -45,7 +45,7 @@ namespace UI
                 nowLimitTimeProperty = new ReactiveProperty<int>(5),
                 enMaxProperty = player.maxHPProperty,
                 quickMax = MySetting.MaxDashDuration,
-                recoveryTime = 5f,
+                recoveryTime = MySetting.PitInRecoveryTime,
                 mogMsgList = mogMsgList,
                 onButtonSetupClicked = OnButtonSetupClicked,
                 onButtonExitClicked = OnButtonExitClicked,

@@ -43,7 +43,7 @@ namespace UI
 			view.SetCameraPosition(net.transform.position);
 			// Fallback close if the net never resets; it clears onReset so the later reset does
 			// not hide again.
-			timeoutDisposable = Observable.Timer(TimeSpan.FromSeconds(10)).Subscribe(_ => {
+			timeoutDisposable = Observable.Timer(TimeSpan.FromSeconds(MySetting.WipeWindowTimeOut)).Subscribe(_ => {
 				net.onReset = null;
 				OnHide(0f);
 			});
@@ -64,7 +64,7 @@ namespace UI
 			
 			view.SetTarget(missile.GetComponent<Rigidbody2D>());
 
-			timeoutDisposable = Observable.Timer(TimeSpan.FromSeconds(10)).Subscribe(_ => {
+			timeoutDisposable = Observable.Timer(TimeSpan.FromSeconds(MySetting.WipeWindowTimeOut)).Subscribe(_ => {
 				missile.onReset = null;
 				OnHide(0f);
 			});
