@@ -172,7 +172,7 @@ namespace A
             this.authId = authId;
             this.authParameters = authParameters;
             MrsConnectionType tcp = MrsConnectionType.NONE;
-            switch (global::A.i.A().HostProtocol)
+            switch (global::A.ServerSettingsAccess.Current().HostProtocol)
             {
                 case Definitions.ConnectionProtocol.TCP:
                 {
@@ -456,7 +456,7 @@ namespace A
             }
             this.pendingLobby = lobbyInfo;
             MasterRoomCreateRequest request = new MasterRoomCreateRequest();
-            switch (global::A.i.A().HostProtocol)
+            switch (global::A.ServerSettingsAccess.Current().HostProtocol)
             {
                 case Definitions.ConnectionProtocol.TCP:
                 {
@@ -508,7 +508,7 @@ namespace A
         protected internal void A(string roomName)
         {
             MasterRoomJoinRequest request = new MasterRoomJoinRequest();
-            switch (global::A.i.A().HostProtocol)
+            switch (global::A.ServerSettingsAccess.Current().HostProtocol)
             {
                 case Definitions.ConnectionProtocol.TCP:
                 {
@@ -550,7 +550,7 @@ namespace A
             }
             this.pendingLobby = lobbyInfo;
             MasterRoomForceJoinRequest request = new MasterRoomForceJoinRequest();
-            switch (global::A.i.A().HostProtocol)
+            switch (global::A.ServerSettingsAccess.Current().HostProtocol)
             {
                 case Definitions.ConnectionProtocol.TCP:
                 {
@@ -616,7 +616,7 @@ namespace A
                 keyValueFilter = string.Empty;
             }
             MasterRoomRandomJoinRequest request = new MasterRoomRandomJoinRequest();
-            switch (global::A.i.A().HostProtocol)
+            switch (global::A.ServerSettingsAccess.Current().HostProtocol)
             {
                 case Definitions.ConnectionProtocol.TCP:
                 {
@@ -874,9 +874,9 @@ namespace A
                 evParameter.data.CopyFrom(sendBuf, sendBufLen);
                 // Size() is checked after the payload is copied in, so the limit covers the
                 // header, the targets and the data together.
-                if (evParameter.Size() > global::A.i.A().ObjectStreamSendLimitBytesPerFrame)
+                if (evParameter.Size() > global::A.ServerSettingsAccess.Current().ObjectStreamSendLimitBytesPerFrame)
                 {
-                    quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.i(), new object[] { evParameter.Size(), global::A.i.A().ObjectStreamSendLimitBytesPerFrame });
+                    quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.i(), new object[] { evParameter.Size(), global::A.ServerSettingsAccess.Current().ObjectStreamSendLimitBytesPerFrame });
                     RoomRPCRequestManager.Delete(ref evParameter);
                 }
                 else if (reliable)
@@ -933,9 +933,9 @@ namespace A
                     evParameter.targetIds[i] = targetIds[i];
                 }
                 evParameter.data.CopyFrom(sendBuf, sendBufLen);
-                if (evParameter.Size() > global::A.i.A().RpcSendLimitBytesPerFrame)
+                if (evParameter.Size() > global::A.ServerSettingsAccess.Current().RpcSendLimitBytesPerFrame)
                 {
-                    quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.J(), new object[] { evParameter.Size(), global::A.i.A().RpcSendLimitBytesPerFrame });
+                    quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.J(), new object[] { evParameter.Size(), global::A.ServerSettingsAccess.Current().RpcSendLimitBytesPerFrame });
                     RoomRPCRequestManager.Delete(ref evParameter);
                 }
                 else if (reliable)
@@ -990,9 +990,9 @@ namespace A
                     evParameter.targetIds[i] = targetIds[i];
                 }
                 evParameter.data.CopyFrom(sendBuf, sendBufLen);
-                if (evParameter.Size() > global::A.i.A().RpcSendLimitBytesPerFrame)
+                if (evParameter.Size() > global::A.ServerSettingsAccess.Current().RpcSendLimitBytesPerFrame)
                 {
-                    quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.j(), new object[] { evParameter.Size(), global::A.i.A().RpcSendLimitBytesPerFrame });
+                    quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.j(), new object[] { evParameter.Size(), global::A.ServerSettingsAccess.Current().RpcSendLimitBytesPerFrame });
                     RoomRPCRequestManager.Delete(ref evParameter);
                 }
                 else if (reliable)
@@ -1049,7 +1049,7 @@ namespace A
             int totalSize = 0;
             for (int i = 0; i < reqCache.Count; i++)
             {
-                if ((this.sendQueue.Count > 0) && ((totalSize + reqCache[i].Size()) > global::A.i.A().RpcSendLimitBytesPerFrame))
+                if ((this.sendQueue.Count > 0) && ((totalSize + reqCache[i].Size()) > global::A.ServerSettingsAccess.Current().RpcSendLimitBytesPerFrame))
                 {
                     int sentCount = this.sendQueue.Count;
                     RoomRPCBufferRequest bufferRequest = new RoomRPCBufferRequest(this.sendQueue);
@@ -1551,7 +1551,7 @@ namespace A
             {
                 QuanovelClientSessionToResolverServer.Disconnect();
                 MrsConnectionType tcp = MrsConnectionType.NONE;
-                switch (global::A.i.A().HostProtocol)
+                switch (global::A.ServerSettingsAccess.Current().HostProtocol)
                 {
                     case Definitions.ConnectionProtocol.TCP:
                     {
@@ -1675,7 +1675,7 @@ namespace A
                     this.H();
                 }
                 MrsConnectionType tcp = MrsConnectionType.NONE;
-                switch (global::A.i.A().HostProtocol)
+                switch (global::A.ServerSettingsAccess.Current().HostProtocol)
                 {
                     case Definitions.ConnectionProtocol.TCP:
                     {
@@ -1722,7 +1722,7 @@ namespace A
                     this.H();
                 }
                 MrsConnectionType tcp = MrsConnectionType.NONE;
-                switch (global::A.i.A().HostProtocol)
+                switch (global::A.ServerSettingsAccess.Current().HostProtocol)
                 {
                     case Definitions.ConnectionProtocol.TCP:
                     {
@@ -1769,7 +1769,7 @@ namespace A
                     this.H();
                 }
                 MrsConnectionType tcp = MrsConnectionType.NONE;
-                switch (global::A.i.A().HostProtocol)
+                switch (global::A.ServerSettingsAccess.Current().HostProtocol)
                 {
                     case Definitions.ConnectionProtocol.TCP:
                     {
@@ -1816,7 +1816,7 @@ namespace A
                     this.H();
                 }
                 MrsConnectionType tcp = MrsConnectionType.NONE;
-                switch (global::A.i.A().HostProtocol)
+                switch (global::A.ServerSettingsAccess.Current().HostProtocol)
                 {
                     case Definitions.ConnectionProtocol.TCP:
                     {

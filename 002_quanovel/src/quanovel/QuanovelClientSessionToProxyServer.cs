@@ -33,7 +33,7 @@ class QuanovelClientSessionToProxyServer {
             type,
             host,
             port,
-            A.i.A().ServerConnectWaitTime
+            A.ServerSettingsAccess.Current().ServerConnectWaitTime
         );
         // A zero handle means the connect request could not even be started; the callbacks are
         // never registered, so nothing below runs.
@@ -697,18 +697,18 @@ class QuanovelClientSessionToProxyServer {
         // ローカルでどれくらいのデータ量を受信したら受信処理をするかを設定します
         Mrs.mrs_connection_set_readbuf_max_size (
             pQuanovelProxy,
-            A.i.A().ReceiveLimitBytesPerFrame
+            A.ServerSettingsAccess.Current().ReceiveLimitBytesPerFrame
         );
 
         // Only the configured protocol is logged here; the callback arguments carry no protocol
         // type.
-        if (A.i.A().HostProtocol == ConnectionProtocol.TCP) {
+        if (A.ServerSettingsAccess.Current().HostProtocol == ConnectionProtocol.TCP) {
             if (NormerelNetwork.logLevel == NormerelLogLevel.Full) {
                 QuanovelLogger.MRSEXT_LOG_DEBUG (
                     "TCP connect succeeded to quanovel_proxy_server."
                 );
             }
-        } else if (A.i.A().HostProtocol == ConnectionProtocol.UDP) {
+        } else if (A.ServerSettingsAccess.Current().HostProtocol == ConnectionProtocol.UDP) {
             if (NormerelNetwork.logLevel == NormerelLogLevel.Full) {
                 QuanovelLogger.MRSEXT_LOG_DEBUG (
                     "UDP connect succeeded to quanovel_proxy_server."
