@@ -1989,7 +1989,7 @@ namespace A
         public void A(ref MasterUpdatePlayerNameResponse response)
         {
             // Name updates for players not found are ignored.
-            PelnoTia.NormerelPlayer player = global::A.F.K.E(response.playerId);
+            PelnoTia.NormerelPlayer player = global::A.ClientCore.Current.E(response.playerId);
             if (player != null)
             {
                 Hashtable propertiesToCache = new Hashtable {
@@ -2075,9 +2075,9 @@ namespace A
                         {
                             unpackStack[j] = new StackUnion(ref buf);
                         }
-                        if (global::A.F.K.D(viewId) != null)
+                        if (global::A.ClientCore.Current.D(viewId) != null)
                         {
-                            this.A(global::A.b.C(ref unpackStack), global::A.F.K.D(viewId), evId, evSeq);
+                            this.A(global::A.b.C(ref unpackStack), global::A.ClientCore.Current.D(viewId), evId, evSeq);
                         }
                         else
                         {

@@ -25,7 +25,7 @@ namespace AlneTec
 
         internal static NetworkingPeerBase Peer
         {
-            get { return global::A.F.K; }
+            get { return global::A.ClientCore.Current; }
         }
 
         /// <summary>The client core, made on first need; it stays across scenes.</summary>

@@ -123,7 +123,7 @@ namespace PelnoTia
             Mrs.mrs_initialize();
             m_lastViewIds = new Dictionary<int, int>();
             SceneManager.sceneLoaded += OnSceneLoaded;
-            global::A.F.K = this;
+            global::A.ClientCore.Current = this;
         }
 
         /// <summary>Each frame: the transport's callbacks, the send tick of the views, then the reliable room traffic.</summary>
@@ -139,14 +139,14 @@ namespace PelnoTia
 
         public virtual void OnDestroy()
         {
-            if (global::A.F.K != this)
+            if (global::A.ClientCore.Current != this)
             {
                 return;
             }
             SceneManager.sceneLoaded -= OnSceneLoaded;
             Disconnect();
             Mrs.mrs_finalize();
-            global::A.F.K = null;
+            global::A.ClientCore.Current = null;
             NetworkingPeer.m_IsCreated = false;
         }
 
