@@ -197,7 +197,7 @@ namespace A
             }
             if (!QuanovelClientSessionToResolverServer.Connect(tcp, appAddress, appPort))
             {
-                M.A(PelnoTia.NormerelNetworkingMessage.OnConnectToServerFailed, new object[] { PelnoTia.DisconnectCause.ExceptionOnConnect });
+                NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnConnectToServerFailed, new object[] { PelnoTia.DisconnectCause.ExceptionOnConnect });
                 this.peerState = Definitions.PeerStateValue.Disconnected;
                 return false;
             }
@@ -207,13 +207,13 @@ namespace A
 
         public void A(PelnoTia.DisconnectCause cause)
         {
-            M.A(PelnoTia.NormerelNetworkingMessage.OnConnectionFail, new object[] { cause });
+            NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnConnectionFail, new object[] { cause });
             this.A();
         }
 
         public void F()
         {
-            M.A(PelnoTia.NormerelNetworkingMessage.OnNormerelMaxConnectionReached, new object[] { PelnoTia.DisconnectCause.ExceptionOnConnect });
+            NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnNormerelMaxConnectionReached, new object[] { PelnoTia.DisconnectCause.ExceptionOnConnect });
             this.A();
         }
 
@@ -295,7 +295,7 @@ namespace A
             }
             else
             {
-                M.A(PelnoTia.NormerelNetworkingMessage.OnConnectedToServer, new object[0]);
+                NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnConnectedToServer, new object[0]);
             }
         }
 
@@ -334,7 +334,7 @@ namespace A
                     }
                     else
                     {
-                        M.A(PelnoTia.NormerelNetworkingMessage.OnConnectedToServer, new object[0]);
+                        NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnConnectedToServer, new object[0]);
                     }
                 }
             }
@@ -372,7 +372,7 @@ namespace A
             MrsMethods method = new MrsMethods();
             method.A((byte) 0xe5);
             this.A(method);
-            M.A(PelnoTia.NormerelNetworkingMessage.OnJoinedLobby, new object[0]);
+            NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnJoinedLobby, new object[0]);
         }
 
         /// <summary>
@@ -1576,7 +1576,7 @@ namespace A
                 }
                 if (!QuanovelClientSessionToProxyServer.Connect(tcp, response.proxyAddressInfo.address.text, response.proxyAddressInfo.port))
                 {
-                    M.A(PelnoTia.NormerelNetworkingMessage.OnConnectToServerFailed, new object[] { PelnoTia.DisconnectCause.ExceptionOnConnect });
+                    NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnConnectToServerFailed, new object[] { PelnoTia.DisconnectCause.ExceptionOnConnect });
                 }
             }
             else
@@ -1599,7 +1599,7 @@ namespace A
                 // failure message, before the general connection failure.
                 if (response.result == -2003)
                 {
-                    M.A(PelnoTia.NormerelNetworkingMessage.OnCustomAuthenticationFailed, new object[] { response.authServerRawData.text });
+                    NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnCustomAuthenticationFailed, new object[] { response.authServerRawData.text });
                 }
                 this.A(PelnoTia.DisconnectCause.ExceptionOnConnect);
             }
@@ -1625,11 +1625,11 @@ namespace A
                 // DisconnectByServer. Neither path changes peerState.
                 if (response.result == -3010)
                 {
-                    M.A(PelnoTia.NormerelNetworkingMessage.OnConnectToServerFailed, new object[] { PelnoTia.DisconnectCause.MaxConnectionReached });
+                    NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnConnectToServerFailed, new object[] { PelnoTia.DisconnectCause.MaxConnectionReached });
                 }
                 else
                 {
-                    M.A(PelnoTia.NormerelNetworkingMessage.OnConnectToServerFailed, new object[] { PelnoTia.DisconnectCause.DisconnectByServer });
+                    NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnConnectToServerFailed, new object[] { PelnoTia.DisconnectCause.DisconnectByServer });
                 }
             }
         }

@@ -422,7 +422,7 @@ namespace PelnoTia
             LeftRoom();
             m_inLobby = false;
             _playerInfos.Clear();
-            global::A.M.A(NormerelNetworkingMessage.OnDisconnectedFromServer, new object[0]);
+            global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnDisconnectedFromServer, new object[0]);
         }
 
         /// <summary>
@@ -447,7 +447,7 @@ namespace PelnoTia
             {
                 _isConnected = true;
                 _connectInProgress = false;
-                global::A.M.A(NormerelNetworkingMessage.OnConnectedToNormerel, new object[0]);
+                global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnConnectedToNormerel, new object[0]);
             }
         }
 
@@ -528,7 +528,7 @@ namespace PelnoTia
                     {
                         _lobbyList.Add(new LobbyData { Name = name, Kind = kind, PlayerCount = (int)parameters[0xe5], RoomCount = (int)parameters[0xe4] });
                     }
-                    global::A.M.A(NormerelNetworkingMessage.OnLobbyStatisticsUpdate, new object[0]);
+                    global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnLobbyStatisticsUpdate, new object[0]);
                     break;
                 }
                 case 230:
@@ -555,7 +555,7 @@ namespace PelnoTia
                         }
                         roomData.open = (bool)properties[(byte)0xfd];
                     }
-                    global::A.M.A(NormerelNetworkingMessage.OnReceivedRoomListUpdate, new object[0]);
+                    global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnReceivedRoomListUpdate, new object[0]);
                     break;
                 }
                 case 0xff:
@@ -579,7 +579,7 @@ namespace PelnoTia
                     if (isNew && !m_entering)
                     {
                         SendInstantiations(id);
-                        global::A.M.A(NormerelNetworkingMessage.OnOtherPlayerConnected, new object[] { player });
+                        global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnOtherPlayerConnected, new object[] { player });
                     }
                     break;
                 }
@@ -599,7 +599,7 @@ namespace PelnoTia
                             DestroyHere(view);
                         }
                     }
-                    global::A.M.A(NormerelNetworkingMessage.OnOtherPlayerDisconnected, new object[] { player });
+                    global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnOtherPlayerDisconnected, new object[] { player });
                     break;
                 }
                 case 0xfd:
@@ -612,7 +612,7 @@ namespace PelnoTia
                         if (player != null)
                         {
                             player.UpdateCacheParameters(changed);
-                            global::A.M.A(NormerelNetworkingMessage.OnNormerelPlayerParametersChanged, new object[] { player, changed });
+                            global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnNormerelPlayerParametersChanged, new object[] { player, changed });
                         }
                         return;
                     }
@@ -625,11 +625,11 @@ namespace PelnoTia
                     {
                         A((int)changed[(byte)0xf8]);
                     }
-                    global::A.M.A(NormerelNetworkingMessage.OnNormerelCustomRoomParametersChanged, new object[] { changed });
+                    global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnNormerelCustomRoomParametersChanged, new object[] { changed });
                     break;
                 }
                 case 0xe2:
-                    global::A.M.A(NormerelNetworkingMessage.OnLobbyStatisticsUpdate, new object[0]);
+                    global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnLobbyStatisticsUpdate, new object[0]);
                     break;
             }
         }
@@ -661,7 +661,7 @@ namespace PelnoTia
                     break;
                 case 0xe4:
                     m_inLobby = false;
-                    global::A.M.A(NormerelNetworkingMessage.OnLeftLobby, new object[0]);
+                    global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnLeftLobby, new object[0]);
                     break;
                 case 0xfe:
                     if (method.Result >= 0)
@@ -670,7 +670,7 @@ namespace PelnoTia
                     }
                     break;
                 case 0xde:
-                    global::A.M.A(NormerelNetworkingMessage.OnUpdatedSearchPlayers, new object[0]);
+                    global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnUpdatedSearchPlayers, new object[0]);
                     break;
             }
         }
@@ -684,7 +684,7 @@ namespace PelnoTia
             _hostId = hostId;
             if (_inRoom && !m_entering)
             {
-                global::A.M.A(NormerelNetworkingMessage.OnHostChanged, new object[] { E(hostId) });
+                global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnHostChanged, new object[] { E(hostId) });
             }
         }
 
@@ -697,9 +697,9 @@ namespace PelnoTia
                 m_entering = false;
                 if (m_enteredCode == (byte)P.bu)
                 {
-                    global::A.M.A(NormerelNetworkingMessage.OnCreatedRoom, new object[0]);
+                    global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnCreatedRoom, new object[0]);
                 }
-                global::A.M.A(NormerelNetworkingMessage.OnJoinedRoom, new object[0]);
+                global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnJoinedRoom, new object[0]);
             }
         }
 
@@ -724,7 +724,7 @@ namespace PelnoTia
             NormerelNetworkingMessage message = code == 0xe3 || code == (byte)P.bu ? NormerelNetworkingMessage.OnCreateRoomFailed
                 : code == 0xe1 || code == (byte)P.bv ? NormerelNetworkingMessage.OnNormerelRandomJoinFailed
                 : NormerelNetworkingMessage.OnJoinRoomFailed;
-            global::A.M.A(message, new object[] { result, global::A.L.A(result) });
+            global::A.NetworkingMessages.Raise(message, new object[] { result, global::A.L.A(result) });
         }
 
         /// <summary>Out of the room: its objects go, the local player is ID 0 again.</summary>
@@ -748,7 +748,7 @@ namespace PelnoTia
             _playerRoomInfos = new NormerelPlayer[0];
             _hostId = 0;
             NormerelNetwork.player.ID = 0;
-            global::A.M.A(NormerelNetworkingMessage.OnLeftRoom, new object[0]);
+            global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnLeftRoom, new object[0]);
         }
 
         /// <summary>Sends the objects this client answers for to a player who joined; their next states go whole.</summary>
