@@ -274,7 +274,7 @@ namespace A
                 appName = new Text(this.appName),
                 quanovelVer = new Text(this.appVersion),
                 authId = new Text(this.authId),
-                clientName = new Text(l.a()),
+                clientName = new Text(LocalPlayerName.Current()),
                 clientUid = this.C(),
                 isUpdateLobbyInfo = AlneTec.NormerelNetwork.EnableGetLobbyData ? ((byte) 1) : ((byte) 0)
             };
