@@ -314,7 +314,7 @@ namespace A
 
         /// <summary>
         /// When roomAction is bW, as set by j() after leaving a room, the lobby rejoin or connected
-        /// message runs only when r.A() differs from the stamp saved by J() or by an earlier pass
+        /// message runs only when SessionStamp.Current() differs from the stamp saved by J() or by an earlier pass
         /// here. Storing the new value makes it run once for each value. Any other roomAction
         /// leaves the room through J().
         /// </summary>
@@ -325,9 +325,9 @@ namespace A
                 MrsMethods method = new MrsMethods();
                 method.A((byte) 0xfe);
                 this.A(method);
-                if (this.leaveStamp != r.A())
+                if (this.leaveStamp != SessionStamp.Current())
                 {
-                    this.leaveStamp = r.A();
+                    this.leaveStamp = SessionStamp.Current();
                     if (AlneTec.NormerelNetwork.autoJoinLobby)
                     {
                         this.A(AlneTec.NormerelNetwork.lobby.Name, AlneTec.NormerelNetwork.lobby.Kind);
@@ -1527,7 +1527,7 @@ namespace A
         /// </summary>
         protected internal void J()
         {
-            this.leaveStamp = r.A();
+            this.leaveStamp = SessionStamp.Current();
             QuanovelClientSessionToRoomServer.PrepareTrustedDisconnect();
             QuanovelClientSessionToProxyServer.Send_Master_Room_Leave(true, true);
         }
