@@ -129,7 +129,7 @@ namespace A
 
         protected internal void A(byte code, short result)
         {
-            this.A(global::A.j.A(code, result));
+            this.A(global::A.StepFailure.Create(code, result));
         }
 
         /// <summary>
