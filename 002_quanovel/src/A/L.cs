@@ -671,13 +671,13 @@ namespace A
             MrsMethods evObj = new MrsMethods();
             evObj.A((byte) this.roomAction);
             evObj.A((short) 0);
-            evObj.C()[global::A.J.aF] = roomInfo.name.text;
-            evObj.C()[global::A.J.af] = roomInfo.maxPlayers;
-            evObj.C()[global::A.J.aG] = playerId;
-            evObj.C()[global::A.J.ag] = 0 != roomInfo.isVisible;
-            evObj.C()[global::A.J.aH] = 0 != roomInfo.isOpen;
-            evObj.C()[global::A.J.ai] = global::A.d.A(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
-            evObj.C()[global::A.J.aJ] = global::A.B.A(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
+            evObj.C()[global::A.StepValueKey.RoomName] = roomInfo.name.text;
+            evObj.C()[global::A.StepValueKey.MaxPlayers] = roomInfo.maxPlayers;
+            evObj.C()[global::A.StepValueKey.LocalPlayerId] = playerId;
+            evObj.C()[global::A.StepValueKey.IsVisible] = 0 != roomInfo.isVisible;
+            evObj.C()[global::A.StepValueKey.IsOpen] = 0 != roomInfo.isOpen;
+            evObj.C()[global::A.StepValueKey.RoomParameters] = global::A.d.A(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
+            evObj.C()[global::A.StepValueKey.LobbyParameters] = global::A.B.A(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
             this.A(evObj);
             this.A(roomInfo);
             for (ushort i = 0; i < roomInfo.playersLen; i++)
@@ -1956,8 +1956,8 @@ namespace A
             MrsMethods evObj = new MrsMethods();
             evObj.A((byte) 0xde);
             evObj.A((short) 0);
-            evObj.C()[global::A.J.aj] = onlineFlags;
-            evObj.C()[global::A.J.aK] = roomNames;
+            evObj.C()[global::A.StepValueKey.SearchedPlayersOnline] = onlineFlags;
+            evObj.C()[global::A.StepValueKey.SearchedPlayersRoomNames] = roomNames;
             this.A(evObj);
         }
 

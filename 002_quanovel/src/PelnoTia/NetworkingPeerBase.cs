@@ -706,8 +706,8 @@ namespace PelnoTia
         private void EnterRoom(MrsMethods method)
         {
             Dictionary<byte, object> values = method.C();
-            NormerelNetwork.player.ID = (int)values[global::A.J.aG];
-            m_room = new Room((string)values[global::A.J.aF], (byte)values[global::A.J.af], (bool)values[global::A.J.ag], (bool)values[global::A.J.aH], (Hashtable)values[global::A.J.ai]);
+            NormerelNetwork.player.ID = (int)values[global::A.StepValueKey.LocalPlayerId];
+            m_room = new Room((string)values[global::A.StepValueKey.RoomName], (byte)values[global::A.StepValueKey.MaxPlayers], (bool)values[global::A.StepValueKey.IsVisible], (bool)values[global::A.StepValueKey.IsOpen], (Hashtable)values[global::A.StepValueKey.RoomParameters]);
             _playerRoomInfos = new NormerelPlayer[0];
             m_lastViewIds.Clear();
             _hostId = 0;

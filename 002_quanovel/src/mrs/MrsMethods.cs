@@ -4,7 +4,7 @@ namespace mrs
 {
     /// <summary>
     /// The result of a lobby or room step for the client core: the step's code, its result (0 or
-    /// above is success, below is an ERRORCODE_ID) and its values under the A.J keys.
+    /// above is success, below is an ERRORCODE_ID) and its values under the A.StepValueKey keys.
     /// </summary>
     internal class MrsMethods
     {
