@@ -323,7 +323,7 @@ namespace A
             if (this.roomAction == P.bW)
             {
                 MrsMethods method = new MrsMethods();
-                method.A((byte) 0xfe);
+                method.SetCode((byte) 0xfe);
                 this.A(method);
                 if (this.leaveStamp != SessionStamp.Current())
                 {
@@ -370,7 +370,7 @@ namespace A
         protected internal void H()
         {
             MrsMethods method = new MrsMethods();
-            method.A((byte) 0xe5);
+            method.SetCode((byte) 0xe5);
             this.A(method);
             NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnJoinedLobby, new object[0]);
         }
@@ -435,7 +435,7 @@ namespace A
             this.roomAction = P.bU;
             QuanovelClientSessionToRoomServer.Disconnect();
             MrsMethods method = new MrsMethods();
-            method.A((byte) 0xe4);
+            method.SetCode((byte) 0xe4);
             this.A(method);
         }
 
@@ -669,15 +669,15 @@ namespace A
         {
             this.roomId = roomId;
             MrsMethods evObj = new MrsMethods();
-            evObj.A((byte) this.roomAction);
-            evObj.A((short) 0);
-            evObj.C()[global::A.StepValueKey.RoomName] = roomInfo.name.text;
-            evObj.C()[global::A.StepValueKey.MaxPlayers] = roomInfo.maxPlayers;
-            evObj.C()[global::A.StepValueKey.LocalPlayerId] = playerId;
-            evObj.C()[global::A.StepValueKey.IsVisible] = 0 != roomInfo.isVisible;
-            evObj.C()[global::A.StepValueKey.IsOpen] = 0 != roomInfo.isOpen;
-            evObj.C()[global::A.StepValueKey.RoomParameters] = global::A.d.A(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
-            evObj.C()[global::A.StepValueKey.LobbyParameters] = global::A.B.A(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
+            evObj.SetCode((byte) this.roomAction);
+            evObj.SetResult((short) 0);
+            evObj.GetValues()[global::A.StepValueKey.RoomName] = roomInfo.name.text;
+            evObj.GetValues()[global::A.StepValueKey.MaxPlayers] = roomInfo.maxPlayers;
+            evObj.GetValues()[global::A.StepValueKey.LocalPlayerId] = playerId;
+            evObj.GetValues()[global::A.StepValueKey.IsVisible] = 0 != roomInfo.isVisible;
+            evObj.GetValues()[global::A.StepValueKey.IsOpen] = 0 != roomInfo.isOpen;
+            evObj.GetValues()[global::A.StepValueKey.RoomParameters] = global::A.d.A(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
+            evObj.GetValues()[global::A.StepValueKey.LobbyParameters] = global::A.B.A(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
             this.A(evObj);
             this.A(roomInfo);
             for (ushort i = 0; i < roomInfo.playersLen; i++)
@@ -1881,8 +1881,8 @@ namespace A
                 messageData.Parameters.Add(0xde, parameters);
                 this.A(messageData);
                 MrsMethods method = new MrsMethods();
-                method.A((byte) 0xfe);
-                method.A((short) 0);
+                method.SetCode((byte) 0xfe);
+                method.SetResult((short) 0);
                 this.A(method);
                 this.j();
                 this.A(response.roomInfo, (uint) response.roomInfoLen);
@@ -1954,10 +1954,10 @@ namespace A
                 roomNames[i] = info.roomName.text;
             }
             MrsMethods evObj = new MrsMethods();
-            evObj.A((byte) 0xde);
-            evObj.A((short) 0);
-            evObj.C()[global::A.StepValueKey.SearchedPlayersOnline] = onlineFlags;
-            evObj.C()[global::A.StepValueKey.SearchedPlayersRoomNames] = roomNames;
+            evObj.SetCode((byte) 0xde);
+            evObj.SetResult((short) 0);
+            evObj.GetValues()[global::A.StepValueKey.SearchedPlayersOnline] = onlineFlags;
+            evObj.GetValues()[global::A.StepValueKey.SearchedPlayersRoomNames] = roomNames;
             this.A(evObj);
         }
 

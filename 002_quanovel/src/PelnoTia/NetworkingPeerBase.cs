@@ -705,7 +705,7 @@ namespace PelnoTia
 
         private void EnterRoom(MrsMethods method)
         {
-            Dictionary<byte, object> values = method.C();
+            Dictionary<byte, object> values = method.GetValues();
             NormerelNetwork.player.ID = (int)values[global::A.StepValueKey.LocalPlayerId];
             m_room = new Room((string)values[global::A.StepValueKey.RoomName], (byte)values[global::A.StepValueKey.MaxPlayers], (bool)values[global::A.StepValueKey.IsVisible], (bool)values[global::A.StepValueKey.IsOpen], (Hashtable)values[global::A.StepValueKey.RoomParameters]);
             _playerRoomInfos = new NormerelPlayer[0];

@@ -13,17 +13,17 @@ namespace mrs
         public byte Code { get; private set; }
         public short Result { get; private set; }
 
-        public void A(byte code)
+        public void SetCode(byte code)
         {
             Code = code;
         }
 
-        public void A(short result)
+        public void SetResult(short result)
         {
             Result = result;
         }
 
-        public Dictionary<byte, object> C()
+        public Dictionary<byte, object> GetValues()
         {
             return m_parameters;
         }
