@@ -43,7 +43,7 @@ namespace A
         /// Its value is also sent as the code of the room-entered method and of room login
         /// failures, so the step that succeeded or failed can be told apart.
         /// </summary>
-        private P roomAction;
+        private RoomStep roomAction;
         /// <summary>
         /// Lobby requested by create, force join or random join. It is applied only by a successful
         /// response while not in a lobby, then cleared.
@@ -154,7 +154,7 @@ namespace A
             this.stateNumber = 0;
             this.stateFlag = false;
             this.peerState = Definitions.PeerStateValue.Disconnected;
-            this.roomAction = P.br;
+            this.roomAction = RoomStep.None;
             this.voiceParameters = new ArrayList(10);
             this.sendQueue = new Queue<RoomRPCRequest>(0xff);
         }
@@ -313,14 +313,14 @@ namespace A
         }
 
         /// <summary>
-        /// When roomAction is bW, as set by j() after leaving a room, the lobby rejoin or connected
+        /// When roomAction is LeaveRoom, as set by j() after leaving a room, the lobby rejoin or connected
         /// message runs only when SessionStamp.Current() differs from the stamp saved by J() or by an earlier pass
         /// here. Storing the new value makes it run once for each value. Any other roomAction
         /// leaves the room through J().
         /// </summary>
         public void g()
         {
-            if (this.roomAction == P.bW)
+            if (this.roomAction == RoomStep.LeaveRoom)
             {
                 MrsMethods method = new MrsMethods();
                 method.SetCode((byte) 0xfe);
@@ -427,12 +427,12 @@ namespace A
         }
 
         /// <summary>
-        /// roomAction is set to bU before the room server is disconnected, so it already holds bU
+        /// roomAction is set to LeaveLobby before the room server is disconnected, so it already holds LeaveLobby
         /// when the disconnect happens.
         /// </summary>
         protected internal void I()
         {
-            this.roomAction = P.bU;
+            this.roomAction = RoomStep.LeaveLobby;
             QuanovelClientSessionToRoomServer.Disconnect();
             MrsMethods method = new MrsMethods();
             method.SetCode((byte) 0xe4);
@@ -1533,11 +1533,11 @@ namespace A
         }
 
         /// <summary>
-        /// Marks the room as left (bW) before disconnecting, which is the state g() checks for.
+        /// Marks the room as left (LeaveRoom) before disconnecting, which is the state g() checks for.
         /// </summary>
         protected internal void j()
         {
-            this.roomAction = P.bW;
+            this.roomAction = RoomStep.LeaveRoom;
             QuanovelClientSessionToRoomServer.Disconnect();
         }
 
@@ -1664,7 +1664,7 @@ namespace A
         {
             if (0 <= response.result)
             {
-                this.roomAction = P.bu;
+                this.roomAction = RoomStep.Create;
                 if (!AlneTec.NormerelNetwork.inLobby)
                 {
                     if (this.pendingLobby != null)
@@ -1711,7 +1711,7 @@ namespace A
         {
             if (0 <= response.result)
             {
-                this.roomAction = P.bV;
+                this.roomAction = RoomStep.Join;
                 if (!AlneTec.NormerelNetwork.inLobby)
                 {
                     if (this.pendingLobby != null)
@@ -1758,7 +1758,7 @@ namespace A
         {
             if (0 <= response.result)
             {
-                this.roomAction = P.bV;
+                this.roomAction = RoomStep.Join;
                 if (!AlneTec.NormerelNetwork.inLobby)
                 {
                     if (this.pendingLobby != null)
@@ -1805,7 +1805,7 @@ namespace A
         {
             if (0 <= response.result)
             {
-                this.roomAction = P.bv;
+                this.roomAction = RoomStep.RandomJoin;
                 if (!AlneTec.NormerelNetwork.inLobby)
                 {
                     if (this.pendingLobby != null)

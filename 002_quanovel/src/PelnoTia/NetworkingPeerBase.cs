@@ -8,7 +8,7 @@ using quanovel;
 using quanovel.STREAM;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using P = A.P;
+using RoomStep = A.RoomStep;
 
 namespace PelnoTia
 {
@@ -637,7 +637,7 @@ namespace PelnoTia
         public override void A(MrsMethods method)
         {
             byte code = method.Code;
-            if (code == (byte)P.bu || code == (byte)P.bV || code == (byte)P.bv)
+            if (code == (byte)RoomStep.Create || code == (byte)RoomStep.Join || code == (byte)RoomStep.RandomJoin)
             {
                 if (method.Result >= 0)
                 {
@@ -695,7 +695,7 @@ namespace PelnoTia
             if (m_entering)
             {
                 m_entering = false;
-                if (m_enteredCode == (byte)P.bu)
+                if (m_enteredCode == (byte)RoomStep.Create)
                 {
                     global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnCreatedRoom, new object[0]);
                 }
@@ -721,8 +721,8 @@ namespace PelnoTia
         private void RoomRequestFailed(byte code, short result)
         {
             m_requestFailureCode = 0;
-            NormerelNetworkingMessage message = code == 0xe3 || code == (byte)P.bu ? NormerelNetworkingMessage.OnCreateRoomFailed
-                : code == 0xe1 || code == (byte)P.bv ? NormerelNetworkingMessage.OnNormerelRandomJoinFailed
+            NormerelNetworkingMessage message = code == 0xe3 || code == (byte)RoomStep.Create ? NormerelNetworkingMessage.OnCreateRoomFailed
+                : code == 0xe1 || code == (byte)RoomStep.RandomJoin ? NormerelNetworkingMessage.OnNormerelRandomJoinFailed
                 : NormerelNetworkingMessage.OnJoinRoomFailed;
             global::A.NetworkingMessages.Raise(message, new object[] { result, global::A.L.A(result) });
         }
