@@ -1176,7 +1176,7 @@ namespace A
                 }
                 for (int i = 0; i < evObj.Length; i++)
                 {
-                    global::A.b.A(ref span, evObj[i]);
+                    global::A.ValueCodec.WriteUnion(ref span, evObj[i]);
                 }
                 if (!span.WriteUInt32((uint) sendBufLen))
                 {
@@ -1261,7 +1261,7 @@ namespace A
                 }
                 for (int i = 0; i < evData.Length; i++)
                 {
-                    global::A.b.A(ref span, evData[i]);
+                    global::A.ValueCodec.WriteUnion(ref span, evData[i]);
                 }
                 this.QueueRpc(reliable, bufferType, senderId, targetIdArray, span.GetData().Raw(), span.GetDataLen(), encrypt, useJson);
                 this.eventBufferSize = Math.Max(BufferManager.GetAllocSize((uint) span.GetDataLen()), this.eventBufferSize);
@@ -1291,7 +1291,7 @@ namespace A
                 }
                 for (int i = 0; i < evData.Length; i++)
                 {
-                    global::A.b.A(ref span, evData[i]);
+                    global::A.ValueCodec.WriteUnion(ref span, evData[i]);
                 }
                 this.QueueRpc(reliable, 2, senderId, new int[] { viewId }, span.GetData().Raw(), span.GetDataLen(), encrypt, useJson);
                 this.eventBufferSize = Math.Max(BufferManager.GetAllocSize((uint) span.GetDataLen()), this.eventBufferSize);
@@ -2077,11 +2077,11 @@ namespace A
                         }
                         if (global::A.ClientCore.Current.D(viewId) != null)
                         {
-                            this.A(global::A.b.C(ref unpackStack), global::A.ClientCore.Current.D(viewId), evId, evSeq);
+                            this.A(global::A.ValueCodec.FromStackUnions(ref unpackStack), global::A.ClientCore.Current.D(viewId), evId, evSeq);
                         }
                         else
                         {
-                            this.A(global::A.b.C(ref unpackStack), (NormerelPlayer) null, evId, evSeq);
+                            this.A(global::A.ValueCodec.FromStackUnions(ref unpackStack), (NormerelPlayer) null, evId, evSeq);
                         }
                     }
                     break;
@@ -2099,7 +2099,7 @@ namespace A
                     {
                         unionStack[k] = new StackUnion(ref buf);
                     }
-                    object[] eventData = global::A.b.C(ref unionStack);
+                    object[] eventData = global::A.ValueCodec.FromStackUnions(ref unionStack);
                     this.A(evCode, eventData);
                     break;
                 }
@@ -2274,7 +2274,7 @@ namespace A
                         return;
                     }
                 }
-                object[] content = global::A.b.A(ref unionArray);
+                object[] content = global::A.ValueCodec.FromUnions(ref unionArray);
                 this.A(eventCode, content);
             }
         }

@@ -17,14 +17,14 @@ namespace A
     /// other dictionary go through HashtablePack and DictionaryPack. A type with no code travels
     /// as UNIONTYPE_NULL.
     /// </summary>
-    internal static class b
+    internal static class ValueCodec
     {
         /// <summary>Element types by code; the array codes are the element code plus 64.</summary>
         static readonly Type[] s_types = {
             typeof(bool), typeof(sbyte), typeof(char), typeof(short), typeof(int), typeof(long),
             typeof(byte), typeof(ushort), typeof(uint), typeof(ulong), typeof(float), typeof(double), typeof(string) };
 
-        public static Union[] A(ref object[] values)
+        public static Union[] ToUnions(ref object[] values)
         {
             Union[] unions = new Union[values.Length];
             for (int i = 0; i < values.Length; i++)
@@ -36,7 +36,7 @@ namespace A
             return unions;
         }
 
-        public static object[] A(ref Union[] unions)
+        public static object[] FromUnions(ref Union[] unions)
         {
             object[] values = new object[unions.Length];
             for (int i = 0; i < unions.Length; i++)
@@ -48,7 +48,7 @@ namespace A
         }
 
         /// <summary>Packed size of the values: 5 bytes of header and the body each.</summary>
-        public static int a(ref object[] values)
+        public static int GetPackedSize(ref object[] values)
         {
             int size = 0;
             foreach (object value in values)
@@ -59,7 +59,7 @@ namespace A
             return size;
         }
 
-        public static void A(ref SpanBuffer span, object value)
+        public static void WriteUnion(ref SpanBuffer span, object value)
         {
             byte type;
             byte[] body = Encode(value, out type);
@@ -68,7 +68,7 @@ namespace A
             span.Write(body, body.Length);
         }
 
-        public static object[] C(ref StackUnion[] unions)
+        public static object[] FromStackUnions(ref StackUnion[] unions)
         {
             object[] values = new object[unions.Length];
             for (int i = 0; i < unions.Length; i++)
@@ -246,7 +246,7 @@ namespace A
             {
                 values[i] = entries[i].value;
             }
-            object[] decoded = b.A(ref values);
+            object[] decoded = ValueCodec.FromUnions(ref values);
             for (int i = 0; i < count; i++)
             {
                 table[entries[i].key.text] = decoded[i];
@@ -283,7 +283,7 @@ namespace A
         {
             Text text = new Text(key.ToString());
             object[] values = new object[] { value };
-            Union union = b.A(ref values)[0];
+            Union union = ValueCodec.ToUnions(ref values)[0];
             return new KeyValue(ref text, ref union);
         }
     }
@@ -347,7 +347,7 @@ namespace quanovel.STREAM
         public static object Union(ref StackUnion union)
         {
             SpanBuffer body = union.data.data;
-            return global::A.b.Decode(union.type, ref body);
+            return global::A.ValueCodec.Decode(union.type, ref body);
         }
     }
 }

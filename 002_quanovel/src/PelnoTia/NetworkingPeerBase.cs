@@ -394,7 +394,7 @@ namespace PelnoTia
                 SpanBuffer values = new SpanBuffer(BufferManager.New(BufferManager.GetAllocSize(64)), 0, 0);
                 foreach (object value in state)
                 {
-                    global::A.b.A(ref values, value);
+                    global::A.ValueCodec.WriteUnion(ref values, value);
                 }
                 byte[] packed = new byte[values.GetDataLen()];
                 values.GetData().CopyTo(packed);

@@ -30,7 +30,7 @@ namespace PelnoTia.InternalClasses
 				foreach (var key in dictionary.Keys)
 				{
 					object[] keyData = new object[] { key };
-					foreach (Union u in global::A.b.A(ref keyData))
+					foreach (Union u in global::A.ValueCodec.ToUnions(ref keyData))
 					{
 						if(!u.Pack(ref buffer)) return false;
 					}
@@ -39,7 +39,7 @@ namespace PelnoTia.InternalClasses
 				foreach (var value in dictionary.Values)
 				{
 					object[] valueData = new object[] { value };
-					foreach (Union u in global::A.b.A(ref valueData))
+					foreach (Union u in global::A.ValueCodec.ToUnions(ref valueData))
 					{
 						if(!u.Pack(ref buffer)) return false;
 					}
@@ -74,7 +74,7 @@ namespace PelnoTia.InternalClasses
 						Union u = new Union();
 						if (!u.Unpack(ref buf)) return unpacked;
 						Union[] units = new Union[] { u };
-						destKeys[i] = global::A.b.A(ref units)[0];
+						destKeys[i] = global::A.ValueCodec.FromUnions(ref units)[0];
 					}
 
 					object[] destVals = new object[count];
@@ -83,7 +83,7 @@ namespace PelnoTia.InternalClasses
 						Union u = new Union();
 						if (!u.Unpack(ref buf)) return unpacked;
 						Union[] units = new Union[] { u };
-						destVals[i] = global::A.b.A(ref units)[0];
+						destVals[i] = global::A.ValueCodec.FromUnions(ref units)[0];
 					}
 
 					for (uint i = 0; i < count; i++)
@@ -151,13 +151,13 @@ namespace PelnoTia.InternalClasses
 				foreach (var key in dictionary.Keys)
 				{
 					object[] keyData = new object[] { key };
-					result += global::A.b.a(ref keyData);
+					result += global::A.ValueCodec.GetPackedSize(ref keyData);
 				}
 
 				foreach (var value in dictionary.Values)
 				{
 					object[] valueData = new object[] { value };
-					result += global::A.b.a(ref valueData);
+					result += global::A.ValueCodec.GetPackedSize(ref valueData);
 				}
 			}
 
@@ -178,7 +178,7 @@ namespace PelnoTia.InternalClasses
 				foreach (var key in table.Keys)
 				{
 					object[] keyData = new object[] { key };
-					foreach (Union u in global::A.b.A(ref keyData))
+					foreach (Union u in global::A.ValueCodec.ToUnions(ref keyData))
 					{
 						if(!u.Pack(ref result)) return null;
 					}
@@ -187,7 +187,7 @@ namespace PelnoTia.InternalClasses
 				foreach (var value in table.Values)
 				{
 					object[] valueData = new object[] { value };
-					foreach (Union u in global::A.b.A(ref valueData))
+					foreach (Union u in global::A.ValueCodec.ToUnions(ref valueData))
 					{
 						if(!u.Pack(ref result)) return null;
 					}
@@ -217,7 +217,7 @@ namespace PelnoTia.InternalClasses
 						Union u = new Union();
 						if (!u.Unpack(ref buf)) return result;
 						Union[] units = new Union[] { u };
-						destKeys[i] = global::A.b.A(ref units)[0];
+						destKeys[i] = global::A.ValueCodec.FromUnions(ref units)[0];
 					}
 
 					object[] destVals = new object[count];
@@ -226,7 +226,7 @@ namespace PelnoTia.InternalClasses
 						Union u = new Union();
 						if (!u.Unpack(ref buf)) return result;
 						Union[] units = new Union[] { u };
-						destVals[i] = global::A.b.A(ref units)[0];
+						destVals[i] = global::A.ValueCodec.FromUnions(ref units)[0];
 					}
 
 					for (uint i = 0; i < count; i++)
@@ -287,13 +287,13 @@ namespace PelnoTia.InternalClasses
 				foreach (var key in table.Keys)
 				{
 					object[] keyData = new object[] { key };
-					result += global::A.b.a(ref keyData);
+					result += global::A.ValueCodec.GetPackedSize(ref keyData);
 				}
 
 				foreach (var value in table.Values)
 				{
 					object[] valueData = new object[] { value };
-					result += global::A.b.a(ref valueData);
+					result += global::A.ValueCodec.GetPackedSize(ref valueData);
 				}
 			}
 
