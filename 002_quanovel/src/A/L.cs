@@ -243,7 +243,7 @@ namespace A
                     // values.
                     if (this.authParameters != null)
                     {
-                        request.customAuthParameters = global::A.d.A(ref this.authParameters);
+                        request.customAuthParameters = global::A.TableCodec.ToKeyValues(ref this.authParameters);
                         request.customAuthParametersLen = (ushort) request.customAuthParameters.Length;
                     }
                     break;
@@ -255,7 +255,7 @@ namespace A
                     request.isIgnoreCustomAuthError = NormerelNetworkSettings.NormerelServerSettings.CustomAuth_IgnoreError ? ((byte) 1) : ((byte) 0);
                     if (this.authParameters != null)
                     {
-                        request.customAuthParameters = global::A.d.A(ref this.authParameters);
+                        request.customAuthParameters = global::A.TableCodec.ToKeyValues(ref this.authParameters);
                         request.customAuthParametersLen = (ushort) request.customAuthParameters.Length;
                     }
                     break;
@@ -404,7 +404,7 @@ namespace A
             for (uint i = 0; i < roomInfoLen; i++)
             {
                 SummaryRoomInfo info = roomInfos[i];
-                Hashtable roomTable = global::A.d.A(ref info.roomParameters, info.roomParametersLen);
+                Hashtable roomTable = global::A.TableCodec.ToHashtable(ref info.roomParameters, info.roomParametersLen);
                 roomTable.Add((byte) 0xff, info.maxPlayers);
                 roomTable.Add((byte) 0xfe, 0 != info.isVisible);
                 roomTable.Add((byte) 0xfd, 0 != info.isOpen);
@@ -483,7 +483,7 @@ namespace A
             request.roomInfo.maxPlayers = maxPlayers;
             request.roomInfo.isVisible = isVisible ? ((byte) 1) : ((byte) 0);
             request.roomInfo.isOpen = isOpen ? ((byte) 1) : ((byte) 0);
-            request.roomInfo.roomParameters = global::A.d.A(ref customRoomParameters);
+            request.roomInfo.roomParameters = global::A.TableCodec.ToKeyValues(ref customRoomParameters);
             request.roomInfo.roomParametersLen = (ushort) request.roomInfo.roomParameters.Length;
             request.roomInfo.lobbyParameters = global::A.B.A(ref customLobbyParameters);
             request.roomInfo.lobbyParametersLen = (ushort) request.roomInfo.lobbyParameters.Length;
@@ -577,7 +577,7 @@ namespace A
             request.roomInfo.maxPlayers = maxPlayers;
             request.roomInfo.isVisible = isVisible ? ((byte) 1) : ((byte) 0);
             request.roomInfo.isOpen = isOpen ? ((byte) 1) : ((byte) 0);
-            request.roomInfo.roomParameters = global::A.d.A(ref customRoomParameters);
+            request.roomInfo.roomParameters = global::A.TableCodec.ToKeyValues(ref customRoomParameters);
             request.roomInfo.roomParametersLen = (ushort) request.roomInfo.roomParameters.Length;
             request.roomInfo.lobbyParameters = global::A.B.A(ref customLobbyParameters);
             request.roomInfo.lobbyParametersLen = (ushort) request.roomInfo.lobbyParameters.Length;
@@ -652,7 +652,7 @@ namespace A
                 request.lobbyInfo.lobbyKind = 3;
             }
             request.keyValueFilter = new Text(keyValueFilter);
-            request.roomParameters = global::A.d.A(ref customRoomParameters);
+            request.roomParameters = global::A.TableCodec.ToKeyValues(ref customRoomParameters);
             request.roomParametersLen = (ushort) request.roomParameters.Length;
             Hashtable customPlayerParameters = AlneTec.NormerelNetwork.player.customParameters;
             request.playerParametersLen = (ushort) customPlayerParameters.Count;
@@ -676,7 +676,7 @@ namespace A
             evObj.GetValues()[global::A.StepValueKey.LocalPlayerId] = playerId;
             evObj.GetValues()[global::A.StepValueKey.IsVisible] = 0 != roomInfo.isVisible;
             evObj.GetValues()[global::A.StepValueKey.IsOpen] = 0 != roomInfo.isOpen;
-            evObj.GetValues()[global::A.StepValueKey.RoomParameters] = global::A.d.A(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
+            evObj.GetValues()[global::A.StepValueKey.RoomParameters] = global::A.TableCodec.ToHashtable(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
             evObj.GetValues()[global::A.StepValueKey.LobbyParameters] = global::A.B.A(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
             this.A(evObj);
             this.A(roomInfo);
@@ -726,7 +726,7 @@ namespace A
             }
             else
             {
-                hashtable = global::A.d.A(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
+                hashtable = global::A.TableCodec.ToHashtable(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
                 hashtable.Add((byte) 0xff, roomInfo.maxPlayers);
                 hashtable.Add((byte) 0xfe, 0 != roomInfo.isVisible);
                 hashtable.Add((byte) 0xfd, 0 != roomInfo.isOpen);
@@ -781,7 +781,7 @@ namespace A
         protected internal void A(Hashtable customRoomParameters)
         {
             MasterRoomUpdateRoomParametersRequest request = new MasterRoomUpdateRoomParametersRequest {
-                roomParameters = global::A.d.A(ref customRoomParameters)
+                roomParameters = global::A.TableCodec.ToKeyValues(ref customRoomParameters)
             };
             request.roomParametersLen = (ushort) request.roomParameters.Length;
             QuanovelClientSessionToProxyServer.Send_Master_Room_UpdateRoomParameters(true, true, ref request);
@@ -1443,7 +1443,7 @@ namespace A
                 }
             }
             // A null parameter dictionary gives a frame with a count of 0.
-            KeyValue[] reqParameter = (actParameter == null) ? new KeyValue[0] : global::A.d.A(ref actParameter);
+            KeyValue[] reqParameter = (actParameter == null) ? new KeyValue[0] : global::A.TableCodec.ToKeyValues(ref actParameter);
             mrs.Buffer buffer = new mrs.Buffer(0);
             try
             {
@@ -1484,7 +1484,7 @@ namespace A
             byte bufferType = 2;
             int senderId = AlneTec.NormerelNetwork.player.ID;
             int[] targetIds = new int[] { targetId };
-            KeyValue[] reqParameter = (actParameter == null) ? new KeyValue[0] : global::A.d.A(ref actParameter);
+            KeyValue[] reqParameter = (actParameter == null) ? new KeyValue[0] : global::A.TableCodec.ToKeyValues(ref actParameter);
             using (mrs.Buffer buffer = new mrs.Buffer(0))
             {
                 mrs.Buffer sendBuf = buffer;
@@ -1921,7 +1921,7 @@ namespace A
 
         public void A(ref MasterRoomUpdateRoomParametersResponse response)
         {
-            this.a(global::A.d.A(ref response.roomParameters, response.roomParametersLen));
+            this.a(global::A.TableCodec.ToHashtable(ref response.roomParameters, response.roomParametersLen));
         }
 
         public void A(ref MasterRoomUpdateLobbyParametersResponse response)
@@ -2145,7 +2145,7 @@ namespace A
                     {
                         kvStack[i] = new StackKeyValue(ref buf);
                     }
-                    messageData.Parameters = global::A.d.A(ref kvStack);
+                    messageData.Parameters = global::A.TableCodec.ToDictionary(ref kvStack);
                     // Parameter 0xf4 carries the message code. The value must be a boxed byte, or
                     // the unboxing cast throws.
                     foreach (KeyValuePair<byte, object> entry in messageData.Parameters)

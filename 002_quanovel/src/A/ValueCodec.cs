@@ -223,9 +223,9 @@ namespace A
     /// Tables as KeyValue lists {Text key, Union value}. Keys travel as text: Hashtable keys come
     /// back as strings, the byte keys of a Dictionary&lt;byte, object&gt; are parsed back to bytes.
     /// </summary>
-    internal static class d
+    internal static class TableCodec
     {
-        public static KeyValue[] A(ref Hashtable table)
+        public static KeyValue[] ToKeyValues(ref Hashtable table)
         {
             List<KeyValue> list = new List<KeyValue>();
             if (table != null)
@@ -238,7 +238,7 @@ namespace A
             return list.ToArray();
         }
 
-        public static Hashtable A(ref KeyValue[] entries, ushort count)
+        public static Hashtable ToHashtable(ref KeyValue[] entries, ushort count)
         {
             Hashtable table = new Hashtable();
             Union[] values = new Union[count];
@@ -254,7 +254,7 @@ namespace A
             return table;
         }
 
-        public static KeyValue[] A(ref Dictionary<byte, object> dictionary)
+        public static KeyValue[] ToKeyValues(ref Dictionary<byte, object> dictionary)
         {
             List<KeyValue> list = new List<KeyValue>();
             foreach (KeyValuePair<byte, object> entry in dictionary)
@@ -264,7 +264,7 @@ namespace A
             return list.ToArray();
         }
 
-        public static Dictionary<byte, object> A(ref StackKeyValue[] entries)
+        public static Dictionary<byte, object> ToDictionary(ref StackKeyValue[] entries)
         {
             Dictionary<byte, object> dictionary = new Dictionary<byte, object>();
             foreach (StackKeyValue entry in entries)
@@ -296,14 +296,14 @@ namespace A
     {
         public static KeyValue[] A(ref Hashtable table)
         {
-            return d.A(ref table);
+            return TableCodec.ToKeyValues(ref table);
         }
 
         public static bool A(ref KeyValue[] entries, ushort count, out Hashtable table)
         {
             try
             {
-                table = d.A(ref entries, count);
+                table = TableCodec.ToHashtable(ref entries, count);
                 return true;
             }
             catch (Exception)
