@@ -501,7 +501,7 @@ namespace A
             // Unlike the room and lobby parameters, this length is the number of entries in the
             // table, not the length of the encoded array.
             request.roomInfo.playerParametersLen = (ushort) customPlayerParameters.Count;
-            request.roomInfo.playerParameters = global::A.D.A(ref customPlayerParameters);
+            request.roomInfo.playerParameters = global::A.PlayerParameterCodec.ToKeyValues(ref customPlayerParameters);
             QuanovelClientSessionToProxyServer.Send_Master_Room_Create(true, true, ref request);
         }
 
@@ -534,7 +534,7 @@ namespace A
             request.roomName = new Text(roomName);
             Hashtable customPlayerParameters = AlneTec.NormerelNetwork.player.customParameters;
             request.playerParametersLen = (ushort) customPlayerParameters.Count;
-            request.playerParameters = global::A.D.A(ref customPlayerParameters);
+            request.playerParameters = global::A.PlayerParameterCodec.ToKeyValues(ref customPlayerParameters);
             QuanovelClientSessionToProxyServer.Send_Master_Room_Join(true, true, ref request);
         }
 
@@ -593,7 +593,7 @@ namespace A
             }
             Hashtable customPlayerParameters = AlneTec.NormerelNetwork.player.customParameters;
             request.roomInfo.playerParametersLen = (ushort) customPlayerParameters.Count;
-            request.roomInfo.playerParameters = global::A.D.A(ref customPlayerParameters);
+            request.roomInfo.playerParameters = global::A.PlayerParameterCodec.ToKeyValues(ref customPlayerParameters);
             QuanovelClientSessionToProxyServer.Send_Master_Room_ForceJoin(true, true, ref request);
         }
 
@@ -656,7 +656,7 @@ namespace A
             request.roomParametersLen = (ushort) request.roomParameters.Length;
             Hashtable customPlayerParameters = AlneTec.NormerelNetwork.player.customParameters;
             request.playerParametersLen = (ushort) customPlayerParameters.Count;
-            request.playerParameters = global::A.D.A(ref customPlayerParameters);
+            request.playerParameters = global::A.PlayerParameterCodec.ToKeyValues(ref customPlayerParameters);
             QuanovelClientSessionToProxyServer.Send_Master_Room_RandomJoin(true, true, ref request);
         }
 
@@ -698,7 +698,7 @@ namespace A
         protected internal void A(quanovel.STREAM.PlayerInfo playerInfo)
         {
             Hashtable hashtable;
-            if (global::A.D.A(ref playerInfo.parameters, playerInfo.parametersLen, out hashtable))
+            if (global::A.PlayerParameterCodec.TryToHashtable(ref playerInfo.parameters, playerInfo.parametersLen, out hashtable))
             {
                 hashtable.Add((byte) 0xff, playerInfo.name.text);
             }
@@ -1980,7 +1980,7 @@ namespace A
         public void A(ref MasterRoomUpdatePlayerParametersResponse response)
         {
             Hashtable customPlayerParameters;
-            if (global::A.D.A(ref response.playerParameters, response.playerParametersLen, out customPlayerParameters))
+            if (global::A.PlayerParameterCodec.TryToHashtable(ref response.playerParameters, response.playerParametersLen, out customPlayerParameters))
             {
                 this.A(response.playerId, customPlayerParameters);
             }

@@ -292,14 +292,14 @@ namespace A
     /// Player parameter tables: one entry per table entry, and decoding that reports a malformed
     /// entry instead of throwing.
     /// </summary>
-    internal static class D
+    internal static class PlayerParameterCodec
     {
-        public static KeyValue[] A(ref Hashtable table)
+        public static KeyValue[] ToKeyValues(ref Hashtable table)
         {
             return TableCodec.ToKeyValues(ref table);
         }
 
-        public static bool A(ref KeyValue[] entries, ushort count, out Hashtable table)
+        public static bool TryToHashtable(ref KeyValue[] entries, ushort count, out Hashtable table)
         {
             try
             {

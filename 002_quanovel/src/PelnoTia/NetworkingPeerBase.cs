@@ -279,7 +279,7 @@ namespace PelnoTia
             NormerelNetwork.player.UpdateCacheParameters(changes);
             if (_inRoom)
             {
-                KeyValue[] parameters = global::A.D.A(ref changes);
+                KeyValue[] parameters = global::A.PlayerParameterCodec.ToKeyValues(ref changes);
                 ushort count = (ushort)parameters.Length;
                 MasterRoomUpdatePlayerParametersRequest request = new MasterRoomUpdatePlayerParametersRequest(ref parameters, ref count);
                 QuanovelClientSessionToProxyServer.Send_Master_Room_UpdatePlayerParameters(true, true, ref request);
