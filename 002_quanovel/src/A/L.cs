@@ -485,7 +485,7 @@ namespace A
             request.roomInfo.isOpen = isOpen ? ((byte) 1) : ((byte) 0);
             request.roomInfo.roomParameters = global::A.TableCodec.ToKeyValues(ref customRoomParameters);
             request.roomInfo.roomParametersLen = (ushort) request.roomInfo.roomParameters.Length;
-            request.roomInfo.lobbyParameters = global::A.B.A(ref customLobbyParameters);
+            request.roomInfo.lobbyParameters = global::A.TextCodec.ToTexts(ref customLobbyParameters);
             request.roomInfo.lobbyParametersLen = (ushort) request.roomInfo.lobbyParameters.Length;
             request.lobbyInfo.lobbyName = new Text(lobbyInfo.Name);
             request.lobbyInfo.lobbyKind = 0;
@@ -579,7 +579,7 @@ namespace A
             request.roomInfo.isOpen = isOpen ? ((byte) 1) : ((byte) 0);
             request.roomInfo.roomParameters = global::A.TableCodec.ToKeyValues(ref customRoomParameters);
             request.roomInfo.roomParametersLen = (ushort) request.roomInfo.roomParameters.Length;
-            request.roomInfo.lobbyParameters = global::A.B.A(ref customLobbyParameters);
+            request.roomInfo.lobbyParameters = global::A.TextCodec.ToTexts(ref customLobbyParameters);
             request.roomInfo.lobbyParametersLen = (ushort) request.roomInfo.lobbyParameters.Length;
             request.lobbyInfo.lobbyName = new Text(lobbyInfo.Name);
             request.lobbyInfo.lobbyKind = 0;
@@ -677,7 +677,7 @@ namespace A
             evObj.GetValues()[global::A.StepValueKey.IsVisible] = 0 != roomInfo.isVisible;
             evObj.GetValues()[global::A.StepValueKey.IsOpen] = 0 != roomInfo.isOpen;
             evObj.GetValues()[global::A.StepValueKey.RoomParameters] = global::A.TableCodec.ToHashtable(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
-            evObj.GetValues()[global::A.StepValueKey.LobbyParameters] = global::A.B.A(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
+            evObj.GetValues()[global::A.StepValueKey.LobbyParameters] = global::A.TextCodec.ToStrings(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
             this.A(evObj);
             this.A(roomInfo);
             for (ushort i = 0; i < roomInfo.playersLen; i++)
@@ -821,7 +821,7 @@ namespace A
         protected internal void B(string[] customLobbyParameters)
         {
             MasterRoomUpdateLobbyParametersRequest request = new MasterRoomUpdateLobbyParametersRequest {
-                lobbyParameters = global::A.B.A(ref customLobbyParameters)
+                lobbyParameters = global::A.TextCodec.ToTexts(ref customLobbyParameters)
             };
             request.lobbyParametersLen = (ushort) request.lobbyParameters.Length;
             QuanovelClientSessionToProxyServer.Send_Master_Room_UpdateLobbyParameters(true, true, ref request);

@@ -317,9 +317,9 @@ namespace A
     /// <summary>
     /// TextPack under the name L calls; a null array gives an empty one.
     /// </summary>
-    internal static class B
+    internal static class TextCodec
     {
-        public static Text[] A(ref string[] strings)
+        public static Text[] ToTexts(ref string[] strings)
         {
             if (strings == null)
             {
@@ -328,7 +328,7 @@ namespace A
             return TextPack.ToTexts(ref strings);
         }
 
-        public static string[] A(ref Text[] texts, ushort count)
+        public static string[] ToStrings(ref Text[] texts, ushort count)
         {
             return TextPack.ToStrings(ref texts, count);
         }
