@@ -342,7 +342,7 @@ namespace quanovel.STREAM
     /// <summary>
     /// Reads a stack union's value through the codec.
     /// </summary>
-    internal static class getter
+    internal static class StackUnionGetter
     {
         public static object Union(ref StackUnion union)
         {

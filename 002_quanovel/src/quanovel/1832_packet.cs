@@ -32,7 +32,7 @@ namespace quanovel
 
             public object ConvertObject()
             {
-                return getter.Union(ref this);
+                return StackUnionGetter.Union(ref this);
             }
         }
 
