@@ -1989,7 +1989,7 @@ namespace A
         public void A(ref MasterUpdatePlayerNameResponse response)
         {
             // Name updates for players not found are ignored.
-            PelnoTia.NormerelPlayer player = global::A.ClientCore.Current.E(response.playerId);
+            PelnoTia.NormerelPlayer player = global::A.ClientCore.Current.FindPlayer(response.playerId);
             if (player != null)
             {
                 Hashtable propertiesToCache = new Hashtable {
@@ -2075,9 +2075,9 @@ namespace A
                         {
                             unpackStack[j] = new StackUnion(ref buf);
                         }
-                        if (global::A.ClientCore.Current.D(viewId) != null)
+                        if (global::A.ClientCore.Current.FindViewOwner(viewId) != null)
                         {
-                            this.A(global::A.ValueCodec.FromStackUnions(ref unpackStack), global::A.ClientCore.Current.D(viewId), evId, evSeq);
+                            this.A(global::A.ValueCodec.FromStackUnions(ref unpackStack), global::A.ClientCore.Current.FindViewOwner(viewId), evId, evSeq);
                         }
                         else
                         {

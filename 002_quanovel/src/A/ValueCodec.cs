@@ -195,7 +195,7 @@ namespace A
                 case UNIONTYPE.UNIONTYPE_VECTOR2: return new Vector2(body.ReadFloat(), body.ReadFloat());
                 case UNIONTYPE.UNIONTYPE_VECTOR3: return new Vector3(body.ReadFloat(), body.ReadFloat(), body.ReadFloat());
                 case UNIONTYPE.UNIONTYPE_QUATERNION: return new Quaternion(body.ReadFloat(), body.ReadFloat(), body.ReadFloat(), body.ReadFloat());
-                case UNIONTYPE.UNIONTYPE_NORMEREL_PLAYER: return ClientCore.Current == null ? null : ClientCore.Current.E(body.ReadInt32());
+                case UNIONTYPE.UNIONTYPE_NORMEREL_PLAYER: return ClientCore.Current == null ? null : ClientCore.Current.FindPlayer(body.ReadInt32());
                 case UNIONTYPE.UNIONTYPE_HASH_TABLE: return HashtablePack.Unpack(ref body);
                 case UNIONTYPE.UNIONTYPE_HASH: return DictionaryPack.Unpack(ref body);
             }

@@ -162,16 +162,16 @@ namespace PelnoTia
             }
         }
 
-        internal NormerelPlayer E(int playerId)
+        internal NormerelPlayer FindPlayer(int playerId)
         {
             return _playerRoomInfos.FirstOrDefault(p => p.ID == playerId);
         }
 
         /// <summary>The owner of a view.</summary>
-        internal NormerelPlayer D(int viewId)
+        internal NormerelPlayer FindViewOwner(int viewId)
         {
             NormerelView view = NormerelView.Find(viewId);
-            return view == null ? null : E(view.ownerId);
+            return view == null ? null : FindPlayer(view.ownerId);
         }
 
         internal bool Connect(ServerSettings settings, string appVersion)
@@ -565,7 +565,7 @@ namespace PelnoTia
                         return;
                     }
                     int id = (int)parameters[0xfe];
-                    NormerelPlayer player = id == NormerelNetwork.player.ID ? NormerelNetwork.player : E(id);
+                    NormerelPlayer player = id == NormerelNetwork.player.ID ? NormerelNetwork.player : FindPlayer(id);
                     bool isNew = player == null;
                     if (isNew)
                     {
@@ -585,7 +585,7 @@ namespace PelnoTia
                 }
                 case 0xfe:
                 {
-                    NormerelPlayer player = E((int)parameters[0xfe]);
+                    NormerelPlayer player = FindPlayer((int)parameters[0xfe]);
                     if (player == null || player == NormerelNetwork.player)
                     {
                         return;
@@ -608,7 +608,7 @@ namespace PelnoTia
                     int target = (int)parameters[0xfd];
                     if (target != 0)
                     {
-                        NormerelPlayer player = E(target);
+                        NormerelPlayer player = FindPlayer(target);
                         if (player != null)
                         {
                             player.UpdateCacheParameters(changed);
@@ -684,7 +684,7 @@ namespace PelnoTia
             _hostId = hostId;
             if (_inRoom && !m_entering)
             {
-                global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnHostChanged, new object[] { E(hostId) });
+                global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnHostChanged, new object[] { FindPlayer(hostId) });
             }
         }
 
