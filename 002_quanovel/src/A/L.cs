@@ -14,7 +14,7 @@ namespace A
 
     /// <summary>
     /// Base class for the client session. It drives the resolver, proxy and room server steps and
-    /// hands what arrives to the abstract A overloads that subclasses implement. All fields stay
+    /// hands what arrives to the abstract On... handlers that subclasses implement. All fields stay
     /// null until e() runs, because the constructor sets nothing.
     /// </summary>
     internal abstract class L : PelnoTia.MonoBehaviour
@@ -58,14 +58,14 @@ namespace A
         /// </summary>
         private Queue<RoomRPCRequest> sendQueue;
 
-        public abstract void A();
-        public abstract void A(Definitions.StatusCode statusCode);
-        public abstract void A(int viewId, object[] eventData, byte[] actionData, int actionDataSize);
-        public abstract void A(byte eventCode, object[] data);
-        public abstract void A(object[] eventData, NormerelPlayer userData, int viewID, short actionLabel);
-        public abstract void A(Definitions.MessageData messageData);
-        public abstract void A(MrsMethods Method);
-        public abstract void A(int hostId);
+        public abstract void OnMasterLinkLost();
+        public abstract void OnStatusChanged(Definitions.StatusCode statusCode);
+        public abstract void OnViewDataReceived(int viewId, object[] eventData, byte[] actionData, int actionDataSize);
+        public abstract void OnEventReceived(byte eventCode, object[] data);
+        public abstract void OnObjectStreamReceived(object[] eventData, NormerelPlayer userData, int viewID, short actionLabel);
+        public abstract void OnMessageReceived(Definitions.MessageData messageData);
+        public abstract void OnStepResult(MrsMethods Method);
+        public abstract void OnHostIdUpdated(int hostId);
 
         protected L()
         {
@@ -129,7 +129,7 @@ namespace A
 
         protected internal void A(byte code, short result)
         {
-            this.A(global::A.StepFailure.Create(code, result));
+            this.OnStepResult(global::A.StepFailure.Create(code, result));
         }
 
         /// <summary>
@@ -208,13 +208,13 @@ namespace A
         public void A(PelnoTia.DisconnectCause cause)
         {
             NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnConnectionFail, new object[] { cause });
-            this.A();
+            this.OnMasterLinkLost();
         }
 
         public void F()
         {
             NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnNormerelMaxConnectionReached, new object[] { PelnoTia.DisconnectCause.ExceptionOnConnect });
-            this.A();
+            this.OnMasterLinkLost();
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace A
             {
                 MrsMethods method = new MrsMethods();
                 method.SetCode((byte) 0xfe);
-                this.A(method);
+                this.OnStepResult(method);
                 if (this.leaveStamp != SessionStamp.Current())
                 {
                     this.leaveStamp = SessionStamp.Current();
@@ -371,7 +371,7 @@ namespace A
         {
             MrsMethods method = new MrsMethods();
             method.SetCode((byte) 0xe5);
-            this.A(method);
+            this.OnStepResult(method);
             NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnJoinedLobby, new object[0]);
         }
 
@@ -390,7 +390,7 @@ namespace A
             messageData.Parameters.Add(0xe5, lobbyInfo.playerCount);
             messageData.Parameters.Add(0xe4, lobbyInfo.roomCount);
             messageData.Parameters.Add(0xef, isRemove);
-            this.A(messageData);
+            this.OnMessageReceived(messageData);
         }
 
         /// <summary>
@@ -417,7 +417,7 @@ namespace A
                 Parameters = new Dictionary<byte, object>()
             };
             messageData.Parameters.Add(0xde, parameters);
-            this.A(messageData);
+            this.OnMessageReceived(messageData);
         }
 
         protected internal void h()
@@ -436,7 +436,7 @@ namespace A
             QuanovelClientSessionToRoomServer.Disconnect();
             MrsMethods method = new MrsMethods();
             method.SetCode((byte) 0xe4);
-            this.A(method);
+            this.OnStepResult(method);
         }
 
         /// <summary>
@@ -678,7 +678,7 @@ namespace A
             evObj.GetValues()[global::A.StepValueKey.IsOpen] = 0 != roomInfo.isOpen;
             evObj.GetValues()[global::A.StepValueKey.RoomParameters] = global::A.TableCodec.ToHashtable(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
             evObj.GetValues()[global::A.StepValueKey.LobbyParameters] = global::A.TextCodec.ToStrings(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
-            this.A(evObj);
+            this.OnStepResult(evObj);
             this.A(roomInfo);
             for (ushort i = 0; i < roomInfo.playersLen; i++)
             {
@@ -688,7 +688,7 @@ namespace A
 
         protected internal void A(quanovel.STREAM.RoomInfo roomInfo)
         {
-            this.A(roomInfo.hostId);
+            this.OnHostIdUpdated(roomInfo.hostId);
         }
 
         /// <summary>
@@ -708,7 +708,7 @@ namespace A
             };
             messageData.Parameters.Add(0xfe, playerInfo.id);
             messageData.Parameters.Add(0xf9, hashtable);
-            this.A(messageData);
+            this.OnMessageReceived(messageData);
         }
 
         /// <summary>
@@ -739,7 +739,7 @@ namespace A
                 Parameters = new Dictionary<byte, object>()
             };
             messageData.Parameters.Add(0xde, parameters);
-            this.A(messageData);
+            this.OnMessageReceived(messageData);
         }
 
         protected internal void A(string[] playerNames)
@@ -799,7 +799,7 @@ namespace A
             };
             messageData.Parameters.Add(0xfb, customRoomParameters);
             messageData.Parameters.Add(0xfd, 0);
-            this.A(messageData);
+            this.OnMessageReceived(messageData);
         }
 
         /// <summary>
@@ -815,7 +815,7 @@ namespace A
             };
             messageData.Parameters.Add(0xfb, parameters);
             messageData.Parameters.Add(0xfd, 0);
-            this.A(messageData);
+            this.OnMessageReceived(messageData);
         }
 
         protected internal void B(string[] customLobbyParameters)
@@ -844,7 +844,7 @@ namespace A
             };
             messageData.Parameters.Add(0xfb, customRoomProperties);
             messageData.Parameters.Add(0xfd, hostId);
-            this.A(messageData);
+            this.OnMessageReceived(messageData);
         }
 
         /// <summary>
@@ -1518,7 +1518,7 @@ namespace A
                 Parameters = new Dictionary<byte, object>()
             };
             messageData.Parameters.Add(0xfe, playerInfo.id);
-            this.A(messageData);
+            this.OnMessageReceived(messageData);
         }
 
         /// <summary>
@@ -1611,7 +1611,7 @@ namespace A
             {
                 // The Connect status is reported before OnMasterChecked, so it comes before any
                 // lobby join request or connected message, and before the lobby summaries.
-                this.A(Definitions.StatusCode.Connect);
+                this.OnStatusChanged(Definitions.StatusCode.Connect);
                 this.OnMasterChecked(response.clientUid);
                 for (int i = 0; i < response.lobbyInfoLen; i++)
                 {
@@ -1879,11 +1879,11 @@ namespace A
                 removedRoom.Add((byte) 0xfb, true);
                 parameters.Add(AlneTec.NormerelNetwork.room.name, removedRoom);
                 messageData.Parameters.Add(0xde, parameters);
-                this.A(messageData);
+                this.OnMessageReceived(messageData);
                 MrsMethods method = new MrsMethods();
                 method.SetCode((byte) 0xfe);
                 method.SetResult((short) 0);
-                this.A(method);
+                this.OnStepResult(method);
                 this.j();
                 this.A(response.roomInfo, (uint) response.roomInfoLen);
             }
@@ -1958,7 +1958,7 @@ namespace A
             evObj.SetResult((short) 0);
             evObj.GetValues()[global::A.StepValueKey.SearchedPlayersOnline] = onlineFlags;
             evObj.GetValues()[global::A.StepValueKey.SearchedPlayersRoomNames] = roomNames;
-            this.A(evObj);
+            this.OnStepResult(evObj);
         }
 
         public void A(ref MasterStatsUpdateResponse response)
@@ -1971,7 +1971,7 @@ namespace A
             messageData.Parameters.Add(0xe3, response.statsInfo.clientCountInLobby);
             messageData.Parameters.Add(0xe5, response.statsInfo.clientCountInRoom);
             messageData.Parameters.Add(0xe4, response.statsInfo.roomCountInLobby);
-            this.A(messageData);
+            this.OnMessageReceived(messageData);
         }
 
         /// <summary>
@@ -2077,11 +2077,11 @@ namespace A
                         }
                         if (global::A.ClientCore.Current.FindViewOwner(viewId) != null)
                         {
-                            this.A(global::A.ValueCodec.FromStackUnions(ref unpackStack), global::A.ClientCore.Current.FindViewOwner(viewId), evId, evSeq);
+                            this.OnObjectStreamReceived(global::A.ValueCodec.FromStackUnions(ref unpackStack), global::A.ClientCore.Current.FindViewOwner(viewId), evId, evSeq);
                         }
                         else
                         {
-                            this.A(global::A.ValueCodec.FromStackUnions(ref unpackStack), (NormerelPlayer) null, evId, evSeq);
+                            this.OnObjectStreamReceived(global::A.ValueCodec.FromStackUnions(ref unpackStack), (NormerelPlayer) null, evId, evSeq);
                         }
                     }
                     break;
@@ -2100,7 +2100,7 @@ namespace A
                         unionStack[k] = new StackUnion(ref buf);
                     }
                     object[] eventData = global::A.ValueCodec.FromStackUnions(ref unionStack);
-                    this.A(evCode, eventData);
+                    this.OnEventReceived(evCode, eventData);
                     break;
                 }
                 case 0xd8:
@@ -2126,7 +2126,7 @@ namespace A
                     // passed to the handler separately.
                     byte[] destinationArray = BufferManager.New(BufferManager.GetAllocSize((uint) sourceSpan.Length));
                     sourceSpan.CopyTo(destinationArray);
-                    this.A(viewId, this.voiceParameters.ToArray(), destinationArray, sourceSpan.Length);
+                    this.OnViewDataReceived(viewId, this.voiceParameters.ToArray(), destinationArray, sourceSpan.Length);
                     // The array is returned to BufferManager as soon as the handler returns, so a
                     // handler must copy any bytes it keeps.
                     BufferManager.Delete(ref destinationArray);
@@ -2155,7 +2155,7 @@ namespace A
                             messageData.Code = (byte) entry.Value;
                         }
                     }
-                    this.A(messageData);
+                    this.OnMessageReceived(messageData);
                     break;
                 }
             }
@@ -2275,7 +2275,7 @@ namespace A
                     }
                 }
                 object[] content = global::A.ValueCodec.FromUnions(ref unionArray);
-                this.A(eventCode, content);
+                this.OnEventReceived(eventCode, content);
             }
         }
 

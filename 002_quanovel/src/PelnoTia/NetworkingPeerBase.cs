@@ -189,7 +189,7 @@ namespace PelnoTia
             QuanovelClientSessionToRoomServer.Disconnect();
             QuanovelClientSessionToProxyServer.Disconnect();
             QuanovelClientSessionToResolverServer.Disconnect();
-            A();
+            OnMasterLinkLost();
         }
 
         internal bool JoinLobby(LobbyInfo lobby)
@@ -408,7 +408,7 @@ namespace PelnoTia
         }
 
         /// <summary>The master link is lost (or closed): once, whichever link reports it first.</summary>
-        public override void A()
+        public override void OnMasterLinkLost()
         {
             if (!_isConnected && !_connectInProgress)
             {
@@ -441,7 +441,7 @@ namespace PelnoTia
             }
         }
 
-        public override void A(StatusCode statusCode)
+        public override void OnStatusChanged(StatusCode statusCode)
         {
             if (statusCode == StatusCode.Connect)
             {
@@ -452,7 +452,7 @@ namespace PelnoTia
         }
 
         /// <summary>View data (0xd8) goes to the view's object, its values and then its bytes.</summary>
-        public override void A(int viewId, object[] eventData, byte[] actionData, int actionDataSize)
+        public override void OnViewDataReceived(int viewId, object[] eventData, byte[] actionData, int actionDataSize)
         {
             NormerelView view = NormerelView.Find(viewId);
             if (view != null)
@@ -461,7 +461,7 @@ namespace PelnoTia
             }
         }
 
-        public override void A(byte eventCode, object[] data)
+        public override void OnEventReceived(byte eventCode, object[] data)
         {
             switch (eventCode)
             {
@@ -505,7 +505,7 @@ namespace PelnoTia
         }
 
         /// <summary>A view stream (0xda) goes to the view's object.</summary>
-        public override void A(object[] eventData, NormerelPlayer userData, int viewID, short actionLabel)
+        public override void OnObjectStreamReceived(object[] eventData, NormerelPlayer userData, int viewID, short actionLabel)
         {
             NormerelView view = NormerelView.Find(viewID);
             if (view != null)
@@ -514,7 +514,7 @@ namespace PelnoTia
             }
         }
 
-        public override void A(MessageData messageData)
+        public override void OnMessageReceived(MessageData messageData)
         {
             Dictionary<byte, object> parameters = messageData.Parameters;
             switch (messageData.Code)
@@ -623,7 +623,7 @@ namespace PelnoTia
                     m_room.Update(changed);
                     if (changed.ContainsKey((byte)0xf8))
                     {
-                        A((int)changed[(byte)0xf8]);
+                        OnHostIdUpdated((int)changed[(byte)0xf8]);
                     }
                     global::A.NetworkingMessages.Raise(NormerelNetworkingMessage.OnNormerelCustomRoomParametersChanged, new object[] { changed });
                     break;
@@ -634,7 +634,7 @@ namespace PelnoTia
             }
         }
 
-        public override void A(MrsMethods method)
+        public override void OnStepResult(MrsMethods method)
         {
             byte code = method.Code;
             if (code == (byte)RoomStep.Create || code == (byte)RoomStep.Join || code == (byte)RoomStep.RandomJoin)
@@ -675,7 +675,7 @@ namespace PelnoTia
             }
         }
 
-        public override void A(int hostId)
+        public override void OnHostIdUpdated(int hostId)
         {
             if (_hostId == hostId)
             {

@@ -772,7 +772,7 @@ class QuanovelClientSessionToProxyServer {
         }
 
         // The store is notified before the handles are cleared by Disconnect.
-        s_Database.A();
+        s_Database.OnMasterLinkLost();
 
         // コネクションの切断
         Disconnect();
@@ -793,7 +793,7 @@ class QuanovelClientSessionToProxyServer {
             Mrs.ToString (Mrs.mrs_get_connection_error_string (status))
         );
 
-        s_Database.A();
+        s_Database.OnMasterLinkLost();
 
         // コネクションの切断
         Disconnect();
