@@ -15,7 +15,7 @@ namespace A
     /// <summary>
     /// Base class for the client session. It drives the resolver, proxy and room server steps and
     /// hands what arrives to the abstract On... handlers that subclasses implement. All fields stay
-    /// null until e() runs, because the constructor sets nothing.
+    /// null until ResetSessionState() runs, because the constructor sets nothing.
     /// </summary>
     internal abstract class L : PelnoTia.MonoBehaviour
     {
@@ -71,58 +71,58 @@ namespace A
         {
         }
 
-        protected internal string a()
+        protected internal string GetCachedName()
         {
             return this.cachedName;
         }
 
-        protected internal int B()
+        protected internal int GetUnixTimeMilliseconds()
         {
             // Milliseconds since the Unix epoch, as an int.
             return (int) (DateTime.UtcNow - new DateTime(0x7b2, 1, 1)).TotalMilliseconds;
         }
 
-        protected internal ulong b()
+        protected internal ulong GetProxyClientUid()
         {
             return this.proxyClientUid;
         }
 
-        protected internal uint C()
+        protected internal uint GetMasterClientUid()
         {
             return this.masterClientUid;
         }
 
-        protected internal ulong c()
+        protected internal ulong GetRoomId()
         {
             return this.roomId;
         }
 
-        protected internal int D()
+        protected internal int GetStateNumber()
         {
             return this.stateNumber;
         }
 
-        protected internal void a(int value)
+        protected internal void SetStateNumber(int value)
         {
             this.stateNumber = value;
         }
 
-        protected internal bool d()
+        protected internal bool GetStateFlag()
         {
             return this.stateFlag;
         }
 
-        protected internal void A(bool value)
+        protected internal void SetStateFlag(bool value)
         {
             this.stateFlag = value;
         }
 
-        protected internal Definitions.PeerStateValue E()
+        protected internal Definitions.PeerStateValue GetPeerStateValue()
         {
             return this.peerState;
         }
 
-        internal void A(Definitions.PeerStateValue value)
+        internal void SetPeerStateValue(Definitions.PeerStateValue value)
         {
             this.peerState = value;
         }
@@ -136,7 +136,7 @@ namespace A
         /// Resets the session state. It must run before any other member, since the lists, tables
         /// and queue are created only here.
         /// </summary>
-        protected internal void e()
+        protected internal void ResetSessionState()
         {
             this.appName = string.Empty;
             this.appVersion = string.Empty;
@@ -275,7 +275,7 @@ namespace A
                 quanovelVer = new Text(this.appVersion),
                 authId = new Text(this.authId),
                 clientName = new Text(LocalPlayerName.Current()),
-                clientUid = this.C(),
+                clientUid = this.GetMasterClientUid(),
                 isUpdateLobbyInfo = AlneTec.NormerelNetwork.EnableGetLobbyData ? ((byte) 1) : ((byte) 0)
             };
             QuanovelClientSessionToProxyServer.Send_Master_Check(true, true, ref request);
@@ -306,8 +306,8 @@ namespace A
         public void G()
         {
             RoomLoginPlayerRequest request = new RoomLoginPlayerRequest {
-                clientUidForMasterServer = this.C(),
-                clientUidForProxyServer = this.b()
+                clientUidForMasterServer = this.GetMasterClientUid(),
+                clientUidForProxyServer = this.GetProxyClientUid()
             };
             QuanovelClientSessionToRoomServer.Send_Room_LoginPlayer(true, true, ref request);
         }
@@ -1068,7 +1068,7 @@ namespace A
                 }
                 this.sendQueue.Enqueue(reqCache[i]);
                 totalSize += reqCache[i].Size();
-                // 255 per batch matches the 0xff capacity given to sendQueue in e().
+                // 255 per batch matches the 0xff capacity given to sendQueue in ResetSessionState().
                 if (this.sendQueue.Count >= 0xff)
                 {
                     int sentCount = this.sendQueue.Count;
@@ -1156,7 +1156,7 @@ namespace A
                 }
             }
             // objectStreamBufferSize only grows. It starts at the field default of 0 and is never
-            // reset by e(), so after a large frame every later frame starts with a buffer at least
+            // reset by ResetSessionState(), so after a large frame every later frame starts with a buffer at least
             // that big.
             byte[] buffer = BufferManager.New(BufferManager.GetAllocSize(this.objectStreamBufferSize));
             SpanBuffer span = new SpanBuffer(buffer, 0, 0);

@@ -116,7 +116,7 @@ namespace PelnoTia
 
         public virtual void Awake()
         {
-            e();
+            ResetSessionState();
             QuanovelClientSessionToResolverServer.Initialize(this);
             QuanovelClientSessionToProxyServer.Initialize(this);
             QuanovelClientSessionToRoomServer.Initialize(this);
@@ -417,7 +417,7 @@ namespace PelnoTia
             _isConnected = false;
             _connectInProgress = false;
             m_requestFailureCode = 0;
-            A(PeerStateValue.Disconnected);
+            SetPeerStateValue(PeerStateValue.Disconnected);
             QuanovelClientSessionToRoomServer.Disconnect();
             LeftRoom();
             m_inLobby = false;
