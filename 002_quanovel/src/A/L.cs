@@ -165,7 +165,7 @@ namespace A
         /// returns false with the state Disconnected; otherwise the state is Connecting until the
         /// master check succeeds.
         /// </summary>
-        public bool A(string appAddress, ushort appPort, string appName, string appVersion, string authId, Hashtable authParameters)
+        public bool ConnectToResolver(string appAddress, ushort appPort, string appName, string appVersion, string authId, Hashtable authParameters)
         {
             this.appName = appName;
             this.appVersion = appVersion;
@@ -205,13 +205,13 @@ namespace A
             return true;
         }
 
-        public void A(PelnoTia.DisconnectCause cause)
+        public void ReportConnectionFailure(PelnoTia.DisconnectCause cause)
         {
             NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnConnectionFail, new object[] { cause });
             this.OnMasterLinkLost();
         }
 
-        public void F()
+        public void ReportMaxConnectionReached()
         {
             NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnNormerelMaxConnectionReached, new object[] { PelnoTia.DisconnectCause.ExceptionOnConnect });
             this.OnMasterLinkLost();
@@ -223,7 +223,7 @@ namespace A
         /// the client's own auth server address is included. With WebServer_AppointServer, the
         /// address flag is 0 and the server picks the auth server.
         /// </summary>
-        public void f()
+        public void SendProxyCheck()
         {
             ProxyCheckRequest request = new ProxyCheckRequest();
             switch (NormerelNetworkSettings.NormerelServerSettings.CustomAuthType)
@@ -265,7 +265,7 @@ namespace A
         }
 
         /// <summary>
-        /// The proxy uid is stored before sending, because G() reports it to the room server later.
+        /// The proxy uid is stored before sending, because SendRoomLogin() reports it to the room server later.
         /// </summary>
         private void SendMasterCheck(ulong proxyClientUid)
         {
@@ -303,7 +303,7 @@ namespace A
         /// Needs both the master and the proxy uids, so it is only meaningful after both checks
         /// have succeeded.
         /// </summary>
-        public void G()
+        public void SendRoomLogin()
         {
             RoomLoginPlayerRequest request = new RoomLoginPlayerRequest {
                 clientUidForMasterServer = this.GetMasterClientUid(),
@@ -318,7 +318,7 @@ namespace A
         /// here. Storing the new value makes it run once for each value. Any other roomAction
         /// leaves the room through J().
         /// </summary>
-        public void g()
+        public void OnRoomLinkClosed()
         {
             if (this.roomAction == RoomStep.LeaveRoom)
             {
@@ -1533,7 +1533,7 @@ namespace A
         }
 
         /// <summary>
-        /// Marks the room as left (LeaveRoom) before disconnecting, which is the state g() checks for.
+        /// Marks the room as left (LeaveRoom) before disconnecting, which is the state OnRoomLinkClosed() checks for.
         /// </summary>
         protected internal void j()
         {
@@ -1582,7 +1582,7 @@ namespace A
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.K() + A((short) response.result), new object[0]);
-                this.A(PelnoTia.DisconnectCause.ExceptionOnConnect);
+                this.ReportConnectionFailure(PelnoTia.DisconnectCause.ExceptionOnConnect);
             }
         }
 
@@ -1601,7 +1601,7 @@ namespace A
                 {
                     NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnCustomAuthenticationFailed, new object[] { response.authServerRawData.text });
                 }
-                this.A(PelnoTia.DisconnectCause.ExceptionOnConnect);
+                this.ReportConnectionFailure(PelnoTia.DisconnectCause.ExceptionOnConnect);
             }
         }
 

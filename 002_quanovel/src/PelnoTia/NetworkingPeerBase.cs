@@ -180,7 +180,7 @@ namespace PelnoTia
             {
                 return false;
             }
-            _connectInProgress = A(settings.ServerAddress, settings.ServerPort, settings.AppName, appVersion, string.Empty, null);
+            _connectInProgress = ConnectToResolver(settings.ServerAddress, settings.ServerPort, settings.AppName, appVersion, string.Empty, null);
             return _connectInProgress;
         }
 

@@ -746,7 +746,7 @@ class QuanovelClientSessionToProxyServer {
         s_pProxyModule = pQuanovelProxy;
         // The store is told the link is ready only after the send handle is set, so any request it
         // sends right away has a valid handle.
-        s_Database.f();
+        s_Database.SendProxyCheck();
     }
 
     // 接続解除時のコールバック
@@ -801,7 +801,7 @@ class QuanovelClientSessionToProxyServer {
         // Hitting the peer connection hard limit gets its own notification; every other error is
         // reported with a disconnect cause.
         if (status == Mrs.MrsConnectionError.PEER_CONNECTION_HARD_LIMIT_OVER) {
-            s_Database.F();
+            s_Database.ReportMaxConnectionReached();
         } else {
             // Only a keepalive timeout is mapped to a timeout cause; every other status is
             // reported as an exception on connect.
@@ -812,7 +812,7 @@ class QuanovelClientSessionToProxyServer {
                     cause = DisconnectCause.TimeoutDisconnect;
                     break;
             }
-            s_Database.A(cause);
+            s_Database.ReportConnectionFailure(cause);
         }
     }
 

@@ -9,11 +9,11 @@ namespace quanovel
     internal abstract class QuanovelNetworkClient : A.L
     {
         public void OnResolveAddressResponse(ref ResolverResolveAddressResponse response) { A(ref response); }
-        public void OnPeerConnectionHardLimitOver() { F(); }
-        public virtual void SetJoinRejectDetails(DisconnectCause cause) { A(cause); }
-        public void OnRoomServerKeyExchanged() { G(); }
-        public void OnSelfDisconnect() { g(); }
-        public void OnResetLobbyView() { g(); }
+        public void OnPeerConnectionHardLimitOver() { ReportMaxConnectionReached(); }
+        public virtual void SetJoinRejectDetails(DisconnectCause cause) { ReportConnectionFailure(cause); }
+        public void OnRoomServerKeyExchanged() { SendRoomLogin(); }
+        public void OnSelfDisconnect() { OnRoomLinkClosed(); }
+        public void OnResetLobbyView() { OnRoomLinkClosed(); }
         public virtual void OnResponsePlayerLogin(ref RoomLoginPlayerResponse response) { A(ref response); }
         public void OnResponseJoinedPlayer(ref RoomJoinedPlayerResponse response) { A(ref response); }
         public void OnResponseLeftPlayer(ref RoomLeftPlayerResponse response) { A(ref response); }
