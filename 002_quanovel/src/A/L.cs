@@ -127,7 +127,7 @@ namespace A
             this.peerState = value;
         }
 
-        protected internal void A(byte code, short result)
+        protected internal void ReportStepFailure(byte code, short result)
         {
             this.OnStepResult(global::A.StepFailure.Create(code, result));
         }
@@ -291,7 +291,7 @@ namespace A
             this.masterClientUid = masterClientUid;
             if (AlneTec.NormerelNetwork.autoJoinLobby)
             {
-                this.A(AlneTec.NormerelNetwork.lobby.Name, AlneTec.NormerelNetwork.lobby.Kind);
+                this.SendLobbyJoin(AlneTec.NormerelNetwork.lobby.Name, AlneTec.NormerelNetwork.lobby.Kind);
             }
             else
             {
@@ -330,7 +330,7 @@ namespace A
                     this.leaveStamp = SessionStamp.Current();
                     if (AlneTec.NormerelNetwork.autoJoinLobby)
                     {
-                        this.A(AlneTec.NormerelNetwork.lobby.Name, AlneTec.NormerelNetwork.lobby.Kind);
+                        this.SendLobbyJoin(AlneTec.NormerelNetwork.lobby.Name, AlneTec.NormerelNetwork.lobby.Kind);
                     }
                     else
                     {
@@ -348,7 +348,7 @@ namespace A
         /// Lobby kind mapping used by every request here: Query gives 2, Random gives 3, and any
         /// other kind gives 0.
         /// </summary>
-        protected internal void A(string lobbyName, PelnoTia.LobbyKind lobbyKind)
+        protected internal void SendLobbyJoin(string lobbyName, PelnoTia.LobbyKind lobbyKind)
         {
             MasterLobbyForceJoinRequest request = new MasterLobbyForceJoinRequest();
             request.lobbyInfo.lobbyName = new Text(lobbyName);
@@ -367,7 +367,7 @@ namespace A
             QuanovelClientSessionToProxyServer.Send_Master_Lobby_ForceJoin(true, true, ref request);
         }
 
-        protected internal void H()
+        protected internal void ReportLobbyJoined()
         {
             MrsMethods method = new MrsMethods();
             method.SetCode((byte) 0xe5);
@@ -379,7 +379,7 @@ namespace A
         /// Repackages a lobby summary under fixed byte keys for the message handler. isRemove
         /// travels under 0xef.
         /// </summary>
-        protected internal void A(SummaryLobbyInfo lobbyInfo, bool isRemove)
+        protected internal void DeliverLobbyInfo(SummaryLobbyInfo lobbyInfo, bool isRemove)
         {
             Definitions.MessageData messageData = new Definitions.MessageData {
                 Code = 0xe0,
@@ -398,7 +398,7 @@ namespace A
         /// Room names must be unique, and the parsed parameters must not already use the keys 0xff,
         /// 0xfe, 0xfd, 0xfc or 0xf8, or Hashtable.Add throws.
         /// </summary>
-        protected internal void A(SummaryRoomInfo[] roomInfos, uint roomInfoLen)
+        protected internal void DeliverRoomList(SummaryRoomInfo[] roomInfos, uint roomInfoLen)
         {
             Hashtable parameters = new Hashtable();
             for (uint i = 0; i < roomInfoLen; i++)
@@ -420,17 +420,17 @@ namespace A
             this.OnMessageReceived(messageData);
         }
 
-        protected internal void h()
+        protected internal void SendLobbyLeave()
         {
             QuanovelClientSessionToProxyServer.Send_Master_Lobby_Leave(true, true);
-            this.I();
+            this.ReportLobbyLeft();
         }
 
         /// <summary>
         /// roomAction is set to LeaveLobby before the room server is disconnected, so it already holds LeaveLobby
         /// when the disconnect happens.
         /// </summary>
-        protected internal void I()
+        protected internal void ReportLobbyLeft()
         {
             this.roomAction = RoomStep.LeaveLobby;
             QuanovelClientSessionToRoomServer.Disconnect();
@@ -713,9 +713,9 @@ namespace A
 
         /// <summary>
         /// A removal entry carries only 0xfb = true. Other entries use the same keys as
-        /// A(SummaryRoomInfo[], uint).
+        /// DeliverRoomList(SummaryRoomInfo[], uint).
         /// </summary>
-        protected internal void A(SummaryRoomInfo roomInfo, bool isRemove)
+        protected internal void DeliverRoomUpdate(SummaryRoomInfo roomInfo, bool isRemove)
         {
             Hashtable hashtable;
             Hashtable parameters = new Hashtable();
@@ -742,7 +742,7 @@ namespace A
             this.OnMessageReceived(messageData);
         }
 
-        protected internal void A(string[] playerNames)
+        protected internal void SendSearchPlayers(string[] playerNames)
         {
             MasterSearchPlayersRequest request = new MasterSearchPlayersRequest {
                 playerNamesLen = (ushort) playerNames.Length
@@ -1615,7 +1615,7 @@ namespace A
                 this.OnMasterChecked(response.clientUid);
                 for (int i = 0; i < response.lobbyInfoLen; i++)
                 {
-                    this.A(response.lobbyInfo[i], false);
+                    this.DeliverLobbyInfo(response.lobbyInfo[i], false);
                 }
             }
             else
@@ -1638,21 +1638,21 @@ namespace A
         {
             if (0 <= response.result)
             {
-                // The room list is delivered before H() raises the joined-lobby message.
-                this.A(response.roomInfo, (uint) response.roomInfoLen);
-                this.H();
+                // The room list is delivered before ReportLobbyJoined() raises the joined-lobby message.
+                this.DeliverRoomList(response.roomInfo, (uint) response.roomInfoLen);
+                this.ReportLobbyJoined();
             }
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.l() + A((short) response.result), new object[0]);
-                this.A((byte) 0xe5, (short) response.result);
+                this.ReportStepFailure((byte) 0xe5, (short) response.result);
             }
         }
 
         public void A(ref MasterLobbyUpdateResponse response)
         {
             bool isRemove = 0 != response.isRemove;
-            this.A(response.lobbyInfo, isRemove);
+            this.DeliverLobbyInfo(response.lobbyInfo, isRemove);
         }
 
         /// <summary>
@@ -1672,7 +1672,7 @@ namespace A
                         AlneTec.NormerelNetwork.lobby = this.pendingLobby;
                         this.pendingLobby = null;
                     }
-                    this.H();
+                    this.ReportLobbyJoined();
                 }
                 MrsConnectionType tcp = MrsConnectionType.NONE;
                 switch (global::A.ServerSettingsAccess.Current().HostProtocol)
@@ -1703,7 +1703,7 @@ namespace A
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.M() + A((short) response.result), new object[0]);
-                this.A((byte) 0xe3, (short) response.result);
+                this.ReportStepFailure((byte) 0xe3, (short) response.result);
             }
         }
 
@@ -1719,7 +1719,7 @@ namespace A
                         AlneTec.NormerelNetwork.lobby = this.pendingLobby;
                         this.pendingLobby = null;
                     }
-                    this.H();
+                    this.ReportLobbyJoined();
                 }
                 MrsConnectionType tcp = MrsConnectionType.NONE;
                 switch (global::A.ServerSettingsAccess.Current().HostProtocol)
@@ -1750,7 +1750,7 @@ namespace A
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.m() + A((short) response.result), new object[0]);
-                this.A((byte) 0xe2, (short) response.result);
+                this.ReportStepFailure((byte) 0xe2, (short) response.result);
             }
         }
 
@@ -1766,7 +1766,7 @@ namespace A
                         AlneTec.NormerelNetwork.lobby = this.pendingLobby;
                         this.pendingLobby = null;
                     }
-                    this.H();
+                    this.ReportLobbyJoined();
                 }
                 MrsConnectionType tcp = MrsConnectionType.NONE;
                 switch (global::A.ServerSettingsAccess.Current().HostProtocol)
@@ -1797,7 +1797,7 @@ namespace A
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.N() + A((short) response.result), new object[0]);
-                this.A((byte) 0xe2, (short) response.result);
+                this.ReportStepFailure((byte) 0xe2, (short) response.result);
             }
         }
 
@@ -1813,7 +1813,7 @@ namespace A
                         AlneTec.NormerelNetwork.lobby = this.pendingLobby;
                         this.pendingLobby = null;
                     }
-                    this.H();
+                    this.ReportLobbyJoined();
                 }
                 MrsConnectionType tcp = MrsConnectionType.NONE;
                 switch (global::A.ServerSettingsAccess.Current().HostProtocol)
@@ -1853,7 +1853,7 @@ namespace A
                 {
                     quanovel.QuanovelLogger.MRSEXT_LOG_ERR("{0}", new object[] { Private.PrivateClass.n() + A((short) response.result) + Private.PrivateClass.L() + response.msg.text });
                 }
-                this.A((byte) 0xe1, (short) response.result);
+                this.ReportStepFailure((byte) 0xe1, (short) response.result);
             }
         }
 
@@ -1885,12 +1885,12 @@ namespace A
                 method.SetResult((short) 0);
                 this.OnStepResult(method);
                 this.j();
-                this.A(response.roomInfo, (uint) response.roomInfoLen);
+                this.DeliverRoomList(response.roomInfo, (uint) response.roomInfoLen);
             }
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.O() + A((short) response.result), new object[0]);
-                this.A((byte) 0xfe, (short) response.result);
+                this.ReportStepFailure((byte) 0xfe, (short) response.result);
             }
         }
 
@@ -1936,7 +1936,7 @@ namespace A
 
         public void A(ref MasterRoomUpdateResponse response)
         {
-            this.A(response.roomInfo, 0 != response.isRemove);
+            this.DeliverRoomUpdate(response.roomInfo, 0 != response.isRemove);
         }
 
         /// <summary>
@@ -2013,7 +2013,7 @@ namespace A
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.o() + A((short) response.result), new object[0]);
                 // Login failure is reported with the current roomAction as the code, the same code
                 // a successful login sends.
-                this.A((byte) this.roomAction, (short) response.result);
+                this.ReportStepFailure((byte) this.roomAction, (short) response.result);
             }
         }
 

@@ -194,13 +194,13 @@ namespace PelnoTia
 
         internal bool JoinLobby(LobbyInfo lobby)
         {
-            A(lobby.Name, lobby.Kind);
+            SendLobbyJoin(lobby.Name, lobby.Kind);
             return true;
         }
 
         internal bool LeaveLobby()
         {
-            h();
+            SendLobbyLeave();
             return true;
         }
 
