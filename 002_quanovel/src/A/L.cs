@@ -313,10 +313,10 @@ namespace A
         }
 
         /// <summary>
-        /// When roomAction is LeaveRoom, as set by j() after leaving a room, the lobby rejoin or connected
-        /// message runs only when SessionStamp.Current() differs from the stamp saved by J() or by an earlier pass
+        /// When roomAction is LeaveRoom, as set by MarkRoomLeftAndDisconnect() after leaving a room, the lobby rejoin or connected
+        /// message runs only when SessionStamp.Current() differs from the stamp saved by SendRoomLeave() or by an earlier pass
         /// here. Storing the new value makes it run once for each value. Any other roomAction
-        /// leaves the room through J().
+        /// leaves the room through SendRoomLeave().
         /// </summary>
         public void OnRoomLinkClosed()
         {
@@ -340,7 +340,7 @@ namespace A
             }
             else
             {
-                this.J();
+                this.SendRoomLeave();
             }
         }
 
@@ -444,7 +444,7 @@ namespace A
         /// lobby of kind 0. Protocols 1 to 4 stand for TCP, UDP, WS and WSS; any other protocol
         /// leaves the request's default.
         /// </summary>
-        protected internal void A(string roomName, byte maxPlayers, bool isVisible, bool isOpen, PelnoTia.LobbyInfo lobbyInfo, Hashtable customRoomParameters, string[] customLobbyParameters)
+        protected internal void SendRoomCreate(string roomName, byte maxPlayers, bool isVisible, bool isOpen, PelnoTia.LobbyInfo lobbyInfo, Hashtable customRoomParameters, string[] customLobbyParameters)
         {
             if ((roomName == null) || (string.Empty == roomName))
             {
@@ -505,7 +505,7 @@ namespace A
             QuanovelClientSessionToProxyServer.Send_Master_Room_Create(true, true, ref request);
         }
 
-        protected internal void A(string roomName)
+        protected internal void SendRoomJoin(string roomName)
         {
             MasterRoomJoinRequest request = new MasterRoomJoinRequest();
             switch (global::A.ServerSettingsAccess.Current().HostProtocol)
@@ -542,7 +542,7 @@ namespace A
         /// Force join takes the same arguments as create but keeps a null or empty room name as it
         /// is.
         /// </summary>
-        protected internal void a(string roomName, byte maxPlayers, bool isVisible, bool isOpen, PelnoTia.LobbyInfo lobbyInfo, Hashtable customRoomParameters, string[] customLobbyParameters)
+        protected internal void SendRoomForceJoin(string roomName, byte maxPlayers, bool isVisible, bool isOpen, PelnoTia.LobbyInfo lobbyInfo, Hashtable customRoomParameters, string[] customLobbyParameters)
         {
             if (lobbyInfo == null)
             {
@@ -600,7 +600,7 @@ namespace A
         /// <summary>
         /// Null room parameters and a null filter are replaced with empty ones before encoding.
         /// </summary>
-        protected internal void A(byte maxPlayers, Definitions.MatchmakingMode matchingMode, PelnoTia.LobbyInfo lobbyInfo, string keyValueFilter, Hashtable customRoomParameters)
+        protected internal void SendRoomRandomJoin(byte maxPlayers, Definitions.MatchmakingMode matchingMode, PelnoTia.LobbyInfo lobbyInfo, string keyValueFilter, Hashtable customRoomParameters)
         {
             if (customRoomParameters == null)
             {
@@ -665,7 +665,7 @@ namespace A
         /// with it. The room-entered method, with the roomAction code and result 0, is dispatched
         /// before the host id and then each player in order.
         /// </summary>
-        protected internal void A(quanovel.STREAM.RoomInfo roomInfo, ulong roomId, int playerId)
+        protected internal void ReportRoomEntered(quanovel.STREAM.RoomInfo roomInfo, ulong roomId, int playerId)
         {
             this.roomId = roomId;
             MrsMethods evObj = new MrsMethods();
@@ -679,14 +679,14 @@ namespace A
             evObj.GetValues()[global::A.StepValueKey.RoomParameters] = global::A.TableCodec.ToHashtable(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
             evObj.GetValues()[global::A.StepValueKey.LobbyParameters] = global::A.TextCodec.ToStrings(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
             this.OnStepResult(evObj);
-            this.A(roomInfo);
+            this.DeliverHostId(roomInfo);
             for (ushort i = 0; i < roomInfo.playersLen; i++)
             {
-                this.A(roomInfo.players[i]);
+                this.DeliverPlayerInfo(roomInfo.players[i]);
             }
         }
 
-        protected internal void A(quanovel.STREAM.RoomInfo roomInfo)
+        protected internal void DeliverHostId(quanovel.STREAM.RoomInfo roomInfo)
         {
             this.OnHostIdUpdated(roomInfo.hostId);
         }
@@ -695,7 +695,7 @@ namespace A
         /// The name goes in under 0xff only when the parameters decode. The table must not already
         /// hold 0xff, or Add throws.
         /// </summary>
-        protected internal void A(quanovel.STREAM.PlayerInfo playerInfo)
+        protected internal void DeliverPlayerInfo(quanovel.STREAM.PlayerInfo playerInfo)
         {
             Hashtable hashtable;
             if (global::A.PlayerParameterCodec.TryToHashtable(ref playerInfo.parameters, playerInfo.parametersLen, out hashtable))
@@ -1511,7 +1511,7 @@ namespace A
         /// <summary>
         /// Player left: only the player id is passed.
         /// </summary>
-        protected internal void a(quanovel.STREAM.PlayerInfo playerInfo)
+        protected internal void DeliverPlayerLeft(quanovel.STREAM.PlayerInfo playerInfo)
         {
             Definitions.MessageData messageData = new Definitions.MessageData {
                 Code = 0xfe,
@@ -1525,7 +1525,7 @@ namespace A
         /// The leave stamp and the disconnect preparation are set before the leave request, so they
         /// are in place by the time the response arrives.
         /// </summary>
-        protected internal void J()
+        protected internal void SendRoomLeave()
         {
             this.leaveStamp = SessionStamp.Current();
             QuanovelClientSessionToRoomServer.PrepareTrustedDisconnect();
@@ -1535,7 +1535,7 @@ namespace A
         /// <summary>
         /// Marks the room as left (LeaveRoom) before disconnecting, which is the state OnRoomLinkClosed() checks for.
         /// </summary>
-        protected internal void j()
+        protected internal void MarkRoomLeftAndDisconnect()
         {
             this.roomAction = RoomStep.LeaveRoom;
             QuanovelClientSessionToRoomServer.Disconnect();
@@ -1884,7 +1884,7 @@ namespace A
                 method.SetCode((byte) 0xfe);
                 method.SetResult((short) 0);
                 this.OnStepResult(method);
-                this.j();
+                this.MarkRoomLeftAndDisconnect();
                 this.DeliverRoomList(response.roomInfo, (uint) response.roomInfoLen);
             }
             else
@@ -2006,7 +2006,7 @@ namespace A
         {
             if (0 <= response.result)
             {
-                this.A(response.roomInfo, response.roomId, response.playerId);
+                this.ReportRoomEntered(response.roomInfo, response.roomId, response.playerId);
             }
             else
             {
@@ -2019,16 +2019,16 @@ namespace A
 
         public void A(ref RoomJoinedPlayerResponse response)
         {
-            this.A(response.roomInfo);
-            this.A(response.playerInfo);
+            this.DeliverHostId(response.roomInfo);
+            this.DeliverPlayerInfo(response.playerInfo);
         }
 
         public void A(ref RoomLeftPlayerResponse response)
         {
             if (AlneTec.NormerelNetwork.room != null)
             {
-                this.A(response.roomInfo);
-                this.a(response.playerInfo);
+                this.DeliverHostId(response.roomInfo);
+                this.DeliverPlayerLeft(response.playerInfo);
             }
         }
 

@@ -206,22 +206,22 @@ namespace PelnoTia
 
         internal bool CreateRoom(string roomName, byte maxPlayers, bool isVisible, bool isOpen, Hashtable customRoomParameters, string[] customLobbyParameters)
         {
-            return RoomRequest(0xe3, () => A(roomName, maxPlayers, isVisible, isOpen, NormerelNetwork.lobby, customRoomParameters, customLobbyParameters));
+            return RoomRequest(0xe3, () => SendRoomCreate(roomName, maxPlayers, isVisible, isOpen, NormerelNetwork.lobby, customRoomParameters, customLobbyParameters));
         }
 
         internal bool JoinRoom(string roomName)
         {
-            return RoomRequest(0xe2, () => A(roomName));
+            return RoomRequest(0xe2, () => SendRoomJoin(roomName));
         }
 
         internal bool JoinOrCreateRoom(string roomName, byte maxPlayers, bool isVisible, bool isOpen, Hashtable customRoomParameters, string[] customLobbyParameters)
         {
-            return RoomRequest(0xe2, () => a(roomName, maxPlayers, isVisible, isOpen, NormerelNetwork.lobby, customRoomParameters, customLobbyParameters));
+            return RoomRequest(0xe2, () => SendRoomForceJoin(roomName, maxPlayers, isVisible, isOpen, NormerelNetwork.lobby, customRoomParameters, customLobbyParameters));
         }
 
         internal bool JoinRandomRoom(Hashtable expectedCustomRoomParameters, byte expectedMaxPlayers)
         {
-            return RoomRequest(0xe1, () => A(expectedMaxPlayers, MatchmakingMode.FillRoom, NormerelNetwork.lobby, null, expectedCustomRoomParameters));
+            return RoomRequest(0xe1, () => SendRoomRandomJoin(expectedMaxPlayers, MatchmakingMode.FillRoom, NormerelNetwork.lobby, null, expectedCustomRoomParameters));
         }
 
         /// <summary>Sends a room request outside a room; failureCode names its failure should the relay fail.</summary>
@@ -238,7 +238,7 @@ namespace PelnoTia
 
         internal bool LeaveRoom()
         {
-            J();
+            SendRoomLeave();
             return true;
         }
 
