@@ -754,7 +754,7 @@ namespace A
             QuanovelClientSessionToProxyServer.Send_Master_SearchPlayes(true, true, ref request);
         }
 
-        protected internal void A(byte maxPlayers)
+        protected internal void SendMaxPlayersUpdate(byte maxPlayers)
         {
             MasterRoomUpdateMaxPlayersRequest request = new MasterRoomUpdateMaxPlayersRequest {
                 maxPlayers = maxPlayers
@@ -762,7 +762,7 @@ namespace A
             QuanovelClientSessionToProxyServer.Send_Master_Room_UpdateMaxPlayers(true, true, ref request);
         }
 
-        protected internal void a(bool isVisible)
+        protected internal void SendIsVisibleUpdate(bool isVisible)
         {
             MasterRoomUpdateIsVisibleRequest request = new MasterRoomUpdateIsVisibleRequest {
                 isVisible = isVisible ? ((byte) 1) : ((byte) 0)
@@ -770,7 +770,7 @@ namespace A
             QuanovelClientSessionToProxyServer.Send_Master_Room_UpdateIsVisible(true, true, ref request);
         }
 
-        protected internal void B(bool isOpen)
+        protected internal void SendIsOpenUpdate(bool isOpen)
         {
             MasterRoomUpdateIsOpenRequest request = new MasterRoomUpdateIsOpenRequest {
                 isOpen = isOpen ? ((byte) 1) : ((byte) 0)
@@ -778,7 +778,7 @@ namespace A
             QuanovelClientSessionToProxyServer.Send_Master_Room_UpdateIsOpen(true, true, ref request);
         }
 
-        protected internal void A(Hashtable customRoomParameters)
+        protected internal void SendRoomParametersUpdate(Hashtable customRoomParameters)
         {
             MasterRoomUpdateRoomParametersRequest request = new MasterRoomUpdateRoomParametersRequest {
                 roomParameters = global::A.TableCodec.ToKeyValues(ref customRoomParameters)
@@ -788,10 +788,10 @@ namespace A
         }
 
         /// <summary>
-        /// Room property change with host id 0. A(int, Hashtable) is the same message with a real
+        /// Room property change with host id 0. DeliverPlayerParametersChanged(int, Hashtable) is the same message with a real
         /// host id.
         /// </summary>
-        protected internal void a(Hashtable customRoomParameters)
+        protected internal void DeliverRoomPropertiesChanged(Hashtable customRoomParameters)
         {
             Definitions.MessageData messageData = new Definitions.MessageData {
                 Code = 0xfd,
@@ -805,7 +805,7 @@ namespace A
         /// <summary>
         /// Lobby parameters reach the handler as a room property under key 250.
         /// </summary>
-        protected internal void a(string[] customLobbyParameters)
+        protected internal void DeliverLobbyParametersChanged(string[] customLobbyParameters)
         {
             Hashtable parameters = new Hashtable();
             parameters.Add((byte) 250, customLobbyParameters);
@@ -818,7 +818,7 @@ namespace A
             this.OnMessageReceived(messageData);
         }
 
-        protected internal void B(string[] customLobbyParameters)
+        protected internal void SendLobbyParametersUpdate(string[] customLobbyParameters)
         {
             MasterRoomUpdateLobbyParametersRequest request = new MasterRoomUpdateLobbyParametersRequest {
                 lobbyParameters = global::A.TextCodec.ToTexts(ref customLobbyParameters)
@@ -827,7 +827,7 @@ namespace A
             QuanovelClientSessionToProxyServer.Send_Master_Room_UpdateLobbyParameters(true, true, ref request);
         }
 
-        protected internal void B(int hostId)
+        protected internal void SendHostIdUpdate(int hostId)
         {
             RoomUpdateHostIdRequest request = new RoomUpdateHostIdRequest {
                 roomId = this.roomId,
@@ -836,7 +836,7 @@ namespace A
             QuanovelClientSessionToRoomServer.Send_Room_UpdateHostId(true, true, ref request);
         }
 
-        protected internal void A(int hostId, Hashtable customRoomProperties)
+        protected internal void DeliverPlayerParametersChanged(int hostId, Hashtable customRoomProperties)
         {
             Definitions.MessageData messageData = new Definitions.MessageData {
                 Code = 0xfd,
@@ -1902,26 +1902,26 @@ namespace A
         {
             Hashtable properties = new Hashtable();
             properties.Add((byte) 0xff, response.maxPlayers);
-            this.a(properties);
+            this.DeliverRoomPropertiesChanged(properties);
         }
 
         public void A(ref MasterRoomUpdateIsVisibleResponse response)
         {
             Hashtable properties = new Hashtable();
             properties.Add((byte) 0xfe, 0 != response.isVisible);
-            this.a(properties);
+            this.DeliverRoomPropertiesChanged(properties);
         }
 
         public void A(ref MasterRoomUpdateIsOpenResponse response)
         {
             Hashtable properties = new Hashtable();
             properties.Add((byte) 0xfd, 0 != response.isOpen);
-            this.a(properties);
+            this.DeliverRoomPropertiesChanged(properties);
         }
 
         public void A(ref MasterRoomUpdateRoomParametersResponse response)
         {
-            this.a(global::A.TableCodec.ToHashtable(ref response.roomParameters, response.roomParametersLen));
+            this.DeliverRoomPropertiesChanged(global::A.TableCodec.ToHashtable(ref response.roomParameters, response.roomParametersLen));
         }
 
         public void A(ref MasterRoomUpdateLobbyParametersResponse response)
@@ -1931,7 +1931,7 @@ namespace A
             {
                 list.Add(response.lobbyParameters[i].text);
             }
-            this.a(list.ToArray());
+            this.DeliverLobbyParametersChanged(list.ToArray());
         }
 
         public void A(ref MasterRoomUpdateResponse response)
@@ -1982,7 +1982,7 @@ namespace A
             Hashtable customPlayerParameters;
             if (global::A.PlayerParameterCodec.TryToHashtable(ref response.playerParameters, response.playerParametersLen, out customPlayerParameters))
             {
-                this.A(response.playerId, customPlayerParameters);
+                this.DeliverPlayerParametersChanged(response.playerId, customPlayerParameters);
             }
         }
 
@@ -2036,7 +2036,7 @@ namespace A
         {
             Hashtable customRoomProperties = new Hashtable();
             customRoomProperties.Add((byte) 0xf8, response.hostId);
-            this.a(customRoomProperties);
+            this.DeliverRoomPropertiesChanged(customRoomProperties);
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace PelnoTia
         public bool open
         {
             get { return m_open; }
-            set { AlneTec.NormerelNetwork.Peer?.B(value); }
+            set { AlneTec.NormerelNetwork.Peer?.SendIsOpenUpdate(value); }
         }
 
         public int playerCount
@@ -49,7 +49,7 @@ namespace PelnoTia
 
         public void SetCustomParameters(Hashtable parameters)
         {
-            AlneTec.NormerelNetwork.Peer?.A(parameters);
+            AlneTec.NormerelNetwork.Peer?.SendRoomParametersUpdate(parameters);
         }
 
         /// <summary>Applies room property changes: the keys 0xff, 0xfe, 0xfd, then custom ones (a null value removes).</summary>
