@@ -850,7 +850,7 @@ namespace A
         /// <summary>
         /// Object-stream frames are measured against ObjectStreamSendLimitBytesPerFrame, not the
         /// RPC limit. Each request ends up in exactly one place: dropped and deleted, held in one
-        /// of the four reliable caches until i() flushes it, or sent at once and deleted.
+        /// of the four reliable caches until FlushReliableRequests() flushes it, or sent at once and deleted.
         /// </summary>
         private void QueueObjectStream(bool reliable, byte bufferType, int senderId, int[] targetIds, byte[] sendBuf, int sendBufLen, bool encrypt, bool useJson)
         {
@@ -1025,7 +1025,7 @@ namespace A
             }
         }
 
-        protected internal bool i()
+        protected internal bool FlushReliableRequests()
         {
             // Flush order is encrypted JSON, encrypted, JSON, then plain. The && short-circuits,
             // so when one list stops early with false, the lists after it wait for a later call
@@ -1106,7 +1106,7 @@ namespace A
         /// length and the raw bytes. The receiver skips that length field and takes the rest of the
         /// frame as the payload.
         /// </summary>
-        protected internal void A(bool reliable, bool encrypt, bool useJson, int viewId, NormerelTargets targets, int[] targetIds, object[] evObj, byte[] sendBuf, int sendBufLen)
+        protected internal void SendViewData(bool reliable, bool encrypt, bool useJson, int viewId, NormerelTargets targets, int[] targetIds, object[] evObj, byte[] sendBuf, int sendBufLen)
         {
             byte bufferType = 0;
             int senderId = 0;
@@ -1200,7 +1200,7 @@ namespace A
         /// Event frame: 0xd9, event code, value count, packed values. eventBufferSize grows the
         /// same way objectStreamBufferSize does.
         /// </summary>
-        protected internal void A(bool reliable, bool encrypt, bool useJson, NormerelTargets targets, int[] targetIds, byte eventCode, params object[] evData)
+        protected internal void SendEvent(bool reliable, bool encrypt, bool useJson, NormerelTargets targets, int[] targetIds, byte eventCode, params object[] evData)
         {
             byte bufferType = 0;
             int senderId = 0;
@@ -1273,7 +1273,7 @@ namespace A
         /// Sends an event to one view: buffer type 2, with the view id as the only target id and
         /// the given sender id.
         /// </summary>
-        protected internal void A(bool reliable, bool encrypt, bool useJson, int senderId, int viewId, byte eventCode, params object[] evData)
+        protected internal void SendEventToView(bool reliable, bool encrypt, bool useJson, int senderId, int viewId, byte eventCode, params object[] evData)
         {
             byte[] buffer = BufferManager.New(BufferManager.GetAllocSize(this.eventBufferSize));
             SpanBuffer span = new SpanBuffer(buffer, 0, 0);
@@ -1305,7 +1305,7 @@ namespace A
         /// boxed short are different Hashtable keys, so the entry keys must be shorts. Example: a
         /// table of 5 entries writes 3 entries, read from keys 2, 3 and 4.
         /// </summary>
-        protected internal void A(bool reliable, bool encrypt, bool useJson, int viewId, NormerelTargets targets, int[] targetIds, Hashtable hashTable)
+        protected internal void SendObjectStream(bool reliable, bool encrypt, bool useJson, int viewId, NormerelTargets targets, int[] targetIds, Hashtable hashTable)
         {
             byte bufferType = 0;
             int senderId = 0;
@@ -1405,7 +1405,7 @@ namespace A
         /// Returns false only when a write fails. True means the frame was built, and QueueRpc may
         /// still drop it by logging.
         /// </summary>
-        protected internal bool A(bool reliable, byte actCode, Dictionary<byte, object> actParameter, bool encrypt, bool useJson)
+        protected internal bool SendAction(bool reliable, byte actCode, Dictionary<byte, object> actParameter, bool encrypt, bool useJson)
         {
             byte bufferType = 0;
             int senderId = AlneTec.NormerelNetwork.player.ID;
@@ -1479,7 +1479,7 @@ namespace A
         /// Single-target variant: always buffer type 2 with the one id, checked against the RPC
         /// limit through QueueTargetedAction.
         /// </summary>
-        protected internal bool A(bool reliable, int targetId, byte actCode, Dictionary<byte, object> actParameter, bool encrypt, bool useJson)
+        protected internal bool SendActionToTarget(bool reliable, int targetId, byte actCode, Dictionary<byte, object> actParameter, bool encrypt, bool useJson)
         {
             byte bufferType = 2;
             int senderId = AlneTec.NormerelNetwork.player.ID;
@@ -2055,7 +2055,7 @@ namespace A
             {
                 case 0xda:
                 {
-                    // Mirrors the writer in A(..., Hashtable): view id, an int, a short, the entry
+                    // Mirrors the writer in SendObjectStream(..., Hashtable): view id, an int, a short, the entry
                     // count, then for each entry an int followed by that many packed values.
                     int viewId = buf.ReadInt32();
                     int evId = buf.ReadInt32();

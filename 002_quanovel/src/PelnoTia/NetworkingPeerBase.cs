@@ -134,7 +134,7 @@ namespace PelnoTia
             {
                 SendViewStates();
             }
-            i();
+            FlushReliableRequests();
         }
 
         public virtual void OnDestroy()
@@ -158,7 +158,7 @@ namespace PelnoTia
         {
             if (_inRoom && !m_entering)
             {
-                A(true, false, false, NormerelTargets.Others, null, QuanovelEvent.AddSyncPlayerInstance, scene.buildIndex, NormerelNetwork.player.ID);
+                SendEvent(true, false, false, NormerelTargets.Others, null, QuanovelEvent.AddSyncPlayerInstance, scene.buildIndex, NormerelNetwork.player.ID);
             }
         }
 
@@ -334,14 +334,14 @@ namespace PelnoTia
 
         private void SendInstantiation(NormerelView view, NormerelTargets targets, int[] targetIds)
         {
-            A(true, false, false, targets, targetIds, QuanovelEvent.Instantiation, view.prefabName, view.transform.position, view.transform.rotation, view.group, view.instantiationData, view.viewID, view.ownerId);
+            SendEvent(true, false, false, targets, targetIds, QuanovelEvent.Instantiation, view.prefabName, view.transform.position, view.transform.rotation, view.group, view.instantiationData, view.viewID, view.ownerId);
         }
 
         internal void Destroy(NormerelView view)
         {
             if (_inRoom)
             {
-                A(true, false, false, NormerelTargets.Others, null, QuanovelEvent.Destroy, view.viewID);
+                SendEvent(true, false, false, NormerelTargets.Others, null, QuanovelEvent.Destroy, view.viewID);
             }
             DestroyHere(view);
         }
@@ -362,7 +362,7 @@ namespace PelnoTia
                 data[QuanovelRPCCode.LevelPrefix] = 0;
                 data[QuanovelRPCCode.MethodName] = methodName;
                 data[QuanovelRPCCode.MethodParameters] = parameters;
-                A(true, false, false, targets, targetIds, QuanovelEvent.RPC, data);
+                SendEvent(true, false, false, targets, targetIds, QuanovelEvent.RPC, data);
             }
             if (!_inRoom || targets == NormerelTargets.All || targets == NormerelTargets.AllBuffered)
             {
@@ -403,7 +403,7 @@ namespace PelnoTia
                 stream.Add((byte)0, view.viewID);
                 stream.Add((byte)1, (short)0);
                 stream.Add((short)2, new object[] { state.Length, packed });
-                A(view.synchronization == ViewSynchronization.ReliableDeltaCompressed, false, false, view.viewID, NormerelTargets.Others, null, stream);
+                SendObjectStream(view.synchronization == ViewSynchronization.ReliableDeltaCompressed, false, false, view.viewID, NormerelTargets.Others, null, stream);
             }
         }
 
