@@ -1545,7 +1545,7 @@ namespace A
         /// The resolver session is closed before connecting to the proxy it returned. If that
         /// connect fails, only a failure message is raised and peerState is left unchanged.
         /// </summary>
-        public void A(ref ResolverResolveAddressResponse response)
+        public void HandleResolveAddressResponse(ref ResolverResolveAddressResponse response)
         {
             if (0 <= response.result)
             {
@@ -1586,7 +1586,7 @@ namespace A
             }
         }
 
-        public void A(ref ProxyCheckResponse response)
+        public void HandleProxyCheckResponse(ref ProxyCheckResponse response)
         {
             if (0 <= response.result)
             {
@@ -1605,7 +1605,7 @@ namespace A
             }
         }
 
-        public void A(ref MasterCheckResponse response)
+        public void HandleMasterCheckResponse(ref MasterCheckResponse response)
         {
             if (0 <= response.result)
             {
@@ -1634,7 +1634,7 @@ namespace A
             }
         }
 
-        public void A(ref MasterLobbyForceJoinResponse response)
+        public void HandleLobbyForceJoinResponse(ref MasterLobbyForceJoinResponse response)
         {
             if (0 <= response.result)
             {
@@ -1649,7 +1649,7 @@ namespace A
             }
         }
 
-        public void A(ref MasterLobbyUpdateResponse response)
+        public void HandleLobbyUpdateResponse(ref MasterLobbyUpdateResponse response)
         {
             bool isRemove = 0 != response.isRemove;
             this.DeliverLobbyInfo(response.lobbyInfo, isRemove);
@@ -1660,7 +1660,7 @@ namespace A
         /// not already in a lobby; after that the room server connection starts. The create, join
         /// and random join responses differ only in roomAction, the log text and the failure code.
         /// </summary>
-        public void A(ref MasterRoomCreateResponse response)
+        public void HandleRoomCreateResponse(ref MasterRoomCreateResponse response)
         {
             if (0 <= response.result)
             {
@@ -1707,7 +1707,7 @@ namespace A
             }
         }
 
-        public void A(ref MasterRoomForceJoinResponse response)
+        public void HandleRoomForceJoinResponse(ref MasterRoomForceJoinResponse response)
         {
             if (0 <= response.result)
             {
@@ -1754,7 +1754,7 @@ namespace A
             }
         }
 
-        public void A(ref MasterRoomJoinResponse response)
+        public void HandleRoomJoinResponse(ref MasterRoomJoinResponse response)
         {
             if (0 <= response.result)
             {
@@ -1801,7 +1801,7 @@ namespace A
             }
         }
 
-        public void A(ref MasterRoomRandomJoinResponse response)
+        public void HandleRoomRandomJoinResponse(ref MasterRoomRandomJoinResponse response)
         {
             if (0 <= response.result)
             {
@@ -1862,7 +1862,7 @@ namespace A
         /// the lobby list, dispatch the 0xfe method with result 0, mark the room as left and
         /// disconnect, then deliver the new room list.
         /// </summary>
-        public void A(ref MasterRoomLeaveResponse response)
+        public void HandleRoomLeaveResponse(ref MasterRoomLeaveResponse response)
         {
             if (0 <= response.result)
             {
@@ -1898,33 +1898,33 @@ namespace A
         /// Property keys match the room summaries: 0xff max players, 0xfe visible, 0xfd open, 0xf8
         /// host id.
         /// </summary>
-        public void A(ref MasterRoomUpdateMaxPlayersResponse response)
+        public void HandleMaxPlayersUpdateResponse(ref MasterRoomUpdateMaxPlayersResponse response)
         {
             Hashtable properties = new Hashtable();
             properties.Add((byte) 0xff, response.maxPlayers);
             this.DeliverRoomPropertiesChanged(properties);
         }
 
-        public void A(ref MasterRoomUpdateIsVisibleResponse response)
+        public void HandleIsVisibleUpdateResponse(ref MasterRoomUpdateIsVisibleResponse response)
         {
             Hashtable properties = new Hashtable();
             properties.Add((byte) 0xfe, 0 != response.isVisible);
             this.DeliverRoomPropertiesChanged(properties);
         }
 
-        public void A(ref MasterRoomUpdateIsOpenResponse response)
+        public void HandleIsOpenUpdateResponse(ref MasterRoomUpdateIsOpenResponse response)
         {
             Hashtable properties = new Hashtable();
             properties.Add((byte) 0xfd, 0 != response.isOpen);
             this.DeliverRoomPropertiesChanged(properties);
         }
 
-        public void A(ref MasterRoomUpdateRoomParametersResponse response)
+        public void HandleRoomParametersUpdateResponse(ref MasterRoomUpdateRoomParametersResponse response)
         {
             this.DeliverRoomPropertiesChanged(global::A.TableCodec.ToHashtable(ref response.roomParameters, response.roomParametersLen));
         }
 
-        public void A(ref MasterRoomUpdateLobbyParametersResponse response)
+        public void HandleLobbyParametersUpdateResponse(ref MasterRoomUpdateLobbyParametersResponse response)
         {
             List<string> list = new List<string>();
             for (int i = 0; i < response.lobbyParametersLen; i++)
@@ -1934,7 +1934,7 @@ namespace A
             this.DeliverLobbyParametersChanged(list.ToArray());
         }
 
-        public void A(ref MasterRoomUpdateResponse response)
+        public void HandleRoomUpdateResponse(ref MasterRoomUpdateResponse response)
         {
             this.DeliverRoomUpdate(response.roomInfo, 0 != response.isRemove);
         }
@@ -1943,7 +1943,7 @@ namespace A
         /// Both arrays follow the response order. Only an isOnline value of exactly 1 counts as
         /// online.
         /// </summary>
-        public void A(ref MasterSearchPlayersResponse response)
+        public void HandleSearchPlayersResponse(ref MasterSearchPlayersResponse response)
         {
             bool[] onlineFlags = new bool[response.playerInfoLen];
             string[] roomNames = new string[response.playerInfoLen];
@@ -1961,7 +1961,7 @@ namespace A
             this.OnStepResult(evObj);
         }
 
-        public void A(ref MasterStatsUpdateResponse response)
+        public void HandleStatsUpdateResponse(ref MasterStatsUpdateResponse response)
         {
             Definitions.MessageData messageData = new Definitions.MessageData {
                 Code = 0xe2,
@@ -1977,7 +1977,7 @@ namespace A
         /// <summary>
         /// Parameters that fail to decode are dropped without any message.
         /// </summary>
-        public void A(ref MasterRoomUpdatePlayerParametersResponse response)
+        public void HandlePlayerParametersUpdateResponse(ref MasterRoomUpdatePlayerParametersResponse response)
         {
             Hashtable customPlayerParameters;
             if (global::A.PlayerParameterCodec.TryToHashtable(ref response.playerParameters, response.playerParametersLen, out customPlayerParameters))
@@ -1986,7 +1986,7 @@ namespace A
             }
         }
 
-        public void A(ref MasterUpdatePlayerNameResponse response)
+        public void HandlePlayerNameUpdateResponse(ref MasterUpdatePlayerNameResponse response)
         {
             // Name updates for players not found are ignored.
             PelnoTia.NormerelPlayer player = global::A.ClientCore.Current.FindPlayer(response.playerId);

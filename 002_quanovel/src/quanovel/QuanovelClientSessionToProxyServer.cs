@@ -860,7 +860,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_ProxyCheckResponse);
+                    s_Database.HandleProxyCheckResponse (ref s_ProxyCheckResponse);
                 }
                 break;
 
@@ -880,7 +880,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterCheckResponse);
+                    s_Database.HandleMasterCheckResponse (ref s_MasterCheckResponse);
                 }
                 break;
 
@@ -902,7 +902,7 @@ class QuanovelClientSessionToProxyServer {
                 }
 
                 // データベースに展開
-                s_Database.A (ref s_MasterLobbyForceJoinResponse);
+                s_Database.HandleLobbyForceJoinResponse (ref s_MasterLobbyForceJoinResponse);
                 break;
 
                 //
@@ -921,7 +921,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterLobbyUpdateResponse);
+                    s_Database.HandleLobbyUpdateResponse (ref s_MasterLobbyUpdateResponse);
                 }
                 break;
 
@@ -941,7 +941,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomCreateResponse);
+                    s_Database.HandleRoomCreateResponse (ref s_MasterRoomCreateResponse);
                 }
                 break;
 
@@ -959,7 +959,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomForceJoinResponse);
+                    s_Database.HandleRoomForceJoinResponse (ref s_MasterRoomForceJoinResponse);
                 }
                 break;
 
@@ -979,7 +979,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomJoinResponse);
+                    s_Database.HandleRoomJoinResponse (ref s_MasterRoomJoinResponse);
                 }
                 break;
 
@@ -999,7 +999,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomRandomJoinResponse);
+                    s_Database.HandleRoomRandomJoinResponse (ref s_MasterRoomRandomJoinResponse);
                 }
                 break;
 
@@ -1019,7 +1019,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomLeaveResponse);
+                    s_Database.HandleRoomLeaveResponse (ref s_MasterRoomLeaveResponse);
                 }
                 break;
 
@@ -1039,7 +1039,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomUpdateMaxPlayersResponse);
+                    s_Database.HandleMaxPlayersUpdateResponse (ref s_MasterRoomUpdateMaxPlayersResponse);
                 }
                 break;
 
@@ -1059,7 +1059,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomUpdateIsVisibleResponse);
+                    s_Database.HandleIsVisibleUpdateResponse (ref s_MasterRoomUpdateIsVisibleResponse);
                 }
                 break;
 
@@ -1079,7 +1079,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomUpdateIsOpenResponse);
+                    s_Database.HandleIsOpenUpdateResponse (ref s_MasterRoomUpdateIsOpenResponse);
                 }
                 break;
 
@@ -1099,7 +1099,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomUpdateRoomParametersResponse);
+                    s_Database.HandleRoomParametersUpdateResponse (ref s_MasterRoomUpdateRoomParametersResponse);
                 }
                 break;
 
@@ -1119,7 +1119,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomUpdateLobbyParametersResponse);
+                    s_Database.HandleLobbyParametersUpdateResponse (ref s_MasterRoomUpdateLobbyParametersResponse);
                 }
                 break;
 
@@ -1139,7 +1139,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomUpdateResponse);
+                    s_Database.HandleRoomUpdateResponse (ref s_MasterRoomUpdateResponse);
                 }
                 break;
 
@@ -1159,7 +1159,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterSearchPlayersResponse);
+                    s_Database.HandleSearchPlayersResponse (ref s_MasterSearchPlayersResponse);
                 }
                 break;
 
@@ -1179,7 +1179,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterStatsUpdateResponse);
+                    s_Database.HandleStatsUpdateResponse (ref s_MasterStatsUpdateResponse);
                 }
                 break;
 
@@ -1199,7 +1199,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterRoomUpdatePlayerParametersResponse);
+                    s_Database.HandlePlayerParametersUpdateResponse (ref s_MasterRoomUpdatePlayerParametersResponse);
                 }
                 break;
 
@@ -1219,7 +1219,7 @@ class QuanovelClientSessionToProxyServer {
                     }
 
                     // データベースに展開
-                    s_Database.A (ref s_MasterUpdatePlayerNameResponse);
+                    s_Database.HandlePlayerNameUpdateResponse (ref s_MasterUpdatePlayerNameResponse);
                 }
                 break;
 

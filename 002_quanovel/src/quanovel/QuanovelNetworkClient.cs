@@ -8,7 +8,7 @@ namespace quanovel
     /// </summary>
     internal abstract class QuanovelNetworkClient : A.L
     {
-        public void OnResolveAddressResponse(ref ResolverResolveAddressResponse response) { A(ref response); }
+        public void OnResolveAddressResponse(ref ResolverResolveAddressResponse response) { HandleResolveAddressResponse(ref response); }
         public void OnPeerConnectionHardLimitOver() { ReportMaxConnectionReached(); }
         public virtual void SetJoinRejectDetails(DisconnectCause cause) { ReportConnectionFailure(cause); }
         public void OnRoomServerKeyExchanged() { SendRoomLogin(); }
