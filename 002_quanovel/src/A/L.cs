@@ -2002,7 +2002,7 @@ namespace A
             }
         }
 
-        public void A(ref RoomLoginPlayerResponse response)
+        public void HandleRoomLoginResponse(ref RoomLoginPlayerResponse response)
         {
             if (0 <= response.result)
             {
@@ -2017,13 +2017,13 @@ namespace A
             }
         }
 
-        public void A(ref RoomJoinedPlayerResponse response)
+        public void HandlePlayerJoinedResponse(ref RoomJoinedPlayerResponse response)
         {
             this.DeliverHostId(response.roomInfo);
             this.DeliverPlayerInfo(response.playerInfo);
         }
 
-        public void A(ref RoomLeftPlayerResponse response)
+        public void HandlePlayerLeftResponse(ref RoomLeftPlayerResponse response)
         {
             if (AlneTec.NormerelNetwork.room != null)
             {
@@ -2032,7 +2032,7 @@ namespace A
             }
         }
 
-        public void A(ref RoomUpdateHostIdResponse response)
+        public void HandleHostIdUpdateResponse(ref RoomUpdateHostIdResponse response)
         {
             Hashtable customRoomProperties = new Hashtable();
             customRoomProperties.Add((byte) 0xf8, response.hostId);
@@ -2045,7 +2045,7 @@ namespace A
         /// therefore never use 0xd8, 0xd9 or 0xda as an actCode, or the receiver parses the frame
         /// with the wrong layout.
         /// </summary>
-        public void A(ref RoomRPCResponse response)
+        public void HandleRpcResponse(ref RoomRPCResponse response)
         {
             // Reading starts at position 0 and is bounded by the full length of the received data.
             SpanBuffer buf = new SpanBuffer(response.data.data, response.data.data.Length, 0);
@@ -2173,11 +2173,11 @@ namespace A
             return (count >= 0) && (count <= (payloadLength - readPos));
         }
 
-        public void A(ref RoomRPCBufferResponse response)
+        public void HandleRpcBufferResponse(ref RoomRPCBufferResponse response)
         {
             for (ushort i = 0; i < response.roomRPCBufferLen; i++)
             {
-                this.A(ref response.roomRPCBuffer[i]);
+                this.HandleRpcResponse(ref response.roomRPCBuffer[i]);
             }
         }
 
@@ -2186,7 +2186,7 @@ namespace A
         /// each, read with BitConverter in machine byte order. Data that is too short returns
         /// without spawning anything.
         /// </summary>
-        public void A(ref RoomServerSVC_InstantiateSceneObjectRequest request)
+        public void HandleInstantiateSceneObjectRequest(ref RoomServerSVC_InstantiateSceneObjectRequest request)
         {
             if (AlneTec.NormerelNetwork.isHost)
             {
@@ -2238,7 +2238,7 @@ namespace A
             }
         }
 
-        public void A(ref RoomServerSVC_DestroySceneObjectRequest request)
+        public void HandleDestroySceneObjectRequest(ref RoomServerSVC_DestroySceneObjectRequest request)
         {
             if (AlneTec.NormerelNetwork.isHost)
             {
@@ -2247,7 +2247,7 @@ namespace A
             }
         }
 
-        public void A(ref RoomServerSVC_RPCRequest request)
+        public void HandleServerRpcRequest(ref RoomServerSVC_RPCRequest request)
         {
             using (mrs.Buffer buffer = new mrs.Buffer(0))
             {
