@@ -1581,7 +1581,7 @@ namespace A
             }
             else
             {
-                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.K() + A((short) response.result), new object[0]);
+                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.K() + GetResultText((short) response.result), new object[0]);
                 this.ReportConnectionFailure(PelnoTia.DisconnectCause.ExceptionOnConnect);
             }
         }
@@ -1594,7 +1594,7 @@ namespace A
             }
             else
             {
-                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.k() + A((short) response.result), new object[0]);
+                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.k() + GetResultText((short) response.result), new object[0]);
                 // -2003 also passes the raw data from the auth server to the custom authentication
                 // failure message, before the general connection failure.
                 if (response.result == -2003)
@@ -1620,7 +1620,7 @@ namespace A
             }
             else
             {
-                quanovel.QuanovelLogger.MRSEXT_LOG_ERR("{0}", new object[] { Private.PrivateClass.k() + A((short) response.result) + Private.PrivateClass.L() + response.msg.text });
+                quanovel.QuanovelLogger.MRSEXT_LOG_ERR("{0}", new object[] { Private.PrivateClass.k() + GetResultText((short) response.result) + Private.PrivateClass.L() + response.msg.text });
                 // -3010 is reported as MaxConnectionReached; any other failure is reported as
                 // DisconnectByServer. Neither path changes peerState.
                 if (response.result == -3010)
@@ -1644,7 +1644,7 @@ namespace A
             }
             else
             {
-                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.l() + A((short) response.result), new object[0]);
+                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.l() + GetResultText((short) response.result), new object[0]);
                 this.ReportStepFailure((byte) 0xe5, (short) response.result);
             }
         }
@@ -1702,7 +1702,7 @@ namespace A
             }
             else
             {
-                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.M() + A((short) response.result), new object[0]);
+                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.M() + GetResultText((short) response.result), new object[0]);
                 this.ReportStepFailure((byte) 0xe3, (short) response.result);
             }
         }
@@ -1749,7 +1749,7 @@ namespace A
             }
             else
             {
-                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.m() + A((short) response.result), new object[0]);
+                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.m() + GetResultText((short) response.result), new object[0]);
                 this.ReportStepFailure((byte) 0xe2, (short) response.result);
             }
         }
@@ -1796,7 +1796,7 @@ namespace A
             }
             else
             {
-                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.N() + A((short) response.result), new object[0]);
+                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.N() + GetResultText((short) response.result), new object[0]);
                 this.ReportStepFailure((byte) 0xe2, (short) response.result);
             }
         }
@@ -1847,11 +1847,11 @@ namespace A
                 // failure.
                 if ((short) response.result == -3017)
                 {
-                    quanovel.QuanovelLogger.MRSEXT_LOG_WARNING("{0}", new object[] { Private.PrivateClass.n() + A((short) response.result) + Private.PrivateClass.L() + response.msg.text });
+                    quanovel.QuanovelLogger.MRSEXT_LOG_WARNING("{0}", new object[] { Private.PrivateClass.n() + GetResultText((short) response.result) + Private.PrivateClass.L() + response.msg.text });
                 }
                 else
                 {
-                    quanovel.QuanovelLogger.MRSEXT_LOG_ERR("{0}", new object[] { Private.PrivateClass.n() + A((short) response.result) + Private.PrivateClass.L() + response.msg.text });
+                    quanovel.QuanovelLogger.MRSEXT_LOG_ERR("{0}", new object[] { Private.PrivateClass.n() + GetResultText((short) response.result) + Private.PrivateClass.L() + response.msg.text });
                 }
                 this.ReportStepFailure((byte) 0xe1, (short) response.result);
             }
@@ -1889,7 +1889,7 @@ namespace A
             }
             else
             {
-                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.O() + A((short) response.result), new object[0]);
+                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.O() + GetResultText((short) response.result), new object[0]);
                 this.ReportStepFailure((byte) 0xfe, (short) response.result);
             }
         }
@@ -2010,7 +2010,7 @@ namespace A
             }
             else
             {
-                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.o() + A((short) response.result), new object[0]);
+                quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.o() + GetResultText((short) response.result), new object[0]);
                 // Login failure is reported with the current roomAction as the code, the same code
                 // a successful login sends.
                 this.ReportStepFailure((byte) this.roomAction, (short) response.result);
@@ -2283,7 +2283,7 @@ namespace A
         /// Maps server result codes to log text. -3016 and -3015 share one text, and any code not
         /// listed gets the fallback text.
         /// </summary>
-        public static string A(short resultCode)
+        public static string GetResultText(short resultCode)
         {
             short code = resultCode;
             switch (code)

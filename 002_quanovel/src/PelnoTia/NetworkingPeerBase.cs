@@ -724,7 +724,7 @@ namespace PelnoTia
             NormerelNetworkingMessage message = code == 0xe3 || code == (byte)RoomStep.Create ? NormerelNetworkingMessage.OnCreateRoomFailed
                 : code == 0xe1 || code == (byte)RoomStep.RandomJoin ? NormerelNetworkingMessage.OnNormerelRandomJoinFailed
                 : NormerelNetworkingMessage.OnJoinRoomFailed;
-            global::A.NetworkingMessages.Raise(message, new object[] { result, global::A.L.A(result) });
+            global::A.NetworkingMessages.Raise(message, new object[] { result, global::A.L.GetResultText(result) });
         }
 
         /// <summary>Out of the room: its objects go, the local player is ID 0 again.</summary>
