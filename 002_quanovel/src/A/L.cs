@@ -17,7 +17,7 @@ namespace A
     /// hands what arrives to the abstract On... handlers that subclasses implement. All fields stay
     /// null until ResetSessionState() runs, because the constructor sets nothing.
     /// </summary>
-    internal abstract class L : PelnoTia.MonoBehaviour
+    internal abstract class ClientSessionBase : PelnoTia.MonoBehaviour
     {
         private string appName;
         private string appVersion;
@@ -67,7 +67,7 @@ namespace A
         public abstract void OnStepResult(MrsMethods Method);
         public abstract void OnHostIdUpdated(int hostId);
 
-        protected L()
+        protected ClientSessionBase()
         {
         }
 

@@ -315,7 +315,7 @@ namespace A
     }
 
     /// <summary>
-    /// TextPack under the name L calls; a null array gives an empty one.
+    /// TextPack under the name ClientSessionBase calls; a null array gives an empty one.
     /// </summary>
     internal static class TextCodec
     {

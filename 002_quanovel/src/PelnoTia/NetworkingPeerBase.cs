@@ -19,7 +19,7 @@ namespace PelnoTia
 
     /// <summary>
     /// The client core under NormerelNetwork. It drives the three links and Mrs each frame, keeps the
-    /// lobby's room list, the room, its players, the host and the network objects, turns what L
+    /// lobby's room list, the room, its players, the host and the network objects, turns what ClientSessionBase
     /// hands to its abstract handlers into that state and into NormerelNetworkingMessage calls, and
     /// sends what the facade asks for. Network objects travel as events: 202 instantiate (re-sent by
     /// their owner, or the host for room objects, to each player who joins and to each who loads the
@@ -724,7 +724,7 @@ namespace PelnoTia
             NormerelNetworkingMessage message = code == 0xe3 || code == (byte)RoomStep.Create ? NormerelNetworkingMessage.OnCreateRoomFailed
                 : code == 0xe1 || code == (byte)RoomStep.RandomJoin ? NormerelNetworkingMessage.OnNormerelRandomJoinFailed
                 : NormerelNetworkingMessage.OnJoinRoomFailed;
-            global::A.NetworkingMessages.Raise(message, new object[] { result, global::A.L.GetResultText(result) });
+            global::A.NetworkingMessages.Raise(message, new object[] { result, global::A.ClientSessionBase.GetResultText(result) });
         }
 
         /// <summary>Out of the room: its objects go, the local player is ID 0 again.</summary>

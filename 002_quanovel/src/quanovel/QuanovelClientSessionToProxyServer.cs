@@ -10,7 +10,7 @@ namespace quanovel {
     // QuanovelClientSessionToProxyServer
     //
 class QuanovelClientSessionToProxyServer {
-    public static void Initialize(A.L database)
+    public static void Initialize(A.ClientSessionBase database)
     {
         s_Database = database;
     }
@@ -1240,7 +1240,7 @@ class QuanovelClientSessionToProxyServer {
     private static bool isUntrustedDisconnect = false;               // 切断検知の有効無効
 
     // データベース
-    private static A.L s_Database = null;
+    private static A.ClientSessionBase s_Database = null;
 
     // コネクションモジュール
     private static System.IntPtr s_pConnectModule = System.IntPtr.Zero;

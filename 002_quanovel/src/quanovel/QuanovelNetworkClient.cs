@@ -4,9 +4,9 @@ using quanovel.STREAM;
 namespace quanovel
 {
     /// <summary>
-    /// A.L under the names that the resolver and room link classes call.
+    /// A.ClientSessionBase under the names that the resolver and room link classes call.
     /// </summary>
-    internal abstract class QuanovelNetworkClient : A.L
+    internal abstract class QuanovelNetworkClient : A.ClientSessionBase
     {
         public void OnResolveAddressResponse(ref ResolverResolveAddressResponse response) { HandleResolveAddressResponse(ref response); }
         public void OnPeerConnectionHardLimitOver() { ReportMaxConnectionReached(); }
