@@ -788,8 +788,8 @@ namespace A
         }
 
         /// <summary>
-        /// Room property change with host id 0. DeliverPlayerParametersChanged(int, Hashtable) is the same message with a real
-        /// host id.
+        /// Room property change with player id 0. DeliverPlayerParametersChanged(int, Hashtable) is the
+        /// same message with a real player id.
         /// </summary>
         protected internal void DeliverRoomPropertiesChanged(Hashtable customRoomParameters)
         {
@@ -836,14 +836,14 @@ namespace A
             QuanovelClientSessionToRoomServer.Send_Room_UpdateHostId(true, true, ref request);
         }
 
-        protected internal void DeliverPlayerParametersChanged(int hostId, Hashtable customRoomProperties)
+        protected internal void DeliverPlayerParametersChanged(int playerId, Hashtable customPlayerParameters)
         {
             Definitions.MessageData messageData = new Definitions.MessageData {
                 Code = 0xfd,
                 Parameters = new Dictionary<byte, object>()
             };
-            messageData.Parameters.Add(0xfb, customRoomProperties);
-            messageData.Parameters.Add(0xfd, hostId);
+            messageData.Parameters.Add(0xfb, customPlayerParameters);
+            messageData.Parameters.Add(0xfd, playerId);
             this.OnMessageReceived(messageData);
         }
 
