@@ -323,7 +323,7 @@ namespace A
             if (this.roomAction == RoomStep.LeaveRoom)
             {
                 MrsMethods method = new MrsMethods();
-                method.SetCode((byte) 0xfe);
+                method.SetCode(0xfe);
                 this.OnStepResult(method);
                 if (this.leaveStamp != SessionStamp.Current())
                 {
@@ -370,7 +370,7 @@ namespace A
         protected internal void ReportLobbyJoined()
         {
             MrsMethods method = new MrsMethods();
-            method.SetCode((byte) 0xe5);
+            method.SetCode(0xe5);
             this.OnStepResult(method);
             NetworkingMessages.Raise(PelnoTia.NormerelNetworkingMessage.OnJoinedLobby, new object[0]);
         }
@@ -435,7 +435,7 @@ namespace A
             this.roomAction = RoomStep.LeaveLobby;
             QuanovelClientSessionToRoomServer.Disconnect();
             MrsMethods method = new MrsMethods();
-            method.SetCode((byte) 0xe4);
+            method.SetCode(0xe4);
             this.OnStepResult(method);
         }
 
@@ -670,7 +670,7 @@ namespace A
             this.roomId = roomId;
             MrsMethods evObj = new MrsMethods();
             evObj.SetCode((byte) this.roomAction);
-            evObj.SetResult((short) 0);
+            evObj.SetResult(0);
             evObj.GetValues()[global::A.StepValueKey.RoomName] = roomInfo.name.text;
             evObj.GetValues()[global::A.StepValueKey.MaxPlayers] = roomInfo.maxPlayers;
             evObj.GetValues()[global::A.StepValueKey.LocalPlayerId] = playerId;
@@ -1639,13 +1639,13 @@ namespace A
             if (0 <= response.result)
             {
                 // The room list is delivered before ReportLobbyJoined() raises the joined-lobby message.
-                this.DeliverRoomList(response.roomInfo, (uint) response.roomInfoLen);
+                this.DeliverRoomList(response.roomInfo, response.roomInfoLen);
                 this.ReportLobbyJoined();
             }
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.l() + GetResultText((short) response.result), new object[0]);
-                this.ReportStepFailure((byte) 0xe5, (short) response.result);
+                this.ReportStepFailure(0xe5, (short) response.result);
             }
         }
 
@@ -1703,7 +1703,7 @@ namespace A
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.M() + GetResultText((short) response.result), new object[0]);
-                this.ReportStepFailure((byte) 0xe3, (short) response.result);
+                this.ReportStepFailure(0xe3, (short) response.result);
             }
         }
 
@@ -1750,7 +1750,7 @@ namespace A
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.m() + GetResultText((short) response.result), new object[0]);
-                this.ReportStepFailure((byte) 0xe2, (short) response.result);
+                this.ReportStepFailure(0xe2, (short) response.result);
             }
         }
 
@@ -1797,7 +1797,7 @@ namespace A
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.N() + GetResultText((short) response.result), new object[0]);
-                this.ReportStepFailure((byte) 0xe2, (short) response.result);
+                this.ReportStepFailure(0xe2, (short) response.result);
             }
         }
 
@@ -1853,7 +1853,7 @@ namespace A
                 {
                     quanovel.QuanovelLogger.MRSEXT_LOG_ERR("{0}", new object[] { Private.PrivateClass.n() + GetResultText((short) response.result) + Private.PrivateClass.L() + response.msg.text });
                 }
-                this.ReportStepFailure((byte) 0xe1, (short) response.result);
+                this.ReportStepFailure(0xe1, (short) response.result);
             }
         }
 
@@ -1881,16 +1881,16 @@ namespace A
                 messageData.Parameters.Add(0xde, parameters);
                 this.OnMessageReceived(messageData);
                 MrsMethods method = new MrsMethods();
-                method.SetCode((byte) 0xfe);
-                method.SetResult((short) 0);
+                method.SetCode(0xfe);
+                method.SetResult(0);
                 this.OnStepResult(method);
                 this.MarkRoomLeftAndDisconnect();
-                this.DeliverRoomList(response.roomInfo, (uint) response.roomInfoLen);
+                this.DeliverRoomList(response.roomInfo, response.roomInfoLen);
             }
             else
             {
                 quanovel.QuanovelLogger.MRSEXT_LOG_ERR(Private.PrivateClass.O() + GetResultText((short) response.result), new object[0]);
-                this.ReportStepFailure((byte) 0xfe, (short) response.result);
+                this.ReportStepFailure(0xfe, (short) response.result);
             }
         }
 
@@ -1954,8 +1954,8 @@ namespace A
                 roomNames[i] = info.roomName.text;
             }
             MrsMethods evObj = new MrsMethods();
-            evObj.SetCode((byte) 0xde);
-            evObj.SetResult((short) 0);
+            evObj.SetCode(0xde);
+            evObj.SetResult(0);
             evObj.GetValues()[global::A.StepValueKey.SearchedPlayersOnline] = onlineFlags;
             evObj.GetValues()[global::A.StepValueKey.SearchedPlayersRoomNames] = roomNames;
             this.OnStepResult(evObj);
@@ -2064,7 +2064,7 @@ namespace A
                     for (int i = 0; i < count; i++)
                     {
                         int capacity = buf.ReadInt32();
-                        if (!IsCountWithinPayload(capacity, response.data.data.Length, (int) buf.GetReadPos()))
+                        if (!IsCountWithinPayload(capacity, response.data.data.Length, buf.GetReadPos()))
                         {
                             // A bad element count abandons the rest of the frame. Entries already
                             // delivered in earlier iterations stay delivered.
@@ -2081,7 +2081,7 @@ namespace A
                         }
                         else
                         {
-                            this.OnObjectStreamReceived(global::A.ValueCodec.FromStackUnions(ref unpackStack), (NormerelPlayer) null, evId, evSeq);
+                            this.OnObjectStreamReceived(global::A.ValueCodec.FromStackUnions(ref unpackStack), null, evId, evSeq);
                         }
                     }
                     break;
@@ -2090,7 +2090,7 @@ namespace A
                 {
                     byte evCode = buf.ReadUInt8();
                     int count = buf.ReadInt32();
-                    if (!IsCountWithinPayload(count, response.data.data.Length, (int) buf.GetReadPos()))
+                    if (!IsCountWithinPayload(count, response.data.data.Length, buf.GetReadPos()))
                     {
                         return;
                     }
@@ -2107,7 +2107,7 @@ namespace A
                 {
                     int viewId = buf.ReadInt32();
                     int count = buf.ReadInt32();
-                    if (!IsCountWithinPayload(count, response.data.data.Length, (int) buf.GetReadPos()))
+                    if (!IsCountWithinPayload(count, response.data.data.Length, buf.GetReadPos()))
                     {
                         return;
                     }
@@ -2136,7 +2136,7 @@ namespace A
                 {
                     Definitions.MessageData messageData = new Definitions.MessageData();
                     int capacity = buf.ReadInt32();
-                    if (!IsCountWithinPayload(capacity, response.data.data.Length, (int) buf.GetReadPos()))
+                    if (!IsCountWithinPayload(capacity, response.data.data.Length, buf.GetReadPos()))
                     {
                         return;
                     }
