@@ -25,8 +25,19 @@ public class QuanovelVersion
 
 	public static IntPtr RemoteConnection
 	{
-		get { return s_RemoteConnection; }
 		set { s_RemoteConnection = value; }
+	}
+
+	/// <summary>
+	/// Forgets the published handle when it is the one being closed, so that GetRemoteVersion
+	/// never reads a closed connection; another session's handle stays.
+	/// </summary>
+	public static void ForgetRemoteConnection(IntPtr connection)
+	{
+		if (s_RemoteConnection == connection)
+		{
+			s_RemoteConnection = IntPtr.Zero;
+		}
 	}
 
 	public static uint GetVersion(string key)

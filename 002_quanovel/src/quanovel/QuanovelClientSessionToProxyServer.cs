@@ -107,9 +107,7 @@ class QuanovelClientSessionToProxyServer {
         if(s_pConnectModule != System.IntPtr.Zero) {
             // Both handles are cleared after close so that later sends and a second Disconnect see
             // zero instead of a closed connection.
-            if (QuanovelVersion.RemoteConnection == s_pConnectModule) {
-                QuanovelVersion.RemoteConnection = System.IntPtr.Zero;
-            }
+            QuanovelVersion.ForgetRemoteConnection (s_pConnectModule);
             Mrs.mrs_close (s_pConnectModule);
             s_pConnectModule = System.IntPtr.Zero;
             // The proxy handle is set only after key exchange, so it is cleared together with the

@@ -93,9 +93,7 @@ namespace quanovel
         public static void Disconnect()
         {
             if ( s_pConnectModule != IntPtr.Zero ){
-                if ( PelnoTia.QuanovelVersion.RemoteConnection == s_pConnectModule ){
-                    PelnoTia.QuanovelVersion.RemoteConnection = IntPtr.Zero;
-                }
+                PelnoTia.QuanovelVersion.ForgetRemoteConnection( s_pConnectModule );
                 Mrs.mrs_close( s_pConnectModule );
                 s_pConnectModule = IntPtr.Zero;
                 s_pResolverModule = IntPtr.Zero;

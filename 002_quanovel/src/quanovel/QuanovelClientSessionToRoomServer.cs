@@ -115,9 +115,7 @@ namespace quanovel
 
             // Zero check makes repeated calls harmless.
             if ( s_pConnectModule != IntPtr.Zero ){
-                if ( PelnoTia.QuanovelVersion.RemoteConnection == s_pConnectModule ){
-                    PelnoTia.QuanovelVersion.RemoteConnection = IntPtr.Zero;
-                }
+                PelnoTia.QuanovelVersion.ForgetRemoteConnection( s_pConnectModule );
                 Mrs.mrs_close( s_pConnectModule );
                 s_pConnectModule = IntPtr.Zero;
                 s_pRoomModule = IntPtr.Zero;
