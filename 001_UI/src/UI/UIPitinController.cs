@@ -9,6 +9,8 @@ namespace UI
     {
 
         private ReactiveProperty<float> nowEnProperty2 = new ReactiveProperty<float>();
+        private ReactiveProperty<int> nowLimitTimeProperty = new ReactiveProperty<int>();
+        private System.IDisposable limitTimeCountdown;
         private List<string> mogMsgList;
         private PCharacter player;
         private GameSceneData gameData;
@@ -36,13 +38,15 @@ namespace UI
             // The player stays locked while this screen is open; Hide clears the lock.
             player.isLock = true;
 
-            // The limit-time property is new on each Show, so the countdown always starts at 5.
+            // The countdown starts at 5 on each Show and loses one each second down to 0.
+            nowLimitTimeProperty.Value = 5;
+            limitTimeCountdown = Observable.Interval(System.TimeSpan.FromSeconds(1)).Where(_ => nowLimitTimeProperty.Value > 0).Subscribe(_ => nowLimitTimeProperty.Value--);
             view.Show(new UIPitinView.Model
             {
                 nowEnProperty = nowEnProperty2,
                 nowQuickProperty = player.currentDashDurrationProperty,
                 nowCoinProperty = gameData.coinProperty,
-                nowLimitTimeProperty = new ReactiveProperty<int>(5),
+                nowLimitTimeProperty = nowLimitTimeProperty,
                 enMaxProperty = player.maxHPProperty,
                 quickMax = MySetting.MaxDashDuration,
                 recoveryTime = MySetting.PitInRecoveryTime,
@@ -64,6 +68,7 @@ namespace UI
             base.Hide();
 
             mogMsgList.SafeClear();
+            limitTimeCountdown.SafeDispose();
             player.isLock = false;
         }
 

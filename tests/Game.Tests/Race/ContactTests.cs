@@ -105,6 +105,30 @@ namespace Game.Tests.Race
 		}
 
 		[Fact]
+		public void ThePitPastItsDistanceOpensThePitScreenForTheCarThatReachesItAndItsLimitTimeCountsDown()
+		{
+			using (RaceScene race = FirstCourse(0))
+			{
+				PCharacter player = race.Player;
+				// Past the first appearing distance (300) a pit hangs ahead of and above the car, which reaches it.
+				player.transform.SetXPos(301f);
+				EmergencyPit pit = null;
+				Assert.True(PlayerLoopHost.RunUntil(() => (pit = Object.FindObjectOfType<EmergencyPit>()) != null, 60, 1 / 60f));
+				pit.Collider2dEvent.SendMessage("OnTriggerEnter2D", player.actorComponent.modelEventPhysics.mycollider);
+				PlayerLoopHost.StepFrame(1 / 60f);
+				Assert.True(player.isLock);
+				UILabel limitTime = GameObject.Find("UI Root/Pitin(Clone)/Label-LimitTime/Label-Time").GetComponent<UILabel>();
+				Assert.Equal("00:00:05", limitTime.text);
+
+				// One second off the five each second, down to none.
+				PlayerLoopHost.RunFrames(2 * 60 + 1, 1 / 60f);
+				Assert.Equal("00:00:03", limitTime.text);
+				PlayerLoopHost.RunFrames(4 * 60, 1 / 60f);
+				Assert.Equal("00:00:00", limitTime.text);
+			}
+		}
+
+		[Fact]
 		public void AMissileFromTheHudFliesToTheCarAheadHitsItAndHalvesItsSpeed()
 		{
 			using (RaceScene race = new RaceScene())
