@@ -76,10 +76,10 @@ namespace A
             return this.cachedName;
         }
 
-        protected internal int GetUnixTimeMilliseconds()
+        protected internal long GetUnixTimeMilliseconds()
         {
-            // Milliseconds since the Unix epoch, as an int.
-            return (int) (DateTime.UtcNow - new DateTime(0x7b2, 1, 1)).TotalMilliseconds;
+            // Milliseconds since the Unix epoch, as a long.
+            return (long) (DateTime.UtcNow - new DateTime(0x7b2, 1, 1)).TotalMilliseconds;
         }
 
         protected internal ulong GetProxyClientUid()
